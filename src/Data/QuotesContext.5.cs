@@ -1,0 +1,913 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Entity;
+using System.Data.SqlTypes;
+using System.Linq;
+
+using WELSAVO.Custom.Entities;
+
+using framework_business;
+using framework_business.lxData;
+using framework_business.oCompany;
+using framework_business.pCaching;
+using framework_business.pConstants;
+using framework_business.pForms;
+using framework_business.pNums;
+using framework_business.pquoteSales;
+using framework_business.pReports;
+using framework_business.pSeating;
+using framework_library;
+using framework_library.security;
+
+namespace WELSAVO.Custom.Data
+{
+    public partial class QuotesContext : DbContext
+    {
+        public int Quotes_ProcessEnquiryItems(int userId, int quoteId)
+        {
+            var quoteEnquiryItemSurface = this.GetSurface<QuoteEnquiryItem>().recId;
+            var quoteSurface = this.GetSurface<Quote>().recId;
+            var quote = Quotes.Where(p => p.itemID == quoteId).FirstOrDefault();
+            var partNumberList = "";
+            var masterNumberList = "";
+            var alternateNumberList = "";
+
+            // foreach item in the enquiry items list
+            var enquiryList = QuoteEnquiryItems.Where(p => p.ParentSurfaceItemId == quoteId && p.isActive.Value).OrderBy(p => p.QuoteEnquiryItems_QuoteEnquiryItems_Sequence).ToList();
+            foreach (var thisItem in enquiryList)
+            {
+                var enquiryItemSequence = thisItem.QuoteEnquiryItems_QuoteEnquiryItems_Sequence.GetValueOrDefault();
+                var enquiryPartNumber = thisItem.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber.Trim();
+                var enquiryQuantity = thisItem.QuoteEnquiryItems_QuoteEnquiryItems_Quantity.GetValueOrDefault();
+
+                var masterNumber = "";
+                var partNumber = "";
+                var description = "";
+                var additionalDetl = "";
+                var weight = 0.0M;
+
+                // check if part number exists in part master if not check alt number, else build as new part
+                if (enquiryPartNumber != "")
+                {
+                    var partsMaster = PartsMasters.Where(p => p.isActive.Value && p.PartsMaster_PartsMasterDetails_PartsMasterPartNumber == enquiryPartNumber).FirstOrDefault();
+                    if (!utils.IsNull(partsMaster)) // part number exists in part master
+                    {
+                        masterNumber = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterPartNumber;
+                        partNumber = masterNumber;
+                        description = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription;
+                        additionalDetl = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
+                        weight = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterWeightKG.GetValueOrDefault();
+                    }
+                    else
+                    {
+                        // check if part number exists as alternate number
+                        var alternatePartCheck = PartsAlternates
+                                                    .Where(p => p.PartsAlternates_PartsAlternates_AlternatePartNumber == enquiryPartNumber.Replace("'", "''") && p.isActive.Value && p.ParentSurfaceItemId != 0)
+                                                    .Select(p => new { p.PartsAlternates_PartsAlternates_AlternatePartNumber, p.PartsAlternates_PartsAlternates_PartsMasterPartNumber })
+                                                    .FirstOrDefault();
+                        if (!utils.IsNull(alternatePartCheck)) // part exists as a alternate numebr in part master
+                        {
+                            partNumber = alternatePartCheck.PartsAlternates_PartsAlternates_AlternatePartNumber;
+                            masterNumber = alternatePartCheck.PartsAlternates_PartsAlternates_PartsMasterPartNumber;
+
+                            var alternatePartsMaster = PartsMasters.Where(p => p.PartsMaster_PartsMasterDetails_PartsMasterPartNumber == masterNumber).FirstOrDefault();
+                            if (!utils.IsNull(alternatePartsMaster))
+                            {
+                                description = alternatePartsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription; // described in part master
+                                additionalDetl = alternatePartsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
+                                weight = alternatePartsMaster.PartsMaster_PartsMasterDetails_PartsMasterWeightKG.GetValueOrDefault();
+                            }
+                        }
+                        else
+                        {
+                            // check if part exists in supplier pricelist
+                            var supplierPriceListPart = SupplierPricelistParts
+                                                            .Where(p => "CAT" == p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName
+                                                                        && "Current" == p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus
+                                                                        && enquiryPartNumber.Replace("'", "''").ToUpper() == p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber.ToUpper() && p.isActive.Value)
+                                                            .FirstOrDefault();
+
+                            if (!utils.IsNull(supplierPriceListPart)) // exists as supplier pricelist parts
+                            {
+                                partNumber = enquiryPartNumber;
+                                masterNumber = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber;
+                                description = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription;
+                                additionalDetl = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription;
+                                weight = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_WeightKG.GetValueOrDefault();
+
+                                // create the part in the part master
+                                var partMasterItem = new PartsMaster();
+                                partMasterItem.PartsMaster_PartsMasterAlternates_AlternatePartNumbers = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers;
+                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription;
+
+                                var partsMasterSurfaceId = this.GetSurfaceByName(typeof(PartsMaster).Name).recId;
+                                var cepNumberField = SurfaceFields.Where(p => p.surfaceId == partsMasterSurfaceId && p.isActive.Value && "PartsMaster_PartsMasterDetails_PartsMasterCEPNumber" == p.surfaceFieldName).FirstOrDefault();
+                                if (!utils.IsNull(cepNumberField))
+                                {
+                                    var number = cepNumberField.controlledValue.TryParseInt().GetValueOrDefault();
+                                    number = number + 1;
+                                    partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = cepNumberField.controlPrefix + number;
+                                }
+
+                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterDescription = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription;
+                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = new int?(1074);
+                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterPartNumber = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber;
+                                partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber;
+                                var weightKG = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_WeightKG.GetValueOrDefault();
+                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterWeightKG = new decimal?(weightKG);
+                                var weightLBS = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_WeightLBS.GetValueOrDefault();
+                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterWeightLBS = new decimal?(weightLBS);
+
+                                this.SaveChanges(userId);
+
+                                // create the parts alternate
+                                var alernateItem = new PartsAlternate();
+                                alernateItem.PartsAlternates_PartsAlternates_PartsMasterCEPNumber = partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber;
+                                alernateItem.PartsAlternates_PartsAlternates_AlternatePartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
+                                alernateItem.PartsAlternates_PartsAlternates_PartsMasterPartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
+                                alernateItem.ParentSurfaceItemId = new int?(partMasterItem.itemID);
+
+                                this.SaveChanges(userId);
+                            }
+                            else
+                            {
+                                partNumber = enquiryPartNumber;
+                                masterNumber = enquiryPartNumber;
+                                description = "***Description Required***";
+                                additionalDetl = "";
+
+                                var partMasterItem = new PartsMaster();
+                                PartsMasters.Add(partMasterItem);
+                                this.SaveChanges(userId);
+
+                                var partsMasterSurfaceId = this.GetSurface<PartsMaster>().recId;
+                                foreach (var surfaceField in SurfaceFields.Where(p => p.surfaceId == partsMasterSurfaceId && p.isActive.Value).ToList())
+                                {
+                                    var fieldType = surfaceField.surfaceFieldTypeId != FieldType.NoEntryProvided.GetHashCode()
+                                                    && surfaceField.surfaceFieldTypeId != FieldType.NumberControlled.GetHashCode()
+                                                    && surfaceField.surfaceFieldTypeId != FieldType.Empty.GetHashCode();
+
+                                    if (fieldType)
+                                    {
+                                        var surfaceFieldData = new SurfaceFieldData
+                                        {
+                                            surfaceFieldID = surfaceField.recId, surfaceFieldLookupID = new int?(0),
+                                            surfaceFieldValueBool = new bool?(false), surfaceFieldValueChar = string.Empty, surfaceFieldValueDate = new DateTime?((DateTime)SqlDateTime.MinValue),
+                                            surfaceFieldValueDecimal = new decimal?(0.0M), surfaceFieldValueNum = new int?(0), surfaceFieldValueTime = new DateTime?((DateTime)SqlDateTime.MinValue),
+                                            surfaceId = partMasterItem.surfaceId,
+                                            surfaceItemId = partMasterItem.itemID
+                                        };
+
+                                        if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterCEPNumber")
+                                        {
+                                            var number = surfaceField.controlledValue.TryParseInt().GetValueOrDefault();
+                                            number = number + 1;
+                                            surfaceField.controlledValue = number.ToString();
+                                            surfaceFieldData.surfaceFieldValueChar = surfaceField.controlPrefix + number;
+
+                                            partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = surfaceFieldData.surfaceFieldValueChar;
+                                        }
+                                        else if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterDescription")
+                                        {
+                                            surfaceFieldData.surfaceFieldValueChar = description;
+                                            partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterDescription = surfaceFieldData.surfaceFieldValueChar;
+                                        }
+                                        else if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterItemVetted")
+                                        {
+                                            surfaceFieldData.surfaceFieldLookupID = new int?(1074);
+                                            partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = new int?(1074);
+                                        }
+                                        else if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterPartNumber")
+                                        {
+                                            surfaceFieldData.surfaceFieldValueChar = partNumber;
+                                            partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber = surfaceFieldData.surfaceFieldValueChar;
+
+                                            partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterPartNumber = surfaceFieldData.surfaceFieldValueChar;
+                                        }
+
+                                        SurfaceFieldDatas.Add(surfaceFieldData);
+                                    }
+                                }
+
+                                this.SaveChanges(userId);
+
+                                var alernateItem = new PartsAlternate();
+                                alernateItem.PartsAlternates_PartsAlternates_PartsMasterCEPNumber = partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber;
+                                alernateItem.PartsAlternates_PartsAlternates_AlternatePartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
+                                alernateItem.PartsAlternates_PartsAlternates_PartsMasterPartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
+                                alernateItem.ParentSurfaceItemId = new int?(partMasterItem.itemID);
+                                PartsAlternates.Add(alernateItem);
+
+                                this.SaveChanges(userId);
+                            }
+                        }
+                    }
+
+                    if (partNumber != "" && !partNumberList.Contains("'" + partNumber.Replace("'", "''") + "'"))
+                    {
+                        if (partNumberList == "")
+                            partNumberList = "'" + partNumber.Replace("'", "''") + "'";
+                        else
+                            partNumberList = partNumberList + ",'" + partNumber.Replace("'", "''") + "'";
+                    }
+
+                    if (partNumber != "" && masterNumber != "" && masterNumber != partNumber && !partNumberList.Contains("'" + masterNumber.Replace("'", "''") + "'"))
+                    {
+                        if (partNumberList == "")
+                            partNumberList = "'" + masterNumber.Replace("'", "''") + "'";
+                        else
+                            partNumberList = partNumberList + ",'" + masterNumber.Replace("'", "''") + "'";
+                    }
+                }
+
+                // get quote request items item, check if quantity is different, update qty values on quote request item, re calculate quote item quantities
+                var quoteRequestItemManagement = new oQuoteRequestItems();
+
+                foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteRequestItems), "ParentSurfaceItemId,isActive,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", quoteId.ToString() + ",1," + enquiryItemSequence.ToString(), "", Constants.PUBL_PREFIX, false))
+                {
+                    quoteRequestItemManagement = (oQuoteRequestItems)xrow;
+                }
+
+                if ((quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == 0 && (enquiryPartNumber == "" || enquiryQuantity == 0))
+                    || (quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == enquiryQuantity
+                        && quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == (masterNumber == "" ? enquiryPartNumber : partNumber)))
+                {
+                    // if part or qty is not valid then remove item
+                    if (quoteRequestItemManagement.recId > 0 && quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == 0 && (enquiryPartNumber == "" || enquiryQuantity == 0))
+                    {
+                        framework_business.xData.DeletePublishedSurfaceItem(quoteRequestItemManagement.surfaceId, quoteRequestItemManagement.itemID);
+
+                        foreach (var itemrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), Constants.RECID, quoteRequestItemManagement.itemID.ToString(), "", "pal_", false))
+                        {
+                            // mark the surface item as deleted
+                            ((oSurfaceItem)itemrow).isDeleted = true;
+                            ((oSurfaceItem)itemrow).isActive = false;
+                            xData.UpdateTyped(Constants.RECID, ((oSurfaceItem)itemrow).recId.ToString(), typeof(oSurfaceItem), (oSurfaceItem)itemrow, "pal_", false);
+                        }
+                    }
+                    continue;
+                }
+                else
+                {
+                    // if quanity is updated then update quote request item, and re calculate quantities
+
+                    // if quanity or part changes, re calc quote item quantities
+                    if (quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == 0) // insert new entry
+                    {
+                        quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = enquiryQuantity;
+                        quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = enquiryQuantity;
+                        quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = 0;
+                    }
+                    else
+                    {
+                        if ((quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected > 0
+                                && quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != (masterNumber == "" ? enquiryPartNumber : partNumber))
+                            || enquiryQuantity < quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected)
+                        {
+                            // reselect
+                            var quantity = 0;
+                            if (quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != (masterNumber == "" ? enquiryPartNumber : partNumber))
+                            {
+                                quantity = quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
+                                quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = enquiryQuantity;
+                                quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = enquiryQuantity;
+                                quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = 0;
+                            }
+                            else
+                            {
+                                quantity = quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected - enquiryQuantity;
+                                quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = 0;
+                                quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = enquiryQuantity;
+                                quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = enquiryQuantity;
+                            }
+
+                            var quoteItemSQL = string.Format(@"select * from publ_QuoteItems 
+                                                        where ParentSurfaceItemId = {0} 
+                                                        and isActive = 1 
+                                                        and (
+                                                            QuoteItems_QuoteItems_QuoteItemsPartNumber = '{1}' 
+                                                            or QuoteItems_QuoteItems_PartsMasterPartNumber = '{2}'
+                                                        )", quoteId, (quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber ?? "").Replace("'", "''"), (quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber ?? "").Replace("'", "''"));
+
+                            var qtreqitem = xData.GetCustomCollection(Constants.RECID, typeof(oQuoteItems), quoteItemSQL, "itemID DESC", Constants.PUBL_PREFIX, false);
+                            foreach (var xitem in qtreqitem) // deduct qty from quote item
+                            {
+                                if (quantity > 0)
+                                {
+                                    var quiteItem = (oQuoteItems)xitem;
+
+                                    if (quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected >= quantity)
+                                    {
+                                        quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected - quantity;
+                                        quantity = 0;
+                                    }
+                                    else
+                                    {
+                                        quantity = quantity - quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+                                        quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
+                                    }
+
+                                    xData.UpdateTyped(Constants.RECID, quiteItem.recId.ToString(), typeof(oQuoteItems), quiteItem, Constants.PUBL_PREFIX, false);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            // quanity update
+                            quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = (enquiryQuantity - quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected);
+                            quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = enquiryQuantity;
+                        }
+                    }
+
+                    quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription = description;
+                    quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsAdditionalDescription = additionalDetl;
+                    quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = masterNumber == "" ? "Not found" : masterNumber;
+                    quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = masterNumber == "" ? enquiryPartNumber : partNumber;
+                    quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG = weight;
+
+                    if (quoteRequestItemManagement.recId == 0)
+                    {
+                        var sItem = new oSurfaceItem();
+                        sItem.createdBy = userId;
+                        sItem.dateCreated = DateTime.Now;
+                        sItem.isActive = true;
+                        sItem.surfaceId = 3055;
+                        sItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), sItem, "pal_", false);
+                        quoteRequestItemManagement.isActive = true;
+                        quoteRequestItemManagement.itemID = sItem.recId;
+                        quoteRequestItemManagement.ParentSurfaceItemId = quoteId;
+                        quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence = enquiryItemSequence;
+                        quoteRequestItemManagement.surfaceId = sItem.surfaceId;
+                        quoteRequestItemManagement.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteRequestItems), quoteRequestItemManagement, Constants.PUBL_PREFIX, false);
+                    }
+                    else
+                    {
+                        xData.UpdateTyped(Constants.RECID, quoteRequestItemManagement.recId.ToString(), typeof(oQuoteRequestItems), quoteRequestItemManagement, Constants.PUBL_PREFIX, false);
+                    }
+                }
+
+                // add elements to the part number list funcs
+                if (masterNumber != "")
+                {
+                    if (masterNumber == partNumber)
+                    {
+                        if (masterNumberList == "")
+                            masterNumberList = "'" + masterNumber.Replace("'", "''") + "'";
+                        else
+                            masterNumberList = masterNumberList + ",'" + masterNumber.Replace("'", "''") + "'";
+                    }
+                    else if (partNumber != "")
+                    {
+                        if (alternateNumberList == "")
+                            alternateNumberList = "'" + partNumber.Replace("'", "''") + "'";
+                        else
+                            alternateNumberList = alternateNumberList + ",'" + partNumber.Replace("'", "''") + "'";
+                    }
+                }
+            } // end foreeach
+
+            var defaultMargin = quote.QuoteItems_QuoteItems_QuoteItemsDefaultMargin.TryParseDecimal().GetValueOrDefault();
+
+            // get time the current quote, append data to the qoute items surface, inventory and supplier pricelist
+            // inventory join
+            var join1 = "";
+            var join2 = "";
+
+            if (!Extensions.IsEmpty(masterNumberList))
+                join1 = " InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber in (" + masterNumberList + ") ";
+
+            if (!Extensions.IsEmpty(alternateNumberList))
+            {
+                if (Extensions.IsEmpty(join1))
+                    join1 = " InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + alternateNumberList + ") ";
+                else
+                    join1 = join1 + " or InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + alternateNumberList + ") ";
+            }
+
+            if (!Extensions.IsEmpty(partNumberList))
+                join2 = " SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + partNumberList + ") ";
+
+            if (!Extensions.IsEmpty(join1))
+                join1 = " ( " + join1 + " ) ";
+
+            var inventoryDataTable = new DataTable();
+            if (!Extensions.IsEmpty(join1))
+            {
+                foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "InventoryItems", "", "pal_", false))
+                {
+                    var inventorySurface = (oSurface)xrow;
+
+                    if (inventorySurface.isPublished)
+                        inventoryDataTable = framework_business.xData.GetCustomTypedTable("select * from publ_InventoryItems where isActive = 1 and " + join1 + " ", false);
+                    else
+                        inventoryDataTable = framework_business.xData.GetCustomTypedTable("select * from qt_InventoryItems where " + join1, false);
+                }
+            }
+
+            if (!utils.IsNull(inventoryDataTable))
+            {
+                foreach (DataRow datarow in inventoryDataTable.Rows)
+                {
+                    // create quote items object, this will append all values(if joined)
+                    var surfaceItem = new oSurfaceItem();
+                    surfaceItem.createdBy = userId;
+                    surfaceItem.dateCreated = DateTime.Now;
+                    surfaceItem.isActive = true;
+                    surfaceItem.surfaceId = 3058;
+                    surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_", false);
+                    var quoteItems = new oQuoteItems();
+                    quoteItems.isActive = true;
+                    quoteItems.itemID = surfaceItem.recId;
+                    quoteItems.ParentSurfaceItemId = quoteId;
+                    quoteItems.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
+                    quoteItems.QuoteItems_QuoteItems_PartsMasterPartNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsBrand = datarow["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsBrand"].ToString();
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsCategory = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsCategory"].ToString();
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsCondition = datarow["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsCondition"].ToString();
+                    var inventorycost = 0.0M;
+                    decimal.TryParse(datarow["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost"].ToString(), out inventorycost);
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsCostPrice = inventorycost;
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsLeadTime = "STOCK";
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsMargin = defaultMargin;
+
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsMinorCode = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsMinorCode"].ToString();
+                    var alternatePartNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber"].ToString();
+                    if (alternatePartNumber == "")
+                        alternatePartNumber = quoteItems.QuoteItems_QuoteItems_PartsMasterPartNumber;
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber = alternatePartNumber;
+                    var inventoryQuantity = 0;
+                    Int32.TryParse(datarow["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable"].ToString(), out inventoryQuantity);
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = inventoryQuantity;
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
+                    var figer = (1.0M - defaultMargin / 100.0M);
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSellingPrice = figer == 0m ? 0m : quoteItems.QuoteItems_QuoteItems_QuoteItemsCostPrice / figer;
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSubcategory = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory"].ToString();
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP";
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR";
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
+
+                    // will we get the data from the quote request items to join in
+                    var quoteRequestItemsSQL = string.Format(@"select * from publ_QuoteRequestItems where ParentSurfaceItemId = {0} and isActive = 1
+                                                    and (
+                                                        QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = '{1}' 
+                                                        or QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = '{2}'
+                                                    )", quoteId, (quoteItems.QuoteItems_QuoteItems_PartsMasterPartNumber ?? "").Replace("'", "''"), (quoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber ?? "").Replace("'", "''"));
+
+                    var qtreqitem = xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), quoteRequestItemsSQL, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX, false);
+                    foreach (var xitem in qtreqitem)
+                    {
+                        var quiteItem = (oQuoteRequestItems)xitem;
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsWeightKG = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsDescription = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+                        break;
+                    }
+
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = 0;
+
+                    quoteItems.surfaceId = surfaceItem.surfaceId;
+                    quoteItems.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteItems), quoteItems, Constants.PUBL_PREFIX, false);
+                }
+            }
+
+            // supplier pricelist join
+            var supplierPricelistDataTable = new DataTable();
+            if (!Extensions.IsEmpty(join2))
+            {
+                foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "SupplierPricelistParts", "", "pal_", false))
+                {
+                    var supplierPricelistSurface = (oSurface)xrow;
+
+                    var spSQL = new System.Text.StringBuilder();
+                    spSQL.AppendLine("select SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice  ");
+                    spSQL.AppendLine("from ( ");
+                    spSQL.AppendLine("     select SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName,  ");
+                    spSQL.AppendLine("     SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber, ");
+                    spSQL.AppendLine("     ISNULL(m.PartsAlternates_PartsAlternates_PartsMasterPartNumber, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber) as alternateMaster, ");
+
+                    spSQL.AppendLine("     SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand, ");
+                    spSQL.AppendLine("     SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition, ");
+                    spSQL.AppendLine("     SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency, ");
+                    spSQL.AppendLine("     SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime, ");
+                    spSQL.AppendLine("     SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers, ");
+                    spSQL.AppendLine("     SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability, ");
+                    spSQL.AppendLine("     SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote, ");
+                    spSQL.AppendLine("     SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice,  ");
+                    spSQL.AppendLine("     ROW_NUMBER() OVER (PARTITION BY  ");
+                    spSQL.AppendLine("         SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName,   ");
+                    spSQL.AppendLine("         ISNULL(m.PartsAlternates_PartsAlternates_PartsMasterPartNumber, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber),  ");
+                    spSQL.AppendLine("         SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand,  ");
+                    spSQL.AppendLine("         SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition,  ");
+                    spSQL.AppendLine("         SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency,  ");
+                    spSQL.AppendLine("         SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime,  ");
+                    spSQL.AppendLine("         SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers,  ");
+                    spSQL.AppendLine("         SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote,  ");
+                    spSQL.AppendLine("         SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability   ");
+                    spSQL.AppendLine("         ORDER BY SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice DESC) priceRank  ");
+                    spSQL.AppendLine("     from publ_SupplierPricelistParts p   ");
+                    spSQL.AppendLine("     left outer join publ_PartsAlternates m on m.PartsAlternates_PartsAlternates_AlternatePartNumber = p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber   ");
+                    spSQL.AppendLine("     where p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current'  ");
+                    spSQL.AppendLine("     and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName IN ('CAT', 'SURPLUS WAREHOUSE')  ");
+                    spSQL.AppendLine("     and   " + join2 + " ");
+                    spSQL.AppendLine(") t   ");
+                    spSQL.AppendLine("where t.priceRank = 1  ");
+
+                    spSQL.AppendLine("union  ");
+
+                    spSQL.AppendLine("select SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote, ");
+                    spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice ");
+                    spSQL.AppendLine("from publ_SupplierPricelistParts p ");
+                    spSQL.AppendLine("where " + join2 + "  ");
+                    spSQL.AppendLine("and p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current' ");
+                    spSQL.AppendLine("and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName NOT IN ('CAT', 'SURPLUS WAREHOUSE') ");
+
+                    supplierPricelistDataTable = framework_business.xData.GetCustomTypedTable(spSQL.ToString(), false);
+                }
+            }
+
+            if (supplierPricelistDataTable != null)
+            {
+                foreach (DataRow datarow in supplierPricelistDataTable.Rows)
+                {
+                    // check if item haven't already been quoted, if we already got that quote item then don't create another one
+                    var quoteItemCheck = true;
+                    var brandCheck = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
+                    var brandCheckNumber = Extensions.IsEmpty(brandCheck) ? datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString() : brandCheck;
+                    foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_QuoteItemsPartNumber,QuoteItems_QuoteItems_QuoteItemsBrand,QuoteItems_QuoteItems_QuoteItemsCondition,QuoteItems_QuoteItems_QuoteItemsSupplier", "1," + quoteId.ToString() + "," + brandCheckNumber + "," + datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString() + "," + datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString() + "," + datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString(), "", Constants.PUBL_PREFIX, false))
+                    {
+                        var existingQuoteItem = (oQuoteItems)xrow;
+                        quoteItemCheck = false;
+                    }
+
+                    if (quoteItemCheck)
+                    {
+                        // create quote items object, this will append all values(if joined)
+                        var surfaceItem = new oSurfaceItem();
+                        surfaceItem.createdBy = userId;
+                        surfaceItem.dateCreated = DateTime.Now;
+                        surfaceItem.isActive = true;
+                        surfaceItem.surfaceId = 3058;
+                        surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_", false);
+                        var quoteItems = new oQuoteItems();
+                        quoteItems.isActive = true;
+                        quoteItems.itemID = surfaceItem.recId;
+                        quoteItems.ParentSurfaceItemId = quoteId;
+                        quoteItems.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = "";
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsBrand = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsCategory = "";
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsCondition = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
+                        var supplierCost = 0.0M;
+                        decimal.TryParse(datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice"].ToString(), out supplierCost);
+                        var currency = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency"].ToString();
+
+                        if (currency != "" && currency != "ZAR")
+                        {
+                            var exchangeRate = ExhangeRates.Where(p => p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
+                            if (!utils.IsNull(exchangeRate))
+                            {
+                                var buyRate = exchangeRate.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();
+                                if (buyRate.HasValue)
+                                    supplierCost = supplierCost * buyRate.Value;
+                            }
+                        }
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsCostPrice = supplierCost;
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsLeadTime = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime"].ToString();
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsMargin = defaultMargin;
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsMinorCode = "";
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                        var availableQuantity = 0;
+                        Int32.TryParse(datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability"].ToString(), out availableQuantity);
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = availableQuantity;
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
+                        var figer = (1.0M - defaultMargin / 100.0M);
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSellingPrice = figer == 0m ? 0m : quoteItems.QuoteItems_QuoteItems_QuoteItemsCostPrice / figer;
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSubcategory = "";
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote"].ToString();
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = currency;
+
+                        // will we get the data from the quote request items to join in
+                        var quoteRequestItemPartNumber = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
+                        if (Extensions.IsEmpty(quoteRequestItemPartNumber))
+                            quoteRequestItemPartNumber = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+
+                        var quoteRequestItemsSQL = string.Format(@"select * from publ_QuoteRequestItems where ParentSurfaceItemId = {0} and isActive = 1 
+                                                            and (
+                                                                QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = '{1}' 
+                                                                or QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = '{2}'
+                                                            )", quoteId, (quoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber ?? "").Replace("'", "''"), (quoteRequestItemPartNumber ?? "").Replace("'", "''"));
+
+                        var qtreqitem = xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), quoteRequestItemsSQL, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX, false);
+                        foreach (var xitem in qtreqitem)
+                        {
+                            var quiteItem = (oQuoteRequestItems)xitem;
+                            quoteItems.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
+                            quoteItems.QuoteItems_QuoteItems_QuoteItemsWeightKG = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
+                            quoteItems.QuoteItems_QuoteItems_QuoteItemsDescription = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+                            quoteItems.QuoteItems_QuoteItems_PartsMasterPartNumber = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber;
+                            break;
+                        }
+
+                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory" ? 1 : quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? 2 : 3;
+
+                        quoteItems.surfaceId = surfaceItem.surfaceId;
+                        quoteItems.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteItems), quoteItems, Constants.PUBL_PREFIX, false);
+                    }
+                }
+            }
+
+            // add suppliers to buyout
+            var supplierSQL = string.Format(@"
+                select 
+                    MAX(QuoteItems_QuoteItems_QuoteItemsSupplierCurrency) as QuoteItems_QuoteItems_QuoteItemsSupplierCurrency, 
+                    QuoteItems_QuoteItems_QuoteItemsSupplier 
+                from publ_QuoteItems 
+                where isActive = 1 
+                    and QuoteItems_QuoteItems_QuoteItemsSupplier <> 'CEP Inventory' 
+                    and ParentSurfaceItemId = {0} 
+                group by QuoteItems_QuoteItems_QuoteItemsSupplier ", quoteId);
+
+            var supplierList = framework_business.xData.GetCustomTypedTable(supplierSQL, false);
+            if (supplierList != null && supplierList.Rows.Count > 0)
+            {
+                foreach (DataRow row in supplierList.Rows)
+                {
+                    var supplierTradingName = row["QuoteItems_QuoteItems_QuoteItemsSupplier"].ToString();
+                    var currency = row["QuoteItems_QuoteItems_QuoteItemsSupplierCurrency"].ToString();
+
+                    var contactSQL = "SELECT * FROM dbo.qt_Suppliers WHERE SupplierDetails_SupplierDetails_SupplierTradingName = '" + supplierTradingName.Replace("'", "''") + "'";
+                    var contactPerson = "";
+                    var telephone = "";
+                    var email = "";
+                    var vat = "";
+                    var foreignSupplierCurrency = "";
+                    var discount = "";
+                    var leadtime = "";
+
+                    foreach (var xrow in xData.GetCustomCollection(Constants.RECID, typeof(oSuppliers), contactSQL, "", Constants.PUBL_PREFIX, false))
+                    {
+                        var supplier = (oSuppliers)xrow;
+
+                        foreach (DataRow contactRow in framework_business.xData.GetChildSurfaceQueryData(3038, supplier.itemID, userId, false).Rows)
+                        {
+                            if (contactPerson == "")
+                                contactPerson = contactRow["ContactDetails_ContactDetails_ContactName"].ToString() + " " + contactRow["ContactDetails_ContactDetails_ContactSurname"].ToString();
+                            else
+                                contactPerson = contactPerson + ", " + contactRow["ContactDetails_ContactDetails_ContactName"].ToString() + " " + contactRow["ContactDetails_ContactDetails_ContactSurname"].ToString();
+                        }
+
+                        email = supplier.SupplierDetails_SupplierDetails_SupplierPrimaryEmail;
+                        telephone = supplier.SupplierDetails_SupplierDetails_SupplierTelephone;
+                        vat = supplier.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierVATRate;
+                        foreignSupplierCurrency = supplier.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency;
+                        discount = supplier.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount;
+                        leadtime = supplier.SupplierDetails_SupplierDetails_SupplierDefaultLeadtime;
+                    }
+
+                    // get the exchange rate to convert the currency value to ZAR
+                    var exchangeRate = 0.0M;
+                    if (!Extensions.IsEmpty(currency) && currency != "ZAR")
+                    {
+                        var exch = ExhangeRates.Where(p => p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
+                        if (!utils.IsNull(exch))
+                        {
+                            var checkRate = exch.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();
+                            if (checkRate.HasValue)
+                                exchangeRate = checkRate.Value;
+                        }
+
+                        // get the currency symbol
+                        var forexCurrency = Currencies.Where(p => p.Currencies_Currencies_CurrencyCode == currency).FirstOrDefault();
+                        if (!utils.IsNull(forexCurrency))
+                        {
+                            var ziplicity = forexCurrency.Currencies_Currencies_CurrencySymbol;
+                        }
+                    }
+
+                    var buyoutSupplier = new oQuoteBuyoutSuppliers();
+                    foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName,ParentSurfaceItemId", supplierTradingName + "," + quoteId, "", Constants.PUBL_PREFIX, false))
+                    {
+                        buyoutSupplier = (oQuoteBuyoutSuppliers)xrow;
+                    }
+
+                    if (buyoutSupplier.recId == 0)
+                    {
+                        // create supplier
+
+                        var surfaceItem = new oSurfaceItem();
+                        surfaceItem.createdBy = userId;
+                        surfaceItem.dateCreated = DateTime.Now;
+                        surfaceItem.isActive = true;
+                        surfaceItem.isDeleted = false;
+                        surfaceItem.surfaceId = 3061;
+                        surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_", false);
+
+                        buyoutSupplier.isActive = true;
+                        buyoutSupplier.itemID = surfaceItem.recId;
+                        buyoutSupplier.ParentSurfaceItemId = quoteId;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName = supplierTradingName;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierTelephone = telephone;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierEmail = email;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierContactPerson = contactPerson;
+                        var vatrate = 0.0M;
+                        decimal.TryParse(vat, out vatrate);
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierVATRate = vatrate;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency = foreignSupplierCurrency;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate = exchangeRate;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount = discount;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime = leadtime;
+
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = 1137; // default to Stock
+
+                        var freight = 0.0M;
+                        foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "FreightManagement_FreightManagement_SupplierTradingName", supplierTradingName, "", "qt_", false))
+                        {
+                            var freightProperty = ((oFreightManagement)xrow).FreightManagement_FreightManagement_Freight;
+                            freight = Convert.ToDecimal(freightProperty);
+                        }
+
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight = freight;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty = 0.0M;
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus = 1131; // pending
+
+                        buyoutSupplier.surfaceId = surfaceItem.surfaceId;
+                        buyoutSupplier.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutSuppliers), buyoutSupplier, Constants.PUBL_PREFIX, false);
+                    }
+
+                    // get upplier items for this supplier
+                    var supplierItems = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_QuoteItemsSupplier", "1," + quoteId.ToString() + "," + supplierTradingName, "", Constants.PUBL_PREFIX, false);
+                    if (supplierItems != null && supplierItems.Count > 0)
+                    {
+                        // add supplier items to buyout
+                        foreach (var supplierRowItem in supplierItems)
+                        {
+                            var supplierRow = (oQuoteItems)supplierRowItem;
+
+                            var buyoutSupplierItem = new oQuoteBuyoutItems();
+                            foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber,ParentSurfaceItemId", supplierRow.QuoteItems_QuoteItems_PartsMasterPartNumber + "," + buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false))
+                            {
+                                buyoutSupplierItem = (oQuoteBuyoutItems)xrow;
+                            }
+
+                            if (buyoutSupplierItem.recId == 0)
+                            {
+                                //transfer quote items to buyout
+                                var surfaceItem = new oSurfaceItem();
+                                surfaceItem.createdBy = userId;
+                                surfaceItem.dateCreated = DateTime.Now;
+                                surfaceItem.isActive = true;
+                                surfaceItem.isDeleted = false;
+                                surfaceItem.surfaceId = 3059;
+                                surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_", false);
+
+                                buyoutSupplierItem.isActive = true;
+                                buyoutSupplierItem.itemID = surfaceItem.recId;
+                                buyoutSupplierItem.ParentSurfaceItemId = buyoutSupplier.itemID;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = supplierRow.QuoteItems_QuoteItems_PartsMasterPartNumber;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = supplierRow.QuoteItems_QuoteItems_QuoteItemsBrand;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = supplierRow.QuoteItems_QuoteItems_QuoteItemsCondition;
+                                var supplierCost = supplierRow.QuoteItems_QuoteItems_QuoteItemsCostPrice;
+                                var exchangeRateforex = 0.0M;
+                                if (exchangeRate != 0.0M)
+                                    exchangeRateforex = supplierCost / exchangeRate;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = supplierCost;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = exchangeRateforex;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = supplierRow.QuoteItems_QuoteItems_QuoteItemsDescription;
+                                var discountExists = 0.0M;
+                                decimal.TryParse(discount, out discountExists);
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discountExists;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0.0M;
+                                var freightCalc = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight / 100.0M * supplierCost;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = freightCalc;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = leadtime;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = supplierRow.QuoteItems_QuoteItems_QuoteItemsPartNumber;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = supplierRow.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = supplierRow.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = supplierCost + freightCalc - discountExists;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = supplierRow.QuoteItems_QuoteItems_QuoteItemsWeightKG;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = supplierRow.QuoteItems_QuoteItems_QuoteItemsSequenceNumber;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
+
+                                buyoutSupplierItem.surfaceId = surfaceItem.surfaceId;
+                                buyoutSupplierItem.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutItems), buyoutSupplierItem, Constants.PUBL_PREFIX, false);
+
+                                // clean up quote item, selling price is the new _cost_ price with margin. take existing cost price, minus all further costs  to get new cost price, then calculate the margin
+                                supplierRow.QuoteItems_QuoteItems_QuoteItemsCostPrice = supplierCost + freightCalc - discountExists;
+                                var figger = (1.0M - defaultMargin / 100.0M);
+                                supplierRow.QuoteItems_QuoteItems_QuoteItemsSellingPrice = figger == 0.0M ? 0.0M : supplierRow.QuoteItems_QuoteItems_QuoteItemsCostPrice / figger;
+                                xData.UpdateTyped(Constants.RECID, supplierRow.recId.ToString(), typeof(oQuoteItems), supplierRow, Constants.PUBL_PREFIX, false);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        // ok now add the quote request items into buyout
+
+                        // 1. rollup matching master numbers that are different part ids.
+                        // 2. if compare items aren't in the buyout from quote items insert them. use chosen master number where different
+
+                        var quoteRequestItems = framework_business.xData.GetCustomTypedTable(string.Format(@"
+                        ;WITH cte AS (
+                            SELECT *,
+                                ROW_NUMBER() OVER(PARTITION BY QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber 
+                                ORDER BY QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber DESC, QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence ASC) AS rn 
+                            FROM publ_QuoteRequestItems
+                            WHERE isActive = 1 
+                                AND ParentSurfaceItemId = {0}
+                        )
+                        SELECT  QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber 
+                                ,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber 
+                                ,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription 
+                                ,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG 
+                                ,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence 
+                                ,SUM(QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired) AS QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired 
+                        FROM cte 
+                        WHERE rn = 1 
+                        GROUP BY QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber 
+                                ,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber 
+                                ,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription 
+                                ,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG 
+                                ,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence 
+                        ORDER BY QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber ", quoteId), false).Rows;
+
+                        foreach (DataRow quoteRequestItem in quoteRequestItems)
+                        {
+                            var buyoutSupplierItem = new oQuoteBuyoutItems();
+                            foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber,ParentSurfaceItemId", quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString() + "," + buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false))
+                            {
+                                buyoutSupplierItem = (oQuoteBuyoutItems)xrow;
+                            }
+
+                            if (buyoutSupplierItem.recId == 0)
+                            {
+                                //transfer quote items to buyout
+                                var surfaceItem = new oSurfaceItem();
+                                surfaceItem.createdBy = userId;
+                                surfaceItem.dateCreated = DateTime.Now;
+                                surfaceItem.isActive = true;
+                                surfaceItem.isDeleted = false;
+                                surfaceItem.surfaceId = 3059;
+                                surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_", false);
+
+                                buyoutSupplierItem.isActive = true;
+                                buyoutSupplierItem.itemID = surfaceItem.recId;
+                                buyoutSupplierItem.ParentSurfaceItemId = buyoutSupplier.itemID;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString();
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = "";
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = "";
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 0.0M;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 0.0M;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription"].ToString();
+                                var discountExists = 0.0M;
+                                decimal.TryParse(discount, out discountExists);
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discountExists;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0.0M;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = 0.0M;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = leadtime;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString();
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = 0;
+
+                                var qtyRequired = 0;
+                                Int32.TryParse(quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired"].ToString(), out qtyRequired);
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = qtyRequired;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = 0.0M;
+                                var weightKG = 0.0M;
+                                decimal.TryParse(quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG"].ToString(), out weightKG);
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = weightKG;
+                                var itemSequence = 0;
+                                Int32.TryParse(quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence"].ToString(), out itemSequence);
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = itemSequence;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
+
+                                buyoutSupplierItem.surfaceId = surfaceItem.surfaceId;
+                                buyoutSupplierItem.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutItems), buyoutSupplierItem, Constants.PUBL_PREFIX, false);
+                            }
+                        }
+                    }
+                }
+            }
+
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using framework_business;
+using WELSAVO.Custom.Entities;
+
+namespace WELSAVO.Custom.Data
+{
+    public class oBuyoutSuppliersRepository : PublishedRepository
+    {
+        public oQuoteBuyoutSuppliers Get(int itemId)
+        {
+            return this.Get<oQuoteBuyoutSuppliers>(itemId);
+        }
+        public bool Delete(oUser user, int itemId)
+        {
+            return this.Delete<oQuoteBuyoutSuppliers>(user, itemId);
+        }
+
+        /// <summary>
+        /// Saves a surface item first, then the supplier row linked to it, and returns the supplier
+        /// re-read by itemID.
+        /// </summary>
+        public oQuoteBuyoutSuppliers Create(int userId, oQuoteBuyoutSuppliers entity)
+        {
+            // The surface comes from oQuoteBuyoutItems, so the name looked up is
+            // "QuoteBuyoutItems" and suppliers are filed under that surface.
+            oSurface buyout = this.GetSurface<oQuoteBuyoutItems>();
+
+            oSurfaceItem surf = new oSurfaceItem
+            {
+                createdBy = userId,
+                dateCreated = DateTime.Now,
+                isActive = true,
+                isDeleted = false,
+                surfaceId = buyout.recId
+            };
+
+            // Must run before the supplier save, because this recId becomes the supplier's itemID.
+            surf.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surf, "pal_");
+
+            // By here new surface item is created
+            entity.itemID = surf.recId;
+            entity.surfaceId = surf.surfaceId;
+            entity.isActive = true;
+            
+
+            entity.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutSuppliers), entity, Constants.PUBL_PREFIX); // create buyout
+
+            // Re-reads from the store rather than returning entity, so the caller gets the stored
+            // values.
+            return Get(entity.itemID);
+        }
+
+        public oQuoteBuyoutSuppliers Update(int userId, oQuoteBuyoutSuppliers entity)
+        {
+            // FirstOrDefault gives null when no surface item matches this itemID, and the next
+            // line then throws NullReferenceException.
+            oSurfaceItem surf = ((IEnumerable)xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), "itemID", entity.itemID.ToString(), "", "pal_")).Cast<oSurfaceItem>().FirstOrDefault();
+
+            surf.updatedBy = userId;
+            surf.dateUpdated = System.DateTime.Now;
+            // Only the surface item's audit fields change here. The supplier row is updated
+            // separately by its own recId.
+            xData.SaveTyped("recId", typeof(oSurfaceItem), surf, "pal_");
+
+            xData.UpdateTyped("recId", entity.recId.ToString(), typeof(oQuoteBuyoutSuppliers), entity, Constants.PUBL_PREFIX);
+
+            return Get(entity.itemID);
+        }
+    }
+}

@@ -1,0 +1,1397 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System;
+using framework_business;
+using framework_library;
+using framework_business.EntityFramework;
+
+namespace WELSAVO.Custom.Data
+{
+  /// <summary>
+  /// Quote data access. Every record written here is a pair: a surface item is saved first, and its
+  /// recId becomes the typed row's itemID.
+  /// </summary>
+  public class oQuotesRepository : PublishedRepository
+    {
+        public oQuotes Get(int itemId)
+        {
+            return Get<oQuotes>(itemId);
+        }
+
+        public bool Delete(oUser user, int itemId)
+        {
+            return Delete<oQuotes>(user, itemId);
+        }
+
+        public oQuotes Create(oUser user, oQuotes quote)
+        {
+            // The surface item must be saved first, because its recId becomes the quote's itemID.
+            var quoteSurfaceId = GetSurface<oQuotes>().recId;
+
+            const bool quoteIsActive = true;
+
+            var dataTable = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSetup), "isActive", "1", "", "pal_");
+
+            var setungs = dataTable.Cast<oSetup>().FirstOrDefault();
+
+            // The surface item is stored inactive, while the quote row itself is set active at 52.
+            var quoteSurfaceItem = new oSurfaceItem
+            {
+                surfaceId = quoteSurfaceId,
+                isActive = !quoteIsActive,
+                isDeleted = false,
+                dateCreated = DateTime.Now,
+                createdBy = user.recId
+            };
+
+            quoteSurfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), quoteSurfaceItem,
+              "pal_");
+
+            quote.itemID = quoteSurfaceItem.recId;
+            quote.surfaceId = quoteSurfaceItem.surfaceId;
+            quote.isActive = true;
+            quote.QuoteFinal_QuoteFinalItems_QuoteFinalItemsRefresh = "Quote Final Items Refresh";
+            quote.QuoteFinal_QuoteFinalItems_QuoteFinalItemsFinaliseQuote = "Quote Final Items Finalise Quote";
+            quote.QuoteEnquiryItems_QuoteEnquiryItems_QuoteRequestItemsUploadList = "Quote Request Items Upload List";
+
+            // A year of 1900 or earlier is read as never updated, so only the creation date is
+            // shown.
+            if (quoteSurfaceItem.dateUpdated.Year <= 1900)
+            {
+                quote.None_QuoteInformation_QuoteLastUpdated = utils.formatDateToString(quoteSurfaceItem.dateCreated);
+            }
+            else
+            {
+                quote.None_QuoteInformation_QuoteLastUpdated = utils.formatDateToString(quoteSurfaceItem.dateCreated) + " (last updated on " + 
+                  utils.formatDateToString(quoteSurfaceItem.dateUpdated) + ")";
+            }
+
+            quote.QuoteItems_QuoteItems_QuoteItemsDefaultMarginApplyToAll = "Quote Items Default Margin Apply To All";
+
+            // With no updater recorded, the creator's display name is used, and only the first
+            // matching user is taken.
+            if (quoteSurfaceItem.updatedBy == 0)
+            {
+                foreach (ovUserShared u in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(ovUserShared), "recId", quoteSurfaceItem.createdBy.ToString(), "", "pal_"))
+                {
+                    quote.None_QuoteInformation_QuoteUpdatedBy = u.userDisplay;
+                    break;
+                }
+            }
+            else
+            {
+                foreach (ovUserShared u in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(ovUserShared), "recId", quoteSurfaceItem.updatedBy.ToString(), "", "pal_"))
+                {
+                    // Any earlier "(last updated by ...)" suffix is cut at the first "(" and
+                    // replaced. "A (last updated by B)" becomes "A (last updated by C)".
+                    if (quote.None_QuoteInformation_QuoteUpdatedBy.IndexOf("(") >= 0)
+                    {
+                        quote.None_QuoteInformation_QuoteUpdatedBy = quote.None_QuoteInformation_QuoteUpdatedBy.Substring(0, quote.None_QuoteInformation_QuoteUpdatedBy.IndexOf("(")) + " (last updated by " + u.userDisplay + ")";
+                    }
+                    else
+                    {
+                        quote.None_QuoteInformation_QuoteUpdatedBy = quote.None_QuoteInformation_QuoteUpdatedBy + " (last updated by " + u.userDisplay + ")";
+                    }
+
+                    break;
+                }
+            }
+
+            oSales s = new oSales();
+            s.itemType = "QT";
+            s.dateOfService = quote.None_QuoteInformation_QuoteDate;
+            s.dateOfCapture = DateTime.Now;
+            s.dateOfService = quote.None_QuoteInformation_QuoteDate;
+            s.isVisible = true;
+            s.statusId = Convert.ToInt32(framework_business.pNums.SalesSatus.New);
+            s.surfaceItemId = quoteSurfaceItem.recId;
+            s.name = quote.QuoteInformation_CustomerTradingName;
+            s.surname = quote.None_QuoteInformation_ContactName;
+            s.postalAddress = quote.QuoteCustomerDetails_QuoteCustomerDetails_CustomerPostalAddress;
+            s.vatNum = quote.QuoteCustomerDetails_QuoteCustomerDetails_CustomerVATNumber;
+            s.accountNo = quote.QuoteCustomerDetails_QuoteCustomerDetails_CustomerCode;
+            // One invoice number from the "QT" series goes on the note, on the sales record and
+            // into the quote number.
+            s.invoiceNo = xData.GetInvoiceNoSales("QT", false, setungs);
+            oSalesExtraNote sEx = new oSalesExtraNote();
+            sEx.note = quote.QuoteFinal_QuoteFinalItems_QuoteFinalItemsNotes;
+            sEx.type = (int)framework_business.pNums.DocumentType.Quote;
+            sEx.number = s.invoiceNo;
+            sEx.dateSaved = DateTime.Now;
+            // The note is linked by number, not by record id, so it can be saved before the sales
+            // record.
+            xData.SaveTyped(Constants.RECID, typeof(oSalesExtraNote), sEx, "pal_");
+            s.comments = quote.QuoteFinal_QuoteFinalItems_QuoteFinalItemsNotes;
+
+            //Save sales item
+            s.recId = xData.SaveTyped(Constants.RECID, typeof(oSales), s, "pal_");
+
+            var quoteQTEPrefix = setungs.saleQTEPrefix;
+            // PadRight fills the prefix with zeros so that prefix plus number reach
+            // saleQTENumLength. A prefix "QT", a length of 8 and number 123 give PadRight(5),
+            // which is "QT000", and then "QT000123". A width below the prefix length leaves the
+            // prefix as it is, and a negative width throws.
+            quoteQTEPrefix = quoteQTEPrefix.PadRight(setungs.saleQTENumLength - s.invoiceNo.ToString().Length, '0');
+            quoteQTEPrefix = quoteQTEPrefix + s.invoiceNo.ToString();
+
+            quote.QuoteInformation_QuoteNumber = quoteQTEPrefix; 
+            quote.recId = xData.SaveTyped(Constants.RECID, typeof(oQuotes), quote, Constants.PUBL_PREFIX);
+
+
+            // The quote is read back by its surface item id, not by the row's recId.
+            return Get(quote.itemID);
+        }
+
+        /// <summary>
+        /// This syncs the submitted enquiry lines, resolves each line's part number, and keeps
+        /// request items, stock and supplier price options, and buyout records up to date for the
+        /// quote. It always returns 0.
+        /// </summary>
+        public int ProcessEnquiryItems(oUser user, int quoteId, oQuoteEnquiryItems[] items)
+        {
+            var enquiryItemsId = GetSurface<oQuoteEnquiryItems>().recId;
+            var quoteSurfaceId = GetSurface<oQuotes>().recId;
+            var quote = Get<oQuotes>(quoteId);
+
+            var oEnquiryItems = GetSurface<oQuoteEnquiryItems>();
+            var itemsIds = items.Where(p => p.itemID > 0).Select(p => p.itemID).ToList();
+
+            // Ids are only queried when there are any, since an empty IN list would not be valid
+            // SQL.
+            var updatableEnquiryItems = itemsIds.Any()
+              ? xData.GetCustomTypedTable("SELECT * FROM publ_QuoteEnquiryItems WHERE itemID IN (" + string.Join(",", itemsIds.ToArray()) + ")").CreateListFromTable<oQuoteEnquiryItems>()
+              : new List<oQuoteEnquiryItems>();
+
+
+            foreach (var item in items)
+            {
+                // An itemID of 0 marks a new line, which gets its own surface item before its row
+                // is saved.
+                if (item.itemID == 0)
+                {
+                    var surfaceItem = new oSurfaceItem();
+                    surfaceItem.createdBy = user.recId;
+                    surfaceItem.dateCreated = DateTime.Now;
+                    surfaceItem.isActive = true;
+                    surfaceItem.isDeleted = false;
+                    surfaceItem.isWizardCompleted = false;
+                    surfaceItem.lastTabCompleted = 0;
+                    surfaceItem.surfaceId = enquiryItemsId;
+                    var surfaceItemId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
+
+                    item.surfaceId = enquiryItemsId;
+                    item.itemID = surfaceItemId;
+                    item.isActive = true;
+                    item.ParentSurfaceItemId = quoteId;
+
+
+                    item.recId = xData.SaveTyped("recId", typeof(oQuoteEnquiryItems), item, Constants.PUBL_PREFIX);
+
+                    continue;
+                }
+
+                // When no stored lines were loaded, updates and deletes are skipped for every
+                // existing line.
+                if (!updatableEnquiryItems.Any())
+                {
+                    continue;
+                }
+
+                // A line sent back as inactive is deleted instead of updated.
+                if (!item.isActive)
+                {
+                    Delete<oQuoteEnquiryItems>(user, item.itemID);
+                    continue;
+                }
+
+                // Only the part number and quantity are copied from the submitted line.
+                // SingleOrDefault throws if two stored rows share an itemID.
+                var updatableEnquiryItem = updatableEnquiryItems.SingleOrDefault(p => p.itemID == item.itemID);
+                updatableEnquiryItem.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber = item.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber;
+                updatableEnquiryItem.QuoteEnquiryItems_QuoteEnquiryItems_Quantity = item.QuoteEnquiryItems_QuoteEnquiryItems_Quantity;
+                Update(updatableEnquiryItem);
+            }
+
+            // Three SQL IN lists are built as quoted, comma-separated strings. prts holds entries
+            // that matched a master directly, and prtsAlts holds entries that matched through an
+            // alternate; both feed the stock search. partsAlts holds every resolved number,
+            // without repeats, for the supplier price lists.
+            var prts = "";
+            var prtsAlts = "";
+            var partsAlts = "";
+
+            // Lines are processed in ascending sequence order, and a sequence that won't parse
+            // counts as 0.
+            foreach (DataRow enquiryItem in xData.GetChildPublishedSurfaceData(enquiryItemsId, quoteId, user.recId, 0, "QuoteEnquiryItems_QuoteEnquiryItems_Sequence ASC").Rows)
+            {
+              Int32 sequence = 0;
+              Int32.TryParse(enquiryItem["QuoteEnquiryItems_QuoteEnquiryItems_Sequence"].ToString(), out sequence);
+              var partNumber = enquiryItem["QuoteEnquiryItems_QuoteEnquiryItems_PartNumber"].ToString().Trim();
+
+              Int32 partQty = 0;
+              Int32.TryParse(enquiryItem["QuoteEnquiryItems_QuoteEnquiryItems_Quantity"].ToString(), out partQty);
+
+              var partDescription = "";
+              var partAdditionalDescription = "";
+              var partMaster = "";
+              var partMasterNumber = "";
+              decimal partWeight = 0;
+
+              // A blank part number skips every lookup and leaves partMaster empty.
+              if (partNumber != "")
+              {
+                DataTable itemsArray = new DataTable();
+
+                //search part master for exact match
+                var partsMasterCriteria = " PartsMaster_PartsMasterDetails_PartsMasterPartNumber = '" + partNumber.Replace("'", "''") + "' ";
+
+                framework_business.oSurface surface = new framework_business.oSurface();
+
+                // If more than one PartsMaster surface exists, the last one wins. The surface
+                // variable keeps it, and it is reused below for the alternate lookup and for the
+                // surface id of new parts master items.
+                foreach (var obj in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsMaster", "", "pal_"))
+                {
+                  surface = (oSurface)obj;
+
+                  if (surface.isPublished)
+                  {
+                    // A page size of 1 means only the first matching master row is read.
+                    itemsArray = xData.GetPublishedSurfaceDataPaged(surface.recId, 0, 1, "", "", user.recId, 0, partsMasterCriteria, true);
+                  }
+                  else
+                  {
+                    itemsArray = xData.GetSurfaceQueryDataPaged(surface.recId, 0, 1, "", "", user.recId, 0, partsMasterCriteria, true);
+                  }
+                }
+
+                if ((itemsArray != null) && (itemsArray.Rows.Count > 0))
+                {
+                  partMaster = itemsArray.Rows[0][("PartsMaster_PartsMasterDetails_PartsMasterPartNumber")].ToString();
+                  partMasterNumber = partMaster;
+                  partDescription = itemsArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterDescription"].ToString();
+                  partAdditionalDescription = itemsArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription"].ToString();
+                  decimal.TryParse(itemsArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterWeightKG"].ToString(), out partWeight);
+                }
+                else
+                {
+                  //search alternates for match
+                  itemsArray = new DataTable();
+
+                  // The published table adds an isActive filter that the unpublished one lacks.
+                  foreach (var o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsAlternates", "", "pal_"))
+                  {
+                    if (((oSurface)o).isPublished)
+                    {
+                      itemsArray = xData.GetCustomTypedTable("select PartsAlternates_PartsAlternates_AlternatePartNumber,PartsAlternates_PartsAlternates_PartsMasterPartNumber from publ_PartsAlternates where PartsAlternates_PartsAlternates_AlternatePartNumber = '" + partNumber.Replace("'", "''") + "' AND ParentSurfaceItemId <> 0 and isActive = 1 ");
+                    }
+                    else
+                    {
+                      itemsArray = xData.GetCustomTypedTable("select PartsAlternates_PartsAlternates_AlternatePartNumber,PartsAlternates_PartsAlternates_PartsMasterPartNumber from qt_PartsAlternates where PartsAlternates_PartsAlternates_AlternatePartNumber = '" + partNumber.Replace("'", "''") + "' AND ParentSurfaceItemId <> 0 ");
+                    }
+                  }
+
+                  if ((itemsArray != null) && (itemsArray.Rows.Count > 0))
+                  {
+                    // After an alternate match, partMasterNumber holds the alternate number that
+                    // was entered, and partMaster holds the master it maps to.
+                    partMasterNumber = itemsArray.Rows[0]["PartsAlternates_PartsAlternates_AlternatePartNumber"].ToString();
+                    partMaster = itemsArray.Rows[0]["PartsAlternates_PartsAlternates_PartsMasterPartNumber"].ToString();
+
+                    var partsStandardCriteria = " PartsMaster_PartsMasterDetails_PartsMasterPartNumber = '" + partMaster.Replace("'", "''") + "' ";
+
+                    DataTable itemsStandardArray = new DataTable();
+
+                    // The master's details are read from the PartsMaster surface found at 214.
+                    if (surface.isPublished)
+                    {
+                      itemsStandardArray = xData.GetPublishedSurfaceDataPaged(surface.recId, 0, 1, "", "", user.recId, 0, partsStandardCriteria, true);
+                    }
+                    else
+                    {
+                      itemsStandardArray = xData.GetSurfaceQueryDataPaged(surface.recId, 0, 1, "", "", user.recId, 0, partsStandardCriteria, true);
+                    }
+
+                    if ((itemsStandardArray != null) && (itemsStandardArray.Rows.Count > 0))
+                    {
+                      partDescription = itemsStandardArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterDescription"].ToString();
+                      partAdditionalDescription = itemsStandardArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription"].ToString();
+                      decimal.TryParse(itemsStandardArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterWeightKG"].ToString(), out partWeight);
+                    }
+                  }
+                  else
+                  {
+                    //search cat price list for possible match
+                    DataTable itemsCATArray = xData.GetCustomTypedTable("select p.itemID, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription, p.SupplierPricelistParts_SupplierPricelistParts_WeightKG, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers, p.SupplierPricelistParts_SupplierPricelistParts_WeightLBS from publ_SupplierPricelistParts p  where p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName = 'CAT' and p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current' and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in ('" + partNumber.Replace("'", "''") + "') ");
+
+                  // When the number is only on the current price list, a new parts master record
+                  // and a matching alternate are created.
+                  if ((itemsCATArray != null) && (itemsCATArray.Rows.Count > 0))
+                  {
+                      // A price-list match makes partMasterNumber and partMaster the same number,
+                      // so the line goes into prts as a direct master.
+                      partMasterNumber = partNumber;
+                      partMaster = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                      partDescription = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription"].ToString();
+                      partAdditionalDescription = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription"].ToString();
+                      decimal.TryParse(itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_WeightKG"].ToString(), out partWeight);
+
+                      oSurfaceItem partsItem = new oSurfaceItem();
+                      partsItem.createdBy = user.recId;
+                      partsItem.dateCreated = DateTime.Now;
+                      partsItem.isActive = true;
+                      partsItem.isDeleted = false;
+                      partsItem.surfaceId = surface.recId;
+                      partsItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), partsItem, "pal_");
+
+                      oPartsMaster partsMaster = new oPartsMaster();
+                      partsMaster.itemID = partsItem.recId;
+                      partsMaster.surfaceId = partsItem.surfaceId;
+                      partsMaster.isActive = partsItem.isActive;
+                      partsMaster.PartsMaster_PartsMasterAlternates_AlternatePartNumbers = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription"].ToString();
+
+                      // The number counter is incremented and saved before use, and the new number
+                      // is the prefix followed by the counter. A prefix of "P" with a counter of
+                      // 41 stores 42 and gives "P42". A counter that won't parse starts at 1.
+                      foreach (oSurfaceField f in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceField), "surfaceId,isActive,surfaceFieldName", partsItem.surfaceId + ",1,PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber", "", "pal_"))
+                      {
+                        int recentNum = 0;
+                        
+                        Int32.TryParse(f.controlledValue, out recentNum);
+                        recentNum = recentNum + 1;
+
+                        f.controlledValue = recentNum.ToString();
+                        xData.UpdateTyped(Constants.RECID, f.recId.ToString(), typeof(oSurfaceField), f, "pal_");
+                        
+                        partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber =  f.controlPrefix + recentNum;
+                      }
+
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription"].ToString();
+                      // This is the same fixed vetted lookup id that the not-found branch writes
+                      // at 424.
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = 1074;
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterPartNumber = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                      partsMaster.PartsMaster_PartsMasterDetails_MasterNumber = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+
+                      decimal weightKG = 0;
+                      decimal.TryParse(itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_WeightKG"].ToString(),out weightKG);
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterWeightKG = weightKG;
+
+                      decimal weightLBS = 0;
+                      decimal.TryParse(itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_WeightLBS"].ToString(), out weightLBS);
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterWeightLBS = weightLBS;
+
+                      partsMaster.recId = xData.SaveTyped(Constants.RECID, typeof(oPartsMaster), partsMaster, Constants.PUBL_PREFIX);
+
+
+
+                      //ADD A CAT ALTERNATE
+                      foreach (oSurface o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsAlternates", "", "pal_"))
+                      { 
+                        // One alternate row is created per PartsAlternates surface. Both its
+                        // alternate and master numbers are the master number, so the new part is
+                        // found again through the alternates lookup at 241.
+                        oSurfaceItem partsAlternateItem = new oSurfaceItem();
+                        partsAlternateItem.createdBy = user.recId;
+                        partsAlternateItem.dateCreated = DateTime.Now;
+                        partsAlternateItem.isActive = true;
+                        partsAlternateItem.isDeleted = false;
+                        partsAlternateItem.surfaceId = o.recId;
+                        partsAlternateItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), partsAlternateItem, "pal_");
+
+                        oPartsAlternates partsAlternate = new oPartsAlternates();
+                        partsAlternate.PartsAlternates_PartsAlternates_PartsMasterSYDAVANNumber = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber;
+                        partsAlternate.PartsAlternates_PartsAlternates_AlternatePartNumber = partsMaster.PartsMaster_PartsMasterDetails_MasterNumber;
+                        partsAlternate.PartsAlternates_PartsAlternates_PartsMasterPartNumber = partsMaster.PartsMaster_PartsMasterDetails_MasterNumber;                        
+                        
+                        partsAlternate.itemID = partsAlternateItem.recId;
+                        partsAlternate.surfaceId = partsAlternateItem.surfaceId;
+                        partsAlternate.isActive = true;
+                        partsAlternate.ParentSurfaceItemId = partsMaster.itemID;
+                        partsAlternate.recId = xData.SaveTyped(Constants.RECID, typeof(oPartsAlternates), partsAlternate, Constants.PUBL_PREFIX);
+                      }
+                    }
+                    else
+                    {
+                      //not found
+
+                      partMasterNumber = partNumber;
+                      partMaster = partNumber; //save as part master so all part master records are reverse indexable
+                      partDescription = "***Description Required***";
+                      partAdditionalDescription = "";
+
+                      oSurfaceItem partsItem = new oSurfaceItem();
+                      partsItem.createdBy = user.recId;
+                      partsItem.dateCreated = DateTime.Now;
+                      partsItem.isActive = true;
+                      partsItem.isDeleted = false;
+                      partsItem.surfaceId = surface.recId;
+                      partsItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), partsItem, "pal_");
+
+
+                      //ADD TO PARTS MASTER LIST
+                      var FDS = new ArrayList();
+
+                      var partsMaster = new oPartsMaster();
+                      partsMaster.itemID = partsItem.recId;
+                      partsMaster.surfaceId = partsItem.surfaceId;
+                      partsMaster.isActive = partsItem.isActive;
+
+                      // A field data row is made for every active field that is not system,
+                      // calculated, or generated by a calculated column. Only the four fields
+                      // named below get values; the rest keep empty defaults.
+                      foreach (oSurfaceField f in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceField), "surfaceId,isActive", partsItem.surfaceId + ",1", "", "pal_"))
+                      {
+                        if (f.surfaceFieldTypeId != (int)framework_business.pNums.FieldType.System)
+                        {
+                          if (f.surfaceFieldTypeId != (int)framework_business.pNums.FieldType.GeneratedByCalculatedColumn)
+                          {
+                            if (f.surfaceFieldTypeId != (int)framework_business.pNums.FieldType.CalculatedColumn)
+                            {
+                              var oFd = new oSurfaceFieldData();
+                              oFd.surfaceFieldID = f.recId;
+                              oFd.surfaceFieldLookupID = 0;
+                              oFd.surfaceFieldValueBool = false;
+                              oFd.surfaceFieldValueChar = "";
+                              oFd.surfaceFieldValueDate = DateTime.MinValue;
+                              oFd.surfaceFieldValueDecimal = 0;
+                              oFd.surfaceFieldValueNum = 0;
+                              oFd.surfaceFieldValueTime = DateTime.MinValue;
+                              oFd.surfaceId = partsItem.surfaceId;
+                              oFd.surfaceItemId = partsItem.recId;
+
+                              if (f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber")
+                              {
+                                int recentNum = 0;
+                                Int32.TryParse(f.controlledValue, out recentNum);
+                                recentNum = recentNum + 1;
+
+                                f.controlledValue = recentNum.ToString();
+                                xData.UpdateTyped(Constants.RECID, f.recId.ToString(), typeof(oSurfaceField), f, "pal_");
+
+                                oFd.surfaceFieldValueChar = f.controlPrefix + recentNum;
+                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber = oFd.surfaceFieldValueChar;
+                              }
+                              else if (f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterDescription")
+                              {
+                                oFd.surfaceFieldValueChar = partDescription;
+                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription = oFd.surfaceFieldValueChar;
+                              }
+                              else if (f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterItemVetted")
+                              {
+                                oFd.surfaceFieldLookupID = 1074;
+                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = oFd.surfaceFieldLookupID;
+                              }
+                              else if (f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterPartNumber")
+                              {
+                                oFd.surfaceFieldValueChar = partMaster;
+                                partsMaster.PartsMaster_PartsMasterDetails_MasterNumber = oFd.surfaceFieldValueChar;
+                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterPartNumber = oFd.surfaceFieldValueChar;
+                              }
+
+                              FDS.Add(oFd);
+                            }
+                          }
+                        }
+                      }
+
+                      // The field data is saved as one batch before the typed parts master row.
+                      xData.SaveTypedCollection(Constants.RECID, typeof(oSurfaceFieldData), FDS, "pal_");
+
+                      partsMaster.recId = xData.SaveTyped(Constants.RECID, typeof(oPartsMaster), partsMaster, Constants.PUBL_PREFIX);
+
+                      //ADD A GENERIC PARTS ALTERNATE RECORD
+                      foreach (oSurface o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsAlternates", "", "pal_"))
+                      {
+                        oSurfaceItem partsAlternateItem = new oSurfaceItem();
+                        partsAlternateItem.createdBy = user.recId;
+                        partsAlternateItem.dateCreated = DateTime.Now;
+                        partsAlternateItem.isActive = true;
+                        partsAlternateItem.isDeleted = false;
+                        partsAlternateItem.surfaceId = o.recId;
+                        partsAlternateItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), partsAlternateItem, "pal_");
+
+                        oPartsAlternates partsAlternate = new oPartsAlternates();
+                        partsAlternate.PartsAlternates_PartsAlternates_PartsMasterSYDAVANNumber = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber;
+                        partsAlternate.PartsAlternates_PartsAlternates_AlternatePartNumber = partsMaster.PartsMaster_PartsMasterDetails_MasterNumber;
+                        partsAlternate.PartsAlternates_PartsAlternates_PartsMasterPartNumber = partsMaster.PartsMaster_PartsMasterDetails_MasterNumber;
+                        partsAlternate.itemID = partsAlternateItem.recId;
+                        partsAlternate.surfaceId = partsAlternateItem.surfaceId;
+                        partsAlternate.isActive = true;
+                        partsAlternate.ParentSurfaceItemId = partsMaster.itemID;
+                        partsAlternate.recId = xData.SaveTyped(Constants.RECID, typeof(oPartsAlternates), partsAlternate, Constants.PUBL_PREFIX);
+                      }
+
+                    }
+                  }
+                }
+              }
+
+              // Quoting each number before the Contains check stops one number from matching
+              // inside another. 'AB1' is not found inside 'AB12' because of the closing quote.
+              if ((partMasterNumber != "") && !partsAlts.Contains("'" + partMasterNumber.Replace("'","''") + "'"))
+              {
+                if (partsAlts == "")
+                {
+                  partsAlts = "'" + partMasterNumber.Replace("'", "''") + "'";
+                }
+                else
+                {
+                  partsAlts = partsAlts + ",'" + partMasterNumber.Replace("'", "''") + "'";
+                }
+              }
+
+              // When the entry resolved through an alternate, its master number is listed as well.
+              // Supplier prices are then found under either number.
+              if ((partMasterNumber != "") && (partMaster != "") && (partMaster != partMasterNumber) && !partsAlts.Contains("'" + partMaster.Replace("'", "''") + "'"))
+              {
+                if (partsAlts == "")
+                {
+                  partsAlts = "'" + partMaster.Replace("'", "''") + "'";
+                }
+                else
+                {
+                  partsAlts = partsAlts + ",'" + partMaster.Replace("'", "''") + "'";
+                }
+              }
+
+              var quoteRequestItems = new oQuoteRequestItems();
+
+              // The request item stored for this quote at the same sequence is reused; if several
+              // match, the last one returned wins. When none exists, the new object has recId 0
+              // and a required quantity of 0.
+              foreach (oQuoteRequestItems obj in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteRequestItems), "ParentSurfaceItemId,isActive,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", quoteId + ",1," + sequence, "", Constants.PUBL_PREFIX))
+              {
+                quoteRequestItems = (oQuoteRequestItems)obj;
+              }
+
+              // Nothing is saved when there was nothing stored and nothing entered, or when the
+              // quantity and the resolved part number are unchanged. The number is compared in the
+              // same form it is written at 598.
+              if (((quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == 0) && ((partNumber == "") || (partQty == 0)))
+                || ((quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == partQty) && (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == ((partMaster == "") ? partNumber : partMasterNumber))))
+              {
+                // A stored line with a required quantity of 0 that is now blank or zero is
+                // removed. The published row is deleted, and its surface item is flagged deleted
+                // and inactive.
+                if ((quoteRequestItems.recId > 0) && (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == 0) && ((partNumber == "") || (partQty == 0)))
+                {
+                  xData.DeletePublishedSurfaceItem(quoteRequestItems.surfaceId, quoteRequestItems.itemID);
+
+                  foreach (oSurfaceItem si in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), Constants.RECID, quoteRequestItems.itemID.ToString(), "", "pal_"))
+                  {
+                    si.isDeleted = true;
+                    si.isActive = false;
+                    xData.UpdateTyped(Constants.RECID, si.recId.ToString(), typeof(oSurfaceItem), si, "pal_");
+                  }
+                }
+
+                // An unchanged line skips the rest of the loop, so it never joins the stock lists
+                // built at 622. Its numbers were already added to the price-list list at 471 to
+                // 493, so supplier options are still looked up for it on every run.
+                continue;
+              }
+              else
+              {
+                //the given part number was changed after being added to the selected quantity.
+                //deselect all previously selected parts.
+
+                if (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == 0)
+                {
+                  // A new line starts with everything outstanding and nothing selected.
+                  quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = partQty;
+                  quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = partQty;
+                  quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = 0;
+                }
+                else
+                {
+                  // Selection is undone when items were selected under a different part number, or
+                  // when the new quantity is below what is already selected.
+                  if (
+                    ((quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected > 0) && (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != ((partMaster == "") ? partNumber : partMasterNumber)))
+                    ||
+                    (partQty < quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected)
+                  ) //User has created items, and then changed the part number or quantity is less that manually set quantity.
+                  {
+                    //deselect everything
+                    var newQty = 0;
+
+                    // A changed part number releases everything that was selected, and the line
+                    // restarts with the whole new quantity outstanding.
+                    if (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != ((partMaster == "") ? partNumber : partMasterNumber))
+                    {
+                      newQty = quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
+                      quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = partQty;
+                      quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = partQty;
+                      quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = 0;
+                    }
+                    else
+                    {
+                      // A lower quantity releases only the excess. With 5 selected and a new
+                      // quantity of 3, newQty is 2, and both required and selected become 3 with
+                      // nothing outstanding.
+                      newQty = quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected - partQty;
+                      quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = 0;
+                      quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = partQty;
+                      quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = partQty;
+                    }
+
+                    // This query must use the stored part number and master number, which are only
+                    // overwritten at 597 and 598. That way it finds the quote items picked under
+                    // the previous part number.
+                    var oQI = "select * from publ_QuoteItems \r\n" +
+                                             "where ParentSurfaceItemId = " + quoteId + " \r\n" +
+                                             "and isActive = 1 \r\n" +
+                                             "and (\r\n" +
+                                             "	QuoteItems_QuoteItems_QuoteItemsPartNumber = '" + (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber ?? "").Replace("'", "''") + "' \r\n" +
+                                             "	or QuoteItems_QuoteItems_PartsMasterPartNumber = '" + (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber ?? "").Replace("'", "''") + "'\r\n" +
+                                             ")";
+
+                    // Items are visited newest first, and selection is taken from each in turn
+                    // until the excess is released. For example, releasing 4 from items holding 3
+                    // and 2 leaves the first at 0 and the second at 1.
+                    foreach (oQuoteItems oQuoteItem in xData.GetCustomCollection(Constants.RECID, typeof(oQuoteItems), oQI, "itemID DESC", Constants.PUBL_PREFIX))
+                    {
+                      if (newQty <= 0)
+                      {
+                        break;
+                      }
+
+                      if (oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected >= newQty)
+                      {
+                        oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected - newQty;
+                        newQty = 0;
+                      }
+                      else
+                      {
+                        newQty = newQty - oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+                        oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
+                      }
+
+                      xData.UpdateTyped(Constants.RECID, oQuoteItem.recId.ToString(), typeof(oQuoteItems), oQuoteItem, Constants.PUBL_PREFIX);
+
+                    }
+                  }
+                  else
+                  {
+                    // An unchanged selection keeps its items. A quantity of 10 with 4 selected
+                    // leaves 6 outstanding.
+                    quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = partQty - quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
+                    quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = partQty;
+                  }
+                }
+              }
+
+              //save the enquiry with all the part information
+              quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription = partDescription;
+              quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsAdditionalDescription = partAdditionalDescription;
+              // "Not found" is stored when no master number was resolved, and that includes a
+              // blank part number.
+              quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = ((partMaster == "") ? "Not found" : partMaster);
+              // This holds the entered or alternate number when a master was found, and the raw
+              // entry otherwise. 502 and 532 compare against this same form.
+              quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = ((partMaster == "") ? partNumber : partMasterNumber);
+              quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG = partWeight;
+
+              if (quoteRequestItems.recId == 0)
+              {
+                var surfaceItem = new oSurfaceItem();
+                surfaceItem.createdBy = user.recId;
+                surfaceItem.dateCreated = DateTime.Now;
+                surfaceItem.isActive = true;
+                surfaceItem.surfaceId = 3055; //expected surface id for quote requestitems;
+                surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
+
+                quoteRequestItems.isActive = true;
+                quoteRequestItems.itemID = surfaceItem.recId;
+                quoteRequestItems.ParentSurfaceItemId = quoteId;
+                quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence = sequence;
+                quoteRequestItems.surfaceId = surfaceItem.surfaceId;
+                quoteRequestItems.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteRequestItems), quoteRequestItems, Constants.PUBL_PREFIX);
+              }
+              else
+              {
+                xData.UpdateTyped(Constants.RECID, quoteRequestItems.recId.ToString(), typeof(oQuoteRequestItems), quoteRequestItems, Constants.PUBL_PREFIX);
+              }
+
+              // No repeats are removed here, which does not change an IN match.
+              if (partMaster != "")
+              {
+                if (partMaster == partMasterNumber)
+                {
+                  if (prts == "")
+                  {
+                    prts = "'" + partMaster.Replace("'", "''") + "'";
+                  }
+                  else
+                  {
+                    prts = prts + ",'" + partMaster.Replace("'", "''") + "'";
+                  }
+                }
+                else if (partMasterNumber != "")
+                {
+                  if (prtsAlts == "")
+                  {
+                    prtsAlts = "'" + partMasterNumber.Replace("'", "''") + "'";
+                  }
+                  else
+                  {
+                    prtsAlts = prtsAlts + ",'" + partMasterNumber.Replace("'", "''") + "'";
+                  }
+                }
+              }
+
+            }
+
+            // A default margin that is empty or won't parse counts as 0.
+            decimal quoteDefaultMargin = quote.QuoteItems_QuoteItems_QuoteItemsDefaultMargin.TryParseDecimal() ?? 0;
+            var prtsCriteria = "";
+            var prtsExInclude = "";
+
+            if (!prts.IsEmpty()) 
+            {
+              prtsCriteria = " InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber in (" + prts + ") ";
+            }
+
+            if (!prtsAlts.IsEmpty()) 
+            {
+              prtsCriteria = (prtsCriteria.IsEmpty() ? " InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + prtsAlts + ") " : prtsCriteria + " or InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + prtsAlts + ") ");
+            }
+
+            if (!partsAlts.IsEmpty())
+            {
+              prtsExInclude = " SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + partsAlts + ") ";
+            }
+
+            if (!prtsCriteria.IsEmpty())
+            {
+              // The OR of master and alternate matches is wrapped in brackets so that it binds
+              // inside the "isActive = 1 and" added at 684.
+              prtsCriteria = " ( " + prtsCriteria + " ) ";
+            }
+
+            var itemsToInvestigate = new DataTable();
+
+            //SELECT all items from the inventory list that match the part numbers requested for quote
+            //the part numbers should be matched against the referenced part master record and all it's alternates.
+            if (!prtsCriteria.IsEmpty())
+            {
+              // If more than one InventoryItems surface exists, the last query run wins.
+              foreach (var o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "InventoryItems", "", "pal_"))
+              {
+                if (((oSurface)o).isPublished)
+                {
+                  itemsToInvestigate = xData.GetCustomTypedTable("select * from publ_InventoryItems where isActive = 1 and " + prtsCriteria + " ");
+                }
+                else
+                {
+                  itemsToInvestigate = xData.GetCustomTypedTable("select * from qt_InventoryItems where " + prtsCriteria + " ");
+                }
+              }
+            }
+
+            // No check for an existing item is made here, so each run adds a fresh quote item for
+            // every matching stock row.
+            if (!utils.IsNull(itemsToInvestigate))
+            {
+              foreach (DataRow dr in itemsToInvestigate.Rows)
+              {
+                //create quote items for SYDAVAN for the items returned in the query
+                var surfaceItem = new oSurfaceItem();
+                surfaceItem.createdBy = user.recId;
+                surfaceItem.dateCreated = DateTime.Now;
+                surfaceItem.isActive = true;
+                surfaceItem.surfaceId = 3058; //expected surface id for quote items;
+                surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
+
+                var quoteItem = new oQuoteItems();
+                quoteItem.isActive = true;
+                quoteItem.itemID = surfaceItem.recId;
+                quoteItem.ParentSurfaceItemId = quoteId;
+                quoteItem.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
+                quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand = dr["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsBrand"].ToString();
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsCategory = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsCategory"].ToString();
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition = dr["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsCondition"].ToString();
+
+                decimal costPrice = 0;
+                decimal.TryParse(dr["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost"].ToString(), out costPrice);
+
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = costPrice;
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = "STOCK"; 
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsMargin = quoteDefaultMargin;
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsMinorCode = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsMinorCode"].ToString();
+
+                // The alternate number is shown as the part number when it has a value; otherwise
+                // the master number is used.
+                var partNo = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber"].ToString();
+                if (partNo == "")
+                {
+                  partNo = quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber;
+                }
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber = partNo;
+
+                var quantityAvailable = 0;
+                Int32.TryParse(dr["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable"].ToString(), out quantityAvailable);
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = quantityAvailable;
+
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0; //no longer select by default
+
+                // Margin is taken on the selling price: sell = cost / (1 - margin / 100). A cost
+                // of 100 at a 25 margin sells at 133.33. A margin of exactly 100 makes the divisor
+                // 0, and the price is set to 0 instead of dividing.
+                decimal marginValue = decimal.One - quoteDefaultMargin / 100M;
+
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginValue == 0 ? 0 : (quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginValue);
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory"].ToString();
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = "SYDAVAN";
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR";
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
+
+                // The request line is found by master or part number, and the lowest sequence is
+                // taken first.
+                string partNumberCriteria = "select * from publ_QuoteRequestItems where ParentSurfaceItemId = " + quoteId + " and isActive = 1\r\n" +
+                  "and (\r\n" +
+                  "	QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = '" + quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber.Replace("'", "''") + "' \r\n" +
+                  "	or QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = '" + quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber.Replace("'", "''") + "'\r\n" +
+                  ")";
+
+                foreach (oQuoteRequestItems qri in xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), partNumberCriteria, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX))
+                {
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+                  break;
+                }
+
+                // The supplier sequence ranks 1, 2 or 3 by supplier name.
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier == "SYDAVAN Inventory" ? 1 : quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? 2 : 3;
+                quoteItem.surfaceId = surfaceItem.surfaceId;
+                quoteItem.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteItems), quoteItem, Constants.PUBL_PREFIX);
+              }
+            }
+
+            var oSupplier = new DataTable();
+
+            //fetch the supplier price list items for the requested part numbers
+            if (!prtsExInclude.IsEmpty())
+            {
+              foreach (var o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "SupplierPricelistParts", "", "pal_"))
+              {
+                oSurface surface = (oSurface)o;
+
+                // The first half keeps one row per supplier, master and option for the two
+                // suppliers it names. The alternate join maps each price-list number back to its
+                // master number, and rank 1 is the highest sales price. The second half takes
+                // every matching row from all other suppliers. UNION drops rows that are exact
+                // duplicates.
+                oSupplier = xData.GetCustomTypedTable("select " +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName, \r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber, \r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice \r\n" +
+"from (\r\n" +
+  "select\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName, \r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber,\r\n" +
+  "ISNULL(m.PartsAlternates_PartsAlternates_PartsMasterPartNumber, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber) as alternateMaster,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice, \r\n" +
+  "ROW_NUMBER() OVER (PARTITION BY \r\n" +
+    "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName,  \r\n" +
+    "ISNULL(m.PartsAlternates_PartsAlternates_PartsMasterPartNumber, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber), \r\n" +
+    "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand, \r\n" +
+    "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition, \r\n" +
+    "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency, \r\n" +
+    "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime, \r\n" +
+    "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers, \r\n" +
+    "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote, \r\n" +
+    "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability  \r\n" +
+  "ORDER BY SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice DESC) priceRank \r\n" +
+     "from publ_SupplierPricelistParts p  \r\n" +
+     "left outer join publ_PartsAlternates m on m.PartsAlternates_PartsAlternates_AlternatePartNumber = p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber  " +
+     "where " +
+     "p.isActive = 1 " +
+     "and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current' " +
+     "and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName IN ('CAT', 'SURPLUS WAREHOUSE') " +
+     "and " + prtsExInclude + "\r\n" +
+     ") t  where t.priceRank = 1 " +
+
+" union " +
+
+  "select SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote,\r\n" +
+  "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice\r\n" +
+" from publ_SupplierPricelistParts p\r\n" +
+" where " + prtsExInclude + " " +
+" and p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current'" +
+" and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName NOT IN ('CAT', 'SURPLUS WAREHOUSE')");
+
+              }
+            }
+
+            if (oSupplier != null)
+            {
+              //build the quote item
+              foreach (DataRow dr in oSupplier.Rows)
+              {
+                var saveItem = true;
+                // The duplicate check uses the price list's alternate numbers field when it has a
+                // value, and the part number otherwise.
+                var partnumberSave = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
+                if (partnumberSave.IsEmpty())
+                {
+                  partnumberSave = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                }
+                
+                var passiveCriteria = new string[]{ 
+                  nameof(oQuoteItems.isActive),
+                  nameof(oQuoteItems.ParentSurfaceItemId),
+                  nameof(oQuoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber),
+                  nameof(oQuoteItems.QuoteItems_QuoteItems_QuoteItemsBrand),
+                  nameof(oQuoteItems.QuoteItems_QuoteItems_QuoteItemsCondition),
+                  nameof(oQuoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier)
+                };
+
+                var passiveValues = new string[] { 
+                  "1",
+                  quoteId.ToString(),
+                  partnumberSave,
+                  dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString(),
+                  dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString(),
+                  dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString()
+                };
+
+                // An active item on this quote with the same part number, brand, condition and
+                // supplier stops a second copy from being created.
+                foreach (oQuoteItems q in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), passiveCriteria.StringJoin(","), passiveValues.StringJoin(","), "", Constants.PUBL_PREFIX))
+                {
+                  saveItem = false;
+                }
+
+                if (saveItem)
+                {
+                  var surfaceItem = new oSurfaceItem();
+                  surfaceItem.createdBy = user.recId;
+                  surfaceItem.dateCreated = DateTime.Now;
+                  surfaceItem.isActive = true;
+                  surfaceItem.surfaceId = 3058; //expected surface id for quote items;
+                  surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
+
+                  var quoteItem = new oQuoteItems();
+                  quoteItem.isActive = true;
+                  quoteItem.itemID = surfaceItem.recId;
+                  quoteItem.ParentSurfaceItemId = quoteId;
+                  quoteItem.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = ""; //does not matter for supplier items.
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsCategory = "";
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
+
+                  decimal costPrice = 0;
+                  decimal.TryParse(dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice"].ToString(), out costPrice);
+
+                  var cur = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency"].ToString();
+
+                  // Any currency that is set and is not ZAR is converted with the buy rate. A cost
+                  // of 50 at a rate of 18.5 becomes 925. If no rate row is found or the rate won't
+                  // parse, the cost stays in the source currency.
+                  if ((cur != "") && (cur != "ZAR"))
+                  {
+                    var exchangeSurfaceId = 3060; //exchange rate;
+                    var exchDt = xData.GetSurfaceQueryDataPaged(exchangeSurfaceId, 0, 1, "", "", user.recId, 0, "ExchangeRateManagement_ExchangeRateManagement_ForexCurrency = '" + cur.Replace("'", "''") + "'", true);
+
+                    if (!utils.IsNull(exchDt) && exchDt.Rows.Count > 0)
+                    {
+                      decimal ex = 0;
+                      if (decimal.TryParse(exchDt.Rows[0]["ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate"].ToString(), out ex))
+                      {
+                        costPrice = costPrice * ex;
+                      }
+                    }
+                  }
+
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = costPrice;
+
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime"].ToString();
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsMargin = quoteDefaultMargin;
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsMinorCode = ""; //does not matter for supplier items.
+
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+
+                  var quantityAvailable = 0;
+                  Int32.TryParse(dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability"].ToString(), out quantityAvailable);
+
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = quantityAvailable;
+
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0; //no longer select by default
+
+                  decimal marginValue = decimal.One - quoteDefaultMargin / 100M;
+
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginValue == 0 ? 0 : (quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginValue);
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory = ""; //does not matter for supplier items.
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote"].ToString();
+                  // The source currency code is kept even after the cost has been converted. 958
+                  // groups these codes per supplier to choose the buyout exchange rate.
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = cur;
+
+                  // Supplier items also take their master number from the request line. Stock
+                  // items got theirs from the inventory row at 710.
+                  string partNumberCriteria = "select * from publ_QuoteRequestItems where ParentSurfaceItemId = " + quoteId + " and isActive = 1 \r\n" +
+                                             "and (\r\n" +
+                                             "  QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = '" + quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber.Replace("'", "''") + "' \r\n" +
+                                             "  or QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = '" + partnumberSave.Replace("'", "''") + "'\r\n" +
+                                             ")";
+
+                  foreach (oQuoteRequestItems qri in xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), partNumberCriteria, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX))
+                  {
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+                    quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber;
+                    break;
+                  }
+
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier == "SYDAVAN Inventory" ? 1 : quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? 2 : 3;
+                  quoteItem.surfaceId = surfaceItem.surfaceId;
+                  quoteItem.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteItems), quoteItem, Constants.PUBL_PREFIX);
+                }
+              }
+            }
+
+            //fetch all the suppliers that were involved in the quote
+            var oConvert = xData.GetCustomTypedTable("\r\n" +
+              "				select \r\n" +
+              "					MAX(QuoteItems_QuoteItems_QuoteItemsSupplierCurrency) as QuoteItems_QuoteItems_QuoteItemsSupplierCurrency, \r\n" +
+              "					QuoteItems_QuoteItems_QuoteItemsSupplier \r\n" +
+              "				from publ_QuoteItems \r\n" +
+              "				where isActive = 1 \r\n" +
+              "					and QuoteItems_QuoteItems_QuoteItemsSupplier <> 'SYDAVAN Inventory' \r\n" +
+              "					and ParentSurfaceItemId = " + quoteId + " \r\n" +
+              "				group by QuoteItems_QuoteItems_QuoteItemsSupplier ");
+
+            if ((oConvert != null) && (oConvert.Rows.Count > 0))
+            {
+              foreach (DataRow row in oConvert.Rows)
+              {
+                var supplierTN = row["QuoteItems_QuoteItems_QuoteItemsSupplier"].ToString();
+                var currency = row["QuoteItems_QuoteItems_QuoteItemsSupplierCurrency"].ToString();
+                var quoteSuppSql = "SELECT * FROM dbo.qt_Suppliers WHERE SupplierDetails_SupplierDetails_SupplierTradingName = '" + supplierTN.Replace("'", "''") + "'";
+
+                var contactPerson = "";
+                var supplierEmail = "";
+                var supplierTelephone = "";
+
+                var supplierVAT = "";
+                var supplierCurrency = "";
+                var supplierDiscount = "";
+                var supplierLeadtime = "";
+
+                // If several supplier rows share the trading name, contact names build up across
+                // all of them, and the other details come from the last one.
+                foreach (oSuppliers s in xData.GetCustomCollection(Constants.RECID, typeof(oSuppliers), quoteSuppSql, "", Constants.PUBL_PREFIX))
+                {
+                  foreach (DataRow cp in xData.GetChildSurfaceQueryData(3038, s.itemID, user.recId).Rows)
+                  {
+
+                    if (contactPerson == "")
+                    {
+                      contactPerson = cp["ContactDetails_ContactDetails_ContactName"].ToString() + " " + cp["ContactDetails_ContactDetails_ContactSurname"].ToString();
+                    }
+                    else
+                    {
+                      contactPerson = contactPerson + ", " + cp["ContactDetails_ContactDetails_ContactName"].ToString() + " " + cp["ContactDetails_ContactDetails_ContactSurname"].ToString();
+                    }
+                  }
+
+                  supplierEmail = s.SupplierDetails_SupplierDetails_SupplierPrimaryEmail;
+                  supplierTelephone = s.SupplierDetails_SupplierDetails_SupplierTelephone;
+                  supplierVAT = s.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierVATRate;
+                  supplierCurrency = s.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency;
+                  supplierDiscount = s.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount;
+                  supplierLeadtime = s.SupplierDetails_SupplierDetails_SupplierDefaultLeadtime;
+                }
+
+                // The rate stays 0 for ZAR, for a blank currency, or when no rate row is found.
+                decimal exch = 0;
+
+                if (!currency.IsEmpty() && (currency != "ZAR"))
+                {
+                  var exchSurface = 3060; //exchange rate;
+                  var oE = xData.GetSurfaceQueryDataPaged(exchSurface, 0, 1, "", "", user.recId, 0, "ExchangeRateManagement_ExchangeRateManagement_ForexCurrency = '" + currency.Replace("'", "''") + "'", true);
+
+                  if (!utils.IsNull(oE) && oE.Rows.Count > 0)
+                  {
+                    decimal.TryParse(oE.Rows[0]["ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate"].ToString(), out exch);
+                  }
+                }
+
+                var buyoutSuppliers = new oQuoteBuyoutSuppliers();
+                // A buyout supplier that already exists for this quote is reused as it is. Its
+                // freight, rate and discount are not refreshed.
+                foreach (oQuoteBuyoutSuppliers bs in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName,ParentSurfaceItemId", supplierTN + "," + quoteId, "", Constants.PUBL_PREFIX))
+                {
+                  buyoutSuppliers = (oQuoteBuyoutSuppliers)bs;
+                }
+
+                if (buyoutSuppliers.recId == 0)
+                {
+                  //new
+                  var surfaceItem = new oSurfaceItem();
+                  surfaceItem.createdBy = user.recId;
+                  surfaceItem.dateCreated = DateTime.Now;
+                  surfaceItem.isActive = true;
+                  surfaceItem.isDeleted = false;
+                  surfaceItem.surfaceId = 3061;
+                  surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
+
+                  buyoutSuppliers.isActive = true;
+                  buyoutSuppliers.itemID = surfaceItem.recId;
+                  buyoutSuppliers.ParentSurfaceItemId = quoteId;
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName = supplierTN;
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierTelephone = supplierTelephone;
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierEmail = supplierEmail;
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierContactPerson = contactPerson;
+
+                  decimal supplierBuyoutVAT = 0;
+                  decimal.TryParse(supplierVAT, out supplierBuyoutVAT);
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierVATRate = supplierBuyoutVAT;
+
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency = supplierCurrency;
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate = exch;
+
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount = supplierDiscount;
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime = supplierLeadtime;
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = 1137;
+
+                  decimal freightCost = 0;
+                  // When several freight rows match, the last one sets the freight.
+                  foreach (oFreightManagement f in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "FreightManagement_FreightManagement_SupplierTradingName", supplierTN, "", "qt_"))
+                  {
+                    freightCost = Convert.ToDecimal(f.FreightManagement_FreightManagement_Freight);
+                  }
+
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight = freightCost;
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty = 0;
+
+                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus = 1131;
+
+                  buyoutSuppliers.surfaceId = surfaceItem.surfaceId;
+                  buyoutSuppliers.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutSuppliers), buyoutSuppliers, Constants.PUBL_PREFIX);
+                }
+
+                //apply quote items to buyout items for related supplier id (fetch each item)
+                var itemsToWriteBuyout = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), nameof(oQuoteItems.isActive) + ",ParentSurfaceItemId," + nameof(oQuoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier), "1," + quoteId + "," + supplierTN, "", Constants.PUBL_PREFIX);
+
+                // When a supplier has no active quote items, placeholder buyout rows are built
+                // from the request lines instead.
+                if ((itemsToWriteBuyout != null)  && (itemsToWriteBuyout.Count > 0))
+                {
+                  foreach (oQuoteItems oi in itemsToWriteBuyout)
+                  {
+                    var os = new oQuoteBuyoutItems();
+
+                    // A buyout item that already exists under this supplier for the same master
+                    // number is left unchanged, and so is its quote item.
+                    foreach (oQuoteBuyoutItems bos in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), nameof(oQuoteBuyoutItems.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber) + ",ParentSurfaceItemId", oi.QuoteItems_QuoteItems_PartsMasterPartNumber + "," + buyoutSuppliers.itemID, "", Constants.PUBL_PREFIX))
+                    {
+                      os = (oQuoteBuyoutItems)bos;
+                    }
+
+                    if (os.recId == 0)
+                    {
+                      //new
+                      var surfaceItem = new oSurfaceItem();
+                      surfaceItem.createdBy = user.recId;
+                      surfaceItem.dateCreated = DateTime.Now;
+                      surfaceItem.isActive = true;
+                      surfaceItem.isDeleted = false;
+                      surfaceItem.surfaceId = 3059;
+                      surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
+
+                      os.isActive = true;
+                      os.itemID = surfaceItem.recId;
+                      os.ParentSurfaceItemId = buyoutSuppliers.itemID;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = oi.QuoteItems_QuoteItems_PartsMasterPartNumber;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = oi.QuoteItems_QuoteItems_QuoteItemsBrand;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = oi.QuoteItems_QuoteItems_QuoteItemsCondition;
+                      
+                      decimal cp = oi.QuoteItems_QuoteItems_QuoteItemsCostPrice;
+                      decimal ex = 0;
+
+                      // The forex price is the converted cost divided back by the buy rate, so 925
+                      // at a rate of 18.5 gives 50. A rate of 0, meaning ZAR or no rate found,
+                      // leaves the forex price at 0.
+                      if (exch != 0)
+                      {
+                        ex = cp / exch;
+                      } 
+
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = cp;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = ex; 
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = oi.QuoteItems_QuoteItems_QuoteItemsDescription;
+
+                      decimal ediscount = 0;
+                      decimal.TryParse(supplierDiscount, out ediscount);
+
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = ediscount;
+
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
+
+                      // Supplier freight is read as a percentage of the cost. Freight 10 on a cost
+                      // of 925 gives 92.5.
+                      decimal costFreight = (buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight / 100M) * cp;
+
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = costFreight; 
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = oi.QuoteItems_QuoteItems_QuoteItemsPartNumber;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = oi.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable;
+                      // Required quantity is copied from the selected quantity, which is 0 for
+                      // items created by this method.
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = oi.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+                      // The discount is taken off as a flat amount. For example, 925 + 92.5 - 5 =
+                      // 1012.5.
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = cp + costFreight - ediscount;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = oi.QuoteItems_QuoteItems_QuoteItemsWeightKG;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = oi.QuoteItems_QuoteItems_QuoteItemsSequenceNumber;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
+                      os.surfaceId = surfaceItem.surfaceId;
+                      os.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutItems), os, Constants.PUBL_PREFIX);
+
+                      // The quote item's cost becomes the landed total, and its selling price is
+                      // worked out again at the default margin. This only runs when the buyout
+                      // item is first created, so freight is not added twice on later runs for the
+                      // same master number.
+                      oi.QuoteItems_QuoteItems_QuoteItemsCostPrice = cp + costFreight - ediscount;
+                      decimal tmargin = decimal.One - quoteDefaultMargin / 100M;
+                      oi.QuoteItems_QuoteItems_QuoteItemsSellingPrice = tmargin == 0 ? 0 : (oi.QuoteItems_QuoteItems_QuoteItemsCostPrice / tmargin);
+
+
+                      xData.UpdateTyped(Constants.RECID, oi.recId.ToString(), typeof(oQuoteItems), oi, Constants.PUBL_PREFIX);
+
+                    }
+                  }
+                }
+                else
+                {
+                  //buyout items template is created but empty.
+                  var sqlOldBuyoutDetails = "\r\n" +
+              "				;WITH cte AS (\r\n" +
+              "					SELECT *,\r\n" +
+              "						ROW_NUMBER() OVER(PARTITION BY QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber \r\n" +
+              "						ORDER BY QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber DESC, QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence ASC) AS rn \r\n" +
+              "					FROM publ_QuoteRequestItems\r\n" +
+              "					WHERE isActive = 1 \r\n" +
+              "						AND ParentSurfaceItemId = " + quoteId + "\r\n" +
+              "				)\r\n" +
+              "				SELECT  QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber \r\n" +
+              "						,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber \r\n" +
+              "						,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription \r\n" +
+              "						,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG \r\n" +
+              "						,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence \r\n" +
+              "						,SUM(QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired) AS QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired \r\n" +
+              "				FROM cte \r\n" +
+              "				WHERE rn = 1 \r\n" +
+              "				GROUP BY QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber \r\n" +
+              "						,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber \r\n" +
+              "						,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription \r\n" +
+              "						,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG \r\n" +
+              "						,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence \r\n" +
+              "				ORDER BY QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber ";
+
+
+                  var oldBuyoutDetails = xData.GetCustomTypedTable(sqlOldBuyoutDetails);
+
+                  foreach (DataRow oRows in oldBuyoutDetails.Rows)
+                  {
+                    var os = new oQuoteBuyoutItems();
+
+                    foreach (oQuoteBuyoutItems bos in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), nameof(oQuoteBuyoutItems.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber) + ",ParentSurfaceItemId", oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString() + "," + buyoutSuppliers.itemID, "", Constants.PUBL_PREFIX))
+                    {
+                      os = (oQuoteBuyoutItems)bos;
+                    }
+
+                    // Placeholder rows carry zero prices and freight, with the required quantity
+                    // taken from the request line.
+                    if (os.recId == 0)
+                    {
+                      //new
+                      var surfaceItem = new oSurfaceItem();
+                      surfaceItem.createdBy = user.recId;
+                      surfaceItem.dateCreated = DateTime.Now;
+                      surfaceItem.isActive = true;
+                      surfaceItem.isDeleted = false;
+                      surfaceItem.surfaceId = 3059;
+                      surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
+
+                      os.isActive = true;
+                      os.itemID = surfaceItem.recId;
+                      os.ParentSurfaceItemId = buyoutSuppliers.itemID;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString();
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = "";
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = "";
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 0;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 0;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription"].ToString();
+
+                      decimal ediscount = 0;
+                      decimal.TryParse(supplierDiscount, out ediscount);
+
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = ediscount;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = 0;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString();
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = 0;
+                      int reqd = 0;
+                      Int32.TryParse(oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired"].ToString(), out reqd);
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = reqd;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = 0;
+
+                      decimal weightKG = 0;
+                      decimal.TryParse(oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG"].ToString(), out weightKG);
+
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = weightKG;
+
+                      int seq = 0;
+                      Int32.TryParse(oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence"].ToString(), out seq);
+
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = seq;
+                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
+                      os.surfaceId = surfaceItem.surfaceId;
+                      os.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutItems), os, Constants.PUBL_PREFIX);
+                    }
+                  }
+                }
+              }
+            }
+
+            // The result is always 0; callers can't tell from it what was created.
+            return 0;
+        }
+    }
+}
