@@ -1,8 +1,4 @@
 using WELSAVO.Custom.Entities;
-using WELSAVO.Custom.Enums;
-using Extensions;
-using Framework.Business;
-using Framework.Business.Entity;
 using System;
 using WELSAVO.Custom.Data;
 using System.Linq;

@@ -8,17 +8,8 @@ using System.Linq;
 using WELSAVO.Custom.Entities;
 
 using framework_business;
-using framework_business.lxData;
-using framework_business.oCompany;
-using framework_business.pCaching;
-using framework_business.pConstants;
-using framework_business.pForms;
 using framework_business.pNums;
-using framework_business.pquoteSales;
-using framework_business.pReports;
-using framework_business.pSeating;
 using framework_library;
-using framework_library.security;
 
 namespace WELSAVO.Custom.Data
 {

@@ -1,5 +1,4 @@
 using WELSAVO.Custom.Entities;
-using WELSAVO.Custom.Extentions;
 using framework_business;
 using framework_library;
 using System;

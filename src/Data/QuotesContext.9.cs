@@ -1,22 +1,15 @@
 using WELSAVO.Custom.Entities;
-using WELSAVO.Custom.Enums;
-using Extensions;
-using Framework.Business;
-using Framework.Business.Entity;
 using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
 using System.Collections;
 using System.Linq.Expressions;
 using System.Collections.Generic;
-using Framework.Library;
 using System;
-using Framework.Library.EntityBuilder;
 using System.Data.Entity.Infrastructure;
 using System.Data.SqlClient;
 using System.Data.Entity.Validation;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using WELSAVO.Custom.Entities.Exceptions;
 
 namespace WELSAVO.Custom.Data
 {

@@ -120,6 +120,14 @@ namespace WELSAVO.Custom.Data
             return xData.UpdateTyped(Constants.RECID, entity.GetPropertyValue<int>("recId").ToString(), typeof(TEntity), entity, this.TablePrefix);
         }
 
+        /// <summary>
+        /// Reads the child rows under the parent from the surface's query data.
+        /// </summary>
+        public virtual IEnumerable<TEntity> GetChildData<TEntity>(int userId, int parentItemId, int rowLimit = 0, string orderBy = "")
+        {
+            return xData.GetChildSurfaceQueryData(GetSurface<TEntity>().recId, parentItemId, userId).CreateListFromTable<TEntity>();
+        }
+
         #endregion Methods
     }
 }

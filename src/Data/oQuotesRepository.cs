@@ -5,7 +5,6 @@ using System.Linq;
 using System;
 using framework_business;
 using framework_library;
-using framework_business.EntityFramework;
 
 namespace WELSAVO.Custom.Data
 {

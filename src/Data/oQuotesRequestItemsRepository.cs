@@ -1,5 +1,4 @@
 using framework_business;
-using framework_entities;
 using framework_library;
 using System.Linq;
 

@@ -7,7 +7,6 @@ using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Data.SqlClient;
 using System.Data.Common;
-using WELSAVO.Custom.Helpers;
 
 namespace WELSAVO.Custom.Entities
 {

@@ -1,5 +1,3 @@
-using WELSAVO.Custom.Entities.SurfaceData;
-using WELSAVO.Shared.Entities;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

@@ -1,4 +1,3 @@
-using WELSAVO.Shared.Entities;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
