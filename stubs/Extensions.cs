@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Entity;
+using System.Dynamic;
 using System.Globalization;
 
 namespace WELSAVO.Custom
@@ -64,23 +65,46 @@ namespace WELSAVO.Custom
         public static List<T> CreateListFromTable<T>(this DataTable table)
         {
             var list = new List<T>();
-            foreach (DataRow row in table.Rows)
-            {
-                object item = Activator.CreateInstance<T>();
-                foreach (DataColumn column in table.Columns)
-                {
-                    var property = typeof(T).GetProperty(column.ColumnName);
-                    if (property != null && property.CanWrite && !(row[column] is DBNull))
-                        property.SetValue(item, ChangeType(row[column], property.PropertyType));
-                }
-                list.Add((T)item);
-            }
+            foreach (DataRow row in table.Rows) list.Add((T)FromRow(row, typeof(T)));
             return list;
         }
 
+        /// <summary>A new instance of the type whose properties take the row's columns of the same names.</summary>
+        internal static object FromRow(DataRow row, Type type)
+        {
+            var item = Activator.CreateInstance(type);
+            foreach (DataColumn column in row.Table.Columns)
+            {
+                var property = type.GetProperty(column.ColumnName);
+                if (property != null && property.CanWrite && !(row[column] is DBNull))
+                    property.SetValue(item, ChangeType(row[column], property.PropertyType));
+            }
+            return item;
+        }
+
+        /// <summary>Runs the SQL over the context's connection; one object per row, carrying the row's columns.</summary>
         public static IEnumerable<object> DynamicListFromSql(this DbContext db, string sql, Dictionary<string, object> parameters)
         {
-            throw new NotImplementedException();
+            var connection = db.Database.Connection;
+            bool wasOpen = connection.State == ConnectionState.Open;
+            if (!wasOpen) connection.Open();
+            try
+            {
+                var list = new List<object>();
+                using (var command = framework_business.xData.Command(connection, sql, parameters))
+                using (var reader = command.ExecuteReader())
+                    while (reader.Read())
+                    {
+                        IDictionary<string, object> row = new ExpandoObject();
+                        for (int i = 0; i < reader.FieldCount; i++) row[reader.GetName(i)] = reader.IsDBNull(i) ? null : reader.GetValue(i);
+                        list.Add(row);
+                    }
+                return list;
+            }
+            finally
+            {
+                if (!wasOpen) connection.Close();
+            }
         }
 
         /// <summary>Converts a stored value to a property's type; null and DBNull give null.</summary>

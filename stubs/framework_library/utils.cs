@@ -22,7 +22,8 @@ namespace framework_library
         /// <summary>Records the error against the user; the caller decides whether to throw.</summary>
         public static void HandleException(string source, string method, Exception ex, int userId, bool notify = false)
         {
-            throw new NotImplementedException();
+            framework_business.xData.Execute("INSERT INTO pal_Exceptions (source, method, message, stackTrace, userId) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                source, method, ex.Message, ex.ToString(), userId);
         }
 
         public static void HandleException(string source, string method, Exception ex, framework_business.oUser user, bool notify = false)
