@@ -9,23 +9,6 @@ namespace WELSAVO.Custom.Tests
 {
     public class EnquiryTests : DatabaseTest
     {
-        private readonly oUser user = new oUser { recId = UserId };
-
-        private oQuotes NewQuote()
-        {
-            return new oQuotesRepository().Create(user, new oQuotes
-            {
-                QuoteInformation_CustomerTradingName = "Acme Mining",
-                None_QuoteInformation_QuoteDate = DateTime.Today,
-                QuoteItems_QuoteItems_QuoteItemsDefaultMargin = "25"
-            });
-        }
-
-        private static oQuoteEnquiryItems Line(int sequence, string partNumber, int quantity)
-        {
-            return new oQuoteEnquiryItems { QuoteEnquiryItems_QuoteEnquiryItems_Sequence = sequence, QuoteEnquiryItems_QuoteEnquiryItems_PartNumber = partNumber, QuoteEnquiryItems_QuoteEnquiryItems_Quantity = quantity };
-        }
-
         [Fact]
         public void RepositoryTurnsEnquiryLinesIntoRequestLinesAndOptions()
         {
@@ -44,7 +27,7 @@ namespace WELSAVO.Custom.Tests
             }
             var quote = NewQuote();
 
-            new oQuotesRepository().ProcessEnquiryItems(user, quote.itemID, new[] { Line(1, "1R-0750", 4), Line(2, "7X-2054", 10), Line(3, "", 1) });
+            new oQuotesRepository().ProcessEnquiryItems(User, quote.itemID, new[] { Line(1, "1R-0750", 4), Line(2, "7X-2054", 10), Line(3, "", 1) });
 
             using (var context = new QuotesContext())
             {

@@ -11,11 +11,7 @@ namespace WELSAVO.Custom.Tests
         [Fact]
         public void CreateGivesTheNumberedQuoteWithItsSurfaceItemAndSalesRecord()
         {
-            var quote = new oQuotesRepository().Create(new oUser { recId = UserId }, new oQuotes
-            {
-                QuoteInformation_CustomerTradingName = "Acme Mining",
-                None_QuoteInformation_QuoteDate = new DateTime(2026, 12, 1)
-            });
+            var quote = NewQuote();
 
             Assert.Equal("QT000001", quote.QuoteInformation_QuoteNumber);
             Assert.True(quote.isActive);
