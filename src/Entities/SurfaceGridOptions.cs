@@ -5,14 +5,14 @@ using System.Data.Entity;
 namespace WELSAVO.Custom.Entities
 {
     /// <summary>
-    /// This class has no Table or Key attributes, so any Entity Framework mapping relies on
-    /// convention, which makes Id the key rather than SurfaceId.
+    /// This class has no Table or Key attributes. Database.SqlQuery fills it by matching column
+    /// names to property names, so GridOptions_Id takes the grid options row's id.
     /// </summary>
     public class SurfaceGridOptions
     {
         public int SurfaceId { get; set; }
         public string SurfaceName { get; set; }
-        public int Id { get; set; }
+        public int GridOptions_Id { get; set; }
         public bool AllowAdd { get; set; }
         public int PagingCount { get; set; }
         public string DefaultSort { get; set; }
