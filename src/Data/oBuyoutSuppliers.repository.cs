@@ -55,9 +55,9 @@ namespace WELSAVO.Custom.Data
 
         public oQuoteBuyoutSuppliers Update(int userId, oQuoteBuyoutSuppliers entity)
         {
-            // FirstOrDefault gives null when no surface item matches this itemID, and the next
-            // line then throws NullReferenceException.
-            oSurfaceItem surf = ((IEnumerable)xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), "itemID", entity.itemID.ToString(), "", "pal_")).Cast<oSurfaceItem>().FirstOrDefault();
+            // The supplier's itemID is its surface item's recId. FirstOrDefault gives null when no
+            // surface item has that recId, and the next line then throws NullReferenceException.
+            oSurfaceItem surf = ((IEnumerable)xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), "recId", entity.itemID.ToString(), "", "pal_")).Cast<oSurfaceItem>().FirstOrDefault();
 
             surf.updatedBy = userId;
             surf.dateUpdated = System.DateTime.Now;
