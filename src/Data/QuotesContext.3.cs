@@ -219,10 +219,10 @@ public partial class QuotesContext : DbContext
 
 
 	            }
-                // Totals are recalculated after each exported line, always for the quote found at
-                // the start.
-                Quotes_CalcualteQuoteItemTotals(userId,quote.recId);
 	        }
+                // Totals are recalculated once, after every exported line has been saved: a run
+                // inside the loop would cache lines this context then misses xData's updates to.
+                Quotes_CalcualteQuoteItemTotals(userId,quote.recId);
 	    }
 
         /// <summary>
