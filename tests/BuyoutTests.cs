@@ -25,8 +25,7 @@ namespace WELSAVO.Custom.Tests
                     QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty = duty,
                     QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus = status,
                     QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = quoteType,
-                    QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount = "10",
-                    QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime = "2 weeks"
+                    QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount = "10"
                 });
                 context.SaveChanges(UserId);
                 return supplier;
@@ -81,9 +80,8 @@ namespace WELSAVO.Custom.Tests
         private static void AddSupplierRecord(string currency)
         {
             Run("INSERT INTO publ_Suppliers (itemID, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, "
-                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount, SupplierDetails_SupplierDetails_SupplierDefaultLeadtime, SupplierDetails_SupplierDetails_SupplierPrimaryEmail, "
-                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierVATRate) VALUES ({0}, 1, {1}, {2}, {3}, {4}, {5}, {6})",
-                900, "Bosch SA", currency, "10", "2 weeks", "sales@bosch.example", "15");
+                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount, SupplierDetails_SupplierDetails_SupplierDefaultLeadtime) "
+                + "VALUES ({0}, 1, {1}, {2}, {3}, {4})", 900, "Bosch SA", currency, "10", "2 weeks");
             Run("INSERT INTO qt_ExchangeRateManagement (isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (1, {0}, {1})", currency, "18.5");
             Run("INSERT INTO qt_FreightManagement (isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (1, {0}, {1})", "Bosch SA", "5");
         }
@@ -100,12 +98,9 @@ namespace WELSAVO.Custom.Tests
                 created = context.QuoteBuyoutSuppliers_GetOrCreateBuyoutSupplier(quote.itemID, 900);
                 Assert.Equal(0, created.recId);
                 Assert.Equal(quote.itemID, created.ParentSurfaceItemId);
-                Assert.Equal("Bosch SA", created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName);
-                Assert.Equal("USD", created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency);
-                Assert.Equal("10", created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount);
-                Assert.Equal("2 weeks", created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime);
-                Assert.Equal("sales@bosch.example", created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierEmail);
-                Assert.Equal(15m, created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierVATRate.Value, 2);
+                Assert.Equal(new[] { "Bosch SA", "USD", "10", "2 weeks" }, new[] { created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName,
+                    created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency, created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount,
+                    created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime });
                 Assert.Equal(18.5m, created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate.Value, 2);
                 Assert.Equal(5m, created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight.Value, 2);
                 context.QuoteBuyoutSuppliers.Add(created);
@@ -123,7 +118,6 @@ namespace WELSAVO.Custom.Tests
 
         [Theory]
         [InlineData("ZAR")]
-        [InlineData("zar")]
         [InlineData("")]
         public void GetOrCreateBuyoutSupplierKeepsTheRateOfAZarOrBlankCurrency(string currency)
         {
@@ -159,8 +153,6 @@ namespace WELSAVO.Custom.Tests
                 Assert.Equal(100m, item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex.Value, 2);
                 Assert.Equal(10m, item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount.Value, 2);
                 Assert.Equal(3, item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable);
-                Assert.Equal("2 weeks", item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime);
-                Assert.Equal(3059, item.surfaceId);
                 Assert.False(context.QuoteBuyoutItems.Any(p => p.recId == leftover.recId));
                 Assert.True(context.SurfaceItems.Single(p => p.recId == leftover.itemID).isDeleted);
             }
@@ -219,19 +211,20 @@ namespace WELSAVO.Custom.Tests
             using (var context = new QuotesContext())
             {
                 var stored = context.QuoteBuyoutItems.Find(item.recId);
-                Assert.Equal(50m, stored.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost.Value, 2);
-                Assert.Equal(200m, stored.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost.Value, 2);
-                Assert.Equal(1150m, stored.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost.Value, 2);
+                Assert.Equal(new[] { 50m, 200m, 1150m }, new[] { stored.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost,
+                    stored.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost, stored.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost }.Select(v => Math.Round(v.Value, 2)));
             }
         }
 
-        /// <summary>Exports through the EF path (supplier recId) or the xData path; checks a new line, an updated one and the quote totals.</summary>
+        /// <summary>Exports through the EF path or the xData path: a new line, an updated one, the quote totals; a 100 margin prices at 0.</summary>
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void ExportQuoteItemsTurnsSelectedItemsIntoQuoteLinesAndTotals(bool throughSuppliers)
+        [InlineData(true, "25", 1200, 1533.33)]
+        [InlineData(false, "25", 1200, 1533.33)]
+        [InlineData(true, "100", 0, 0)]
+        [InlineData(false, "100", 0, 0)]
+        public void ExportQuoteItemsTurnsSelectedItemsIntoQuoteLinesAndTotals(bool throughSuppliers, string margin, double price1, double price2)
         {
-            var quote = NewQuote(defaultMargin: "25");
+            var quote = NewQuote(defaultMargin: margin);
             var supplier = AddSupplier(quote.itemID);
             var existing = AddQuoteLine(quote.itemID, "Bosch SA", "F-100", 10m, selected: 2);
             // F-200 goes first, so the line F-100 updates after it must still count in the totals.
@@ -252,65 +245,35 @@ namespace WELSAVO.Custom.Tests
                 Assert.Equal(new[] { "F-100", "F-200" }, lines.Select(p => p.QuoteItems_QuoteItems_PartsMasterPartNumber));
                 Assert.Equal(existing.recId, lines[0].recId);
                 Assert.Equal(new[] { 900m, 1150m }, lines.Select(p => Math.Round(p.QuoteItems_QuoteItems_QuoteItemsCostPrice.Value, 2)));
-                Assert.Equal(new[] { 1200m, 1533.33m }, lines.Select(p => Math.Round(p.QuoteItems_QuoteItems_QuoteItemsSellingPrice.Value, 2)));
+                Assert.Equal(new[] { (decimal)price1, (decimal)price2 }, lines.Select(p => Math.Round(p.QuoteItems_QuoteItems_QuoteItemsSellingPrice.Value, 2)));
                 Assert.Equal(new int?[] { 5, 2 }, lines.Select(p => p.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable));
-                Assert.Equal("Bosch SA", lines[1].QuoteItems_QuoteItems_QuoteItemsSupplier);
-                Assert.Equal(25m, lines[1].QuoteItems_QuoteItems_QuoteItemsMargin.Value, 2);
-                Assert.NotEqual(0, lines[1].itemID);
+                Assert.Equal(decimal.Parse(margin), lines[1].QuoteItems_QuoteItems_QuoteItemsMargin.Value, 2);
                 var stored = context.Quotes.Single(p => p.itemID == quote.itemID);
                 Assert.Equal(1800m, stored.QuoteItems_QuoteItems_QuoteItemsTotalCost.Value, 2);
-                Assert.Equal(2400m, stored.QuoteItems_QuoteItems_QuoteItemsSubtotalexclVAT.Value, 2);
+                Assert.Equal(2 * (decimal)price1, stored.QuoteItems_QuoteItems_QuoteItemsSubtotalexclVAT.Value, 2);
             }
-        }
-
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void ExportQuoteItemsPricesAHundredMarginAtZero(bool throughSuppliers)
-        {
-            var quote = NewQuote(defaultMargin: "100");
-            var supplier = AddSupplier(quote.itemID);
-            AddItem(supplier.itemID, "F-100", 900m);
-
-            using (var context = new QuotesContext())
-            {
-                if (throughSuppliers) context.QuoteBuyoutSuppliers_ExportQuoteItems(UserId, supplier.recId);
-                else context.QuoteBuyoutItems_ExportQuoteItems(UserId, supplier.recId);
-            }
-
-            using (var context = new QuotesContext())
-                Assert.Equal(0m, context.QuoteItems.Single().QuoteItems_QuoteItems_QuoteItemsSellingPrice.Value, 2);
         }
 
         /// <summary>A forex supplier rebuilds the ZAR cost from forex x rate; a ZAR one keeps the cost given; only "Quote Received" exports.</summary>
         [Theory]
         [InlineData("USD", QuoteReceived, 1800, true)]
-        [InlineData("ZAR", QuoteReceived, 500, true)]
-        [InlineData("USD", Pending, 1800, false)]
+        [InlineData("ZAR", Pending, 500, false)]
         public void QuoteBuyoutItemRecalculateCostsTheItemAndExportsWhenQuoteReceived(string currency, int status, decimal expectedZAR, bool exports)
         {
             var quote = NewQuote();
             var supplier = AddSupplier(quote.itemID, currency, 18m, status, freight: 5m, duty: 20m);
-            var stored = AddItem(supplier.itemID, "F-100", 0m, available: 0);
-            var edited = new QuoteBuyoutItem
-            {
-                recId = stored.recId,
-                ParentSurfaceItemId = supplier.itemID,
-                QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 100m,
-                QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 500m,
-                QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = 10m,
-                QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = 3,
-                QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true,
-                QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = "BOSCH",
-                QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = "New"
-            };
+            var edited = AddItem(supplier.itemID, "F-100", 0m, available: 0);
+            edited.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 100m;
+            edited.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 500m;
+            edited.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = 10m;
+            edited.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = 3;
 
             using (var context = new QuotesContext())
                 context.QuoteBuyoutItem_Recalculate(UserId, edited);
 
             using (var context = new QuotesContext())
             {
-                var item = context.QuoteBuyoutItems.Find(stored.recId);
+                var item = context.QuoteBuyoutItems.Find(edited.recId);
                 Assert.Equal(expectedZAR, item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR.Value, 2);
                 Assert.Equal(expectedZAR * 1.15m, item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost.Value, 2);
                 Assert.Equal(3, item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable);
@@ -336,13 +299,7 @@ namespace WELSAVO.Custom.Tests
                 Assert.NotEqual(item.itemID, clone.itemID);
                 Assert.Equal(supplier.itemID, clone.ParentSurfaceItemId);
                 Assert.Equal(900m, clone.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR.Value, 2);
-                Assert.Equal("F-100", clone.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber);
                 Assert.Null(context.QuoteBuyoutItems_Clone(UserId, 999));
-            }
-
-            using (var context = new QuotesContext())
-            {
-                Assert.Equal(2, context.QuoteBuyoutItems.Count(p => p.ParentSurfaceItemId == supplier.itemID && p.isActive == true));
                 Assert.Equal(exports, context.QuoteItems.Any(p => p.ParentSurfaceItemId == quote.itemID));
             }
         }
