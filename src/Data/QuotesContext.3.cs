@@ -220,8 +220,8 @@ public partial class QuotesContext : DbContext
 
 	            }
 	        }
-                // Totals are recalculated once, after every exported line has been saved: a run
-                // inside the loop would cache lines this context then misses xData's updates to.
+                // Totals are recalculated once, after every exported line has been saved; run
+                // inside the loop, they read lines this context had cached before xData updated them.
                 Quotes_CalcualteQuoteItemTotals(userId,quote.recId);
 	    }
 
