@@ -219,10 +219,10 @@ public partial class QuotesContext : DbContext
 
 
 	            }
-                // Totals are recalculated after each exported line, always for the quote found at
-                // the start.
-                Quotes_CalcualteQuoteItemTotals(userId,quote.recId);
 	        }
+                // Totals are recalculated once, after every exported line has been saved; run
+                // inside the loop, they read lines this context had cached before xData updated them.
+                Quotes_CalcualteQuoteItemTotals(userId,quote.recId);
 	    }
 
         /// <summary>
