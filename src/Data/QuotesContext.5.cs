@@ -98,6 +98,7 @@ namespace WELSAVO.Custom.Data
                                 {
                                     var number = cepNumberField.controlledValue.TryParseInt().GetValueOrDefault();
                                     number = number + 1;
+                                    cepNumberField.controlledValue = number.ToString();
                                     partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = cepNumberField.controlPrefix + number;
                                 }
 
@@ -109,6 +110,7 @@ namespace WELSAVO.Custom.Data
                                 partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterWeightKG = new decimal?(weightKG);
                                 var weightLBS = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_WeightLBS.GetValueOrDefault();
                                 partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterWeightLBS = new decimal?(weightLBS);
+                                PartsMasters.Add(partMasterItem);
 
                                 this.SaveChanges(userId);
 
@@ -118,6 +120,7 @@ namespace WELSAVO.Custom.Data
                                 alernateItem.PartsAlternates_PartsAlternates_AlternatePartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
                                 alernateItem.PartsAlternates_PartsAlternates_PartsMasterPartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
                                 alernateItem.ParentSurfaceItemId = new int?(partMasterItem.itemID);
+                                PartsAlternates.Add(alernateItem);
 
                                 this.SaveChanges(userId);
                             }

@@ -129,7 +129,7 @@ namespace WELSAVO.Custom.Data
 								s.name == "PartsMaster" &&
 								f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterCEPNumber"
 								select f)
-									.FirstOrDefault();
+									.AsNoTracking().FirstOrDefault();
 
 			// A missing or non-numeric controlledValue counts as 0, so the first number handed out
 			// is 1; a stored "41" gives 42.

@@ -176,7 +176,7 @@ namespace WELSAVO.Custom.Data
 					}
 
 					//CHECK IF REQUEST REQ ITEM PART EXISTS - IF YES, UPDATE, ELSE CREATE NEW
-					var requestItem = QuoteRequestItems.FirstOrDefault(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence.Value == sequence) ?? new QuoteRequestItem();
+					var requestItem = QuoteRequestItems.FirstOrDefault(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence.Value == sequence) ?? new QuoteRequestItem { ParentSurfaceItemId = quoteId, QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence = sequence, QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = 0 };
 					//IF ENQ QTY = 0 AND PART NUMBER IS BLANK. DELETE
 					if (((requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == 0) && (enquiryPartNumber.IsEmpty() || qty == 0)) 
 						|| (requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == qty && requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == (masterNumber.IsEmpty() ? enquiryPartNumber : requestPartNumber)))
@@ -568,7 +568,7 @@ namespace WELSAVO.Custom.Data
 							var supplier = Suppliers.FirstOrDefault(p => p.SupplierDetails_SupplierDetails_SupplierTradingName == supplierName);
 							// Contacts store the parent id as text, hence ToString. Names are
 							// joined as "Name Surname, Name Surname".
-							contacts = Contacts.Where(p => p.isActive.Value && p.ParentSurfaceItemId == supplier.itemID.ToString()).Select(p => string.Format(@"{0} {1}", p.ContactDetails_ContactDetails_ContactName, p.ContactDetails_ContactDetails_ContactSurname)).ToArray().StringJoin(", ");
+							contacts = Contacts.Where(p => p.isActive.Value && p.ParentSurfaceItemId == supplier.itemID.ToString()).AsEnumerable().Select(p => string.Format(@"{0} {1}", p.ContactDetails_ContactDetails_ContactName, p.ContactDetails_ContactDetails_ContactSurname)).ToArray().StringJoin(", ");
 							contactEmail = supplier.SupplierDetails_SupplierDetails_SupplierPrimaryEmail;
 							contactPhone = supplier.SupplierDetails_SupplierDetails_SupplierTelephone;
 							supplierVatRate = supplier.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierVATRate;
@@ -622,7 +622,7 @@ namespace WELSAVO.Custom.Data
 							}
 
 							//MAIN BUYOUT ITEMS
-							var items = vQuoteItems.Where(p => p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == supplierName).ToList();
+							var items = QuoteItems.Where(p => p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == supplierName).ToList();
 							if (items.Any())
 							{
 								foreach (var quoteItem in items)
@@ -670,9 +670,6 @@ namespace WELSAVO.Custom.Data
 										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG;
 										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber;
 										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
-
-										//SAVE
-										buyoutItemObj.recId = xData.SaveTyped("recId", typeof(oQuoteBuyoutItems), buyoutItemObj, "publ_", false);
 
 										// The quote item takes the landed cost, and its selling
 										// price is recomputed from it with the same margin rule.
