@@ -230,7 +230,7 @@ namespace WELSAVO.Custom.Data
 						}
 
 						//Change selected quantity in buyout
-						foreach (var quoteItem in QuoteItems.Where(p => p.isActive.Value && (p.QuoteItems_QuoteItems_QuoteItemsPartNumber == requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber || p.QuoteItems_QuoteItems_PartsMasterPartNumber == requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber)).OrderByDescending(p => p.itemID).ToList())
+						foreach (var quoteItem in QuoteItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && (p.QuoteItems_QuoteItems_QuoteItemsPartNumber == requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber || p.QuoteItems_QuoteItems_PartsMasterPartNumber == requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber)).OrderByDescending(p => p.itemID).ToList())
 						{
 							// Spends newQty across items until it reaches 0. Releasing 4 against
 							// items selected 3 and then 5 takes the first to 0 with 1 left, then
