@@ -116,6 +116,8 @@ namespace WELSAVO.Custom.Data
 									};
 
 									PartsMasters.Add(newMaster);
+									SaveChanges(userId);
+									newAlt.ParentSurfaceItemId = newMaster.itemID;
 									PartsAlternates.Add(newAlt);
 									SaveChanges(userId);
 								}
