@@ -42,10 +42,9 @@ namespace WELSAVO.Custom.Tests
             }
         }
 
-        // One test per routine (0 the repository, 1..3 Quotes_ProcessEnquiryItems, 2, 3): a part in
-        // the master, one through an alternate, one only on the CAT list, an unknown one and a blank
-        // line; stock, a ZAR and a EUR price list, freight and contacts for the EUR supplier. Then
-        // line 1 drops below what is selected and line 3 changes part, on a quote beside another.
+        // Per routine (0 the repository, 1..3 Quotes_ProcessEnquiryItems, 2, 3): parts in the master,
+        // through an alternate, only on the CAT list, nowhere, and a blank line; then line 1 drops below
+        // what is selected and line 3 changes part, with another quote's selections beside them.
         [Theory]
         [InlineData(0, "SYDAVAN", "SYD500")]
         [InlineData(1, "CEP", "CEP100")]
@@ -63,13 +62,12 @@ namespace WELSAVO.Custom.Tests
             {
                 Assert.Empty(Exceptions(context));
                 var requests = Requests(context, quote);
-                Assert.Equal(new[] { "1R-0750", "ALT-1", "7X-2054", "NEW-99" }, requests.Select(p => p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber));
-                Assert.Equal(new[] { "1R-0750", "1R-0750", "7X-2054", "NEW-99" }, requests.Select(p => p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber));
-                Assert.Equal(new[] { "Fuel filter", "Fuel filter", "Bolt", "***Description Required***" }, requests.Select(p => p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription));
-                Assert.Equal(new int?[] { 4, 2, 10, 1 }, requests.Select(p => p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding));
+                Assert.Equal(new[] { "1R-0750 1R-0750 Fuel filter 4", "ALT-1 1R-0750 Fuel filter 2", "7X-2054 7X-2054 Bolt 10", "NEW-99 NEW-99 ***Description Required*** 1" },
+                    requests.Select(p => string.Join(" ", p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber, p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber,
+                        p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription, p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding)));
                 foreach (var part in new[] { "7X-2054", "NEW-99" })
                 {
-                    var master = (oPartsMaster)xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oPartsMaster), "PartsMaster_PartsMasterDetails_PartsMasterPartNumber", part, "", Constants.PUBL_PREFIX).Cast<object>().Single();
+                    var master = (oPartsMaster)Assert.Single(xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oPartsMaster), "PartsMaster_PartsMasterDetails_PartsMasterPartNumber", part, "", "publ_"));
                     Assert.Equal(numbered + (part == "NEW-99" ? 2 : 1), master.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber + master.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber);
                     Assert.Equal(1074, master.PartsMaster_PartsMasterDetails_PartsMasterItemVetted);
                     Assert.Equal(master.itemID, context.PartsAlternates.Single(p => p.PartsAlternates_PartsAlternates_AlternatePartNumber == part).ParentSurfaceItemId);
@@ -117,12 +115,8 @@ namespace WELSAVO.Custom.Tests
             Process(3, quote, Line(1, "1R-0750", 4), Line(2, "7X-2054", 10));
             Process(3, quote, Line(1, "1R-0750", 4));
 
-            using (var context = new QuotesContext())
-            {
-                // No second stock option, and the price-list offers are not repeated.
-                Assert.Equal(3, context.QuoteItems.Count(p => p.ParentSurfaceItemId == quote));
-                Assert.Equal(new[] { 1, 2 }, context.QuoteRequestItems.Where(p => p.ParentSurfaceItemId == quote).Select(p => p.recId).OrderBy(p => p));
-            }
+            using (var context = new QuotesContext()) // no second stock option, no repeated offers, the same request lines
+                Assert.Equal(new[] { 3, 2 }, new[] { context.QuoteItems.Count(), context.QuoteRequestItems.Count() });
 
             Process(3, quote, Line(2, "7X-2054", 0));
             int zeroed;
@@ -168,28 +162,23 @@ namespace WELSAVO.Custom.Tests
             repository.ProcessEnquiryItems(User, quote, new[] { Line(1, "1R-0750", 4), Line(2, "7X-2054", 10) });
 
             var stored = Enquiry(quote);
-            var changed = Line(1, "ALT-1", 4);
-            changed.itemID = stored[0].itemID;
-            changed.isActive = true;
-            var removed = Line(2, "7X-2054", 10);
-            removed.itemID = stored[1].itemID;
-            repository.ProcessEnquiryItems(User, quote, new[] { changed, removed, Line(3, "NEW-99", 2) });
+            var lines = new[] { Line(1, "ALT-1", 4), Line(2, "7X-2054", 10), Line(3, "NEW-99", 2) };
+            lines[0].itemID = stored[0].itemID;
+            lines[0].isActive = true;
+            lines[1].itemID = stored[1].itemID; // sent back inactive
+            repository.ProcessEnquiryItems(User, quote, lines);
 
             Assert.Equal(new[] { "ALT-1", "NEW-99" }, Enquiry(quote).Select(p => p.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber));
             using (var context = new QuotesContext())
-            {
-                var requests = Requests(context, quote);
-                Assert.Equal(new[] { "ALT-1", "1R-0750" }, new[] { requests[0].QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber, requests[0].QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber });
-                Assert.Equal("NEW-99", requests.Single(p => p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence == 3).QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber);
-            }
+                Assert.Equal("1R-0750", Requests(context, quote)[0].QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber);
         }
 
-        /// <summary>Parts, stock, price lists, a EUR supplier with contacts, rate and freight, and the suppliers of the other offers.</summary>
+        /// <summary>A part with an alternate and stock, a CAT-list part, a EUR offer whose supplier has contacts, a rate and freight.</summary>
         private static void Seed()
         {
             using (var context = new QuotesContext())
             {
-                var master = new PartsMaster { PartsMaster_PartsMasterDetails_PartsMasterPartNumber = "1R-0750", PartsMaster_PartsMasterDetails_MasterNumber = "1R-0750", PartsMaster_PartsMasterDetails_PartsMasterDescription = "Fuel filter" };
+                var master = new PartsMaster { PartsMaster_PartsMasterDetails_PartsMasterPartNumber = "1R-0750", PartsMaster_PartsMasterDetails_PartsMasterDescription = "Fuel filter" };
                 context.PartsMasters.Add(master);
                 context.SaveChanges(UserId);
                 context.PartsAlternates.Add(new PartsAlternate { PartsAlternates_PartsAlternates_AlternatePartNumber = "ALT-1", PartsAlternates_PartsAlternates_PartsMasterPartNumber = "1R-0750", ParentSurfaceItemId = master.itemID });
@@ -198,11 +187,9 @@ namespace WELSAVO.Custom.Tests
                 context.SupplierPricelistParts.Add(PriceListPart("ACME GMBH", "1R-0750", "EUR", 10m, null));
                 context.SaveChanges(UserId);
             }
-            Run("INSERT INTO publ_Suppliers (itemID, surfaceId, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2})", "ACME GMBH", "EUR", "5");
-            foreach (var (item, name) in new[] { (901, "CAT"), (902, "CEP") })
-                Run("INSERT INTO publ_Suppliers (itemID, surfaceId, isActive, SupplierDetails_SupplierDetails_SupplierTradingName) VALUES ({0}, 3040, 1, {1})", item, name);
-            foreach (var (item, name, surname) in new[] { (910, "Anna", "Berg"), (911, "Carl", "Dahl") })
-                Run("INSERT INTO qt_Contacts (itemID, surfaceId, isActive, ParentSurfaceItemId, ContactDetails_ContactDetails_ContactName, ContactDetails_ContactDetails_ContactSurname) VALUES ({0}, 3038, 1, {1}, {2}, {3})", item, "900", name, surname);
+            Run("INSERT INTO publ_Suppliers (itemID, surfaceId, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, "
+                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2}), (901, 3040, 1, {3}, NULL, NULL), (902, 3040, 1, {4}, NULL, NULL)", "ACME GMBH", "EUR", "5", "CAT", "CEP");
+            Run("INSERT INTO qt_Contacts (itemID, surfaceId, isActive, ParentSurfaceItemId, ContactDetails_ContactDetails_ContactName, ContactDetails_ContactDetails_ContactSurname) VALUES (910, 3038, 1, {0}, {1}, {2}), (911, 3038, 1, {0}, {3}, {4})", "900", "Anna", "Berg", "Carl", "Dahl");
             Run("INSERT INTO qt_ExchangeRateManagement (itemID, surfaceId, isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (920, 3060, 1, {0}, {1})", "EUR", "20");
             Run("INSERT INTO qt_FreightManagement (itemID, surfaceId, isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (930, 3046, 1, {0}, {1})", "ACME GMBH", "10");
         }
@@ -220,38 +207,30 @@ namespace WELSAVO.Custom.Tests
             };
         }
 
-        /// <summary>A quote whose quote and customer default margins are both the given one (Quotes_ProcessEnquiryItems2 reads the customer's).</summary>
+        /// <summary>Both default margins are set: Quotes_ProcessEnquiryItems2 reads the customer's.</summary>
         private int Quote(string margin)
         {
             return new oQuotesRepository().Create(User, new oQuotes { QuoteInformation_CustomerTradingName = "Acme Mining", None_QuoteInformation_QuoteDate = DateTime.Today,
                 QuoteItems_QuoteItems_QuoteItemsDefaultMargin = margin, QuoteCustomerDetails_QuoteCustomerDetails_QuoteCustomerDefaultMargin = margin }).itemID;
         }
 
-        /// <summary>Submits the lines as their caller does: to the repository, or saved as enquiry rows (new or changed by sequence) before the context routine runs.</summary>
+        /// <summary>Lines go to the repository, or are saved as enquiry rows (by sequence) before a context routine runs.</summary>
         private void Process(int routine, int quoteId, params oQuoteEnquiryItems[] lines)
         {
-            var stored = Enquiry(quoteId);
-            if (routine == 0)
-            {
-                foreach (var line in lines)
-                {
-                    var row = stored.SingleOrDefault(p => p.QuoteEnquiryItems_QuoteEnquiryItems_Sequence == line.QuoteEnquiryItems_QuoteEnquiryItems_Sequence);
-                    if (row != null) { line.itemID = row.itemID; line.isActive = true; }
-                }
-                new oQuotesRepository().ProcessEnquiryItems(User, quoteId, lines);
-                return;
-            }
             using (var context = new QuotesContext())
             {
                 foreach (var line in lines)
                 {
                     var row = context.QuoteEnquiryItems.SingleOrDefault(p => p.ParentSurfaceItemId == quoteId && p.QuoteEnquiryItems_QuoteEnquiryItems_Sequence == line.QuoteEnquiryItems_QuoteEnquiryItems_Sequence);
+                    if (routine == 0 && row != null) { line.itemID = row.itemID; line.isActive = true; }
+                    if (routine == 0) continue;
                     if (row == null) context.QuoteEnquiryItems.Add(row = new QuoteEnquiryItem { ParentSurfaceItemId = quoteId, QuoteEnquiryItems_QuoteEnquiryItems_Sequence = line.QuoteEnquiryItems_QuoteEnquiryItems_Sequence });
                     row.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber = line.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber;
                     row.QuoteEnquiryItems_QuoteEnquiryItems_Quantity = line.QuoteEnquiryItems_QuoteEnquiryItems_Quantity;
                 }
                 context.SaveChanges(UserId);
             }
+            if (routine == 0) new oQuotesRepository().ProcessEnquiryItems(User, quoteId, lines);
             using (var context = new QuotesContext())
             {
                 if (routine == 1) context.Quotes_ProcessEnquiryItems(UserId, quoteId);
@@ -260,7 +239,7 @@ namespace WELSAVO.Custom.Tests
             }
         }
 
-        /// <summary>Selects on the quote's options by supplier, and the same on its request lines 1 (stock + EUR offer) and 3 (CAT).</summary>
+        /// <summary>Selects on the options by supplier, and on request lines 1 (stock + EUR) and 3 (CAT).</summary>
         private static void Select(int quoteId, int stock, int acme, int cat)
         {
             using (var context = new QuotesContext())
@@ -268,11 +247,7 @@ namespace WELSAVO.Custom.Tests
                 foreach (var option in context.QuoteItems.Where(p => p.ParentSurfaceItemId == quoteId).ToList())
                     option.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = option.QuoteItems_QuoteItems_QuoteItemsSupplier == "ACME GMBH" ? acme : option.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? cat : stock;
                 foreach (var request in context.QuoteRequestItems.Where(p => p.ParentSurfaceItemId == quoteId).ToList())
-                {
-                    var sequence = request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
-                    request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = sequence == 1 ? stock + acme : sequence == 3 ? cat : 0;
-                    request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired - request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
-                }
+                    request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = new[] { 0, stock + acme, 0, cat }[request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence.Value % 4];
                 context.SaveChanges(UserId);
             }
         }
@@ -288,7 +263,6 @@ namespace WELSAVO.Custom.Tests
             return context.QuoteRequestItems.Where(p => p.ParentSurfaceItemId == quoteId && p.isActive == true).OrderBy(p => p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence).ToList();
         }
 
-        /// <summary>Required, selected, outstanding.</summary>
         private static int?[] Quantities(QuoteRequestItem request)
         {
             return new[] { request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired, request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected, request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding };

@@ -1291,13 +1291,13 @@ INSERT INTO pal_SurfaceField (recId, surfaceId, surfaceFieldTypeId, surfaceField
 (109, 3042, 9, N'PartsMaster_PartsMasterDetails_PartsMasterWeightLBS', N'Weight (lbs)', 1, 0, 0, 0, NULL, 10, NULL),
 (110, 3042, 6, N'PartsMaster_PartsMasterAlternates_AlternatePartNumbers', N'Alternate Part Numbers', 1, 0, 0, 0, NULL, 11, NULL),
 (111, 3042, 18, N'PartsMaster_PartsMasterImages_PartsMasterImages', N'Images', 1, 0, 0, 0, NULL, 12, NULL);
--- pick lists 3 (customers) and 54 (suppliers); the CEP and SYDAVAN numbers: text fields whose counter (controlPrefix + controlledValue)
--- the code advances itself when it makes a part, so not NumberControlled (4), a type Quotes_ProcessEnquiryItems leaves out of a new part
+-- pick lists 3 (customers) and 54 (suppliers); the CEP and SYDAVAN number counters. The CEP number is a text field: the code numbers it
+-- itself (controlPrefix + controlledValue), and Quotes_ProcessEnquiryItems leaves NumberControlled (4) fields out of a new part
 INSERT INTO pal_SurfaceField (recId, surfaceId, surfaceFieldTypeId, surfaceFieldName, surfaceFieldDisplay, isActive, isGrid, isFilter, isGrouped, gridSequence, sequence, lookupCategory, controlPrefix, controlledValue, relationalSurface, relationalValues, relationalFields, relationalOrderBy) VALUES
 (3, 3041, 8, N'QuoteInformation_CustomerTradingName', N'Customer', 1, 1, 1, 0, 3, 3, NULL, NULL, NULL, N'Customers', N'itemID', N'CustomerDetails_CustomerDetails_CustomerTradingName', N'CustomerDetails_CustomerDetails_CustomerTradingName'),
 (54, 3061, 8, N'QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName', N'Supplier', 1, 1, 1, 0, 1, 5, NULL, NULL, NULL, N'Suppliers', N'itemID', N'SupplierDetails_SupplierDetails_SupplierTradingName', N'SupplierDetails_SupplierDetails_SupplierTradingName'),
 (100, 3042, 6, N'PartsMaster_PartsMasterDetails_PartsMasterCEPNumber', N'CEP Number', 1, 1, 1, 0, 1, 1, NULL, N'CEP', N'1000', NULL, NULL, NULL, NULL),
-(101, 3042, 6, N'PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber', N'SYDAVAN Number', 1, 1, 1, 0, 2, 2, NULL, N'SYD', N'5000', NULL, NULL, NULL, NULL);
+(101, 3042, 4, N'PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber', N'SYDAVAN Number', 1, 1, 1, 0, 2, 2, NULL, N'SYD', N'5000', NULL, NULL, NULL, NULL);
 SET IDENTITY_INSERT pal_SurfaceField OFF
 -- grid options of the surfaces shown as grids
 SET IDENTITY_INSERT pal_SurfaceGridOptions ON
