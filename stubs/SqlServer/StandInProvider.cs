@@ -124,7 +124,7 @@ namespace SqlServerStandIn
         {
             var connection = (StandInConnection)Connection;
             var values = parameters.Cast<DbParameter>().ToDictionary(p => p.ParameterName.TrimStart('@'), p => p.Value, StringComparer.OrdinalIgnoreCase);
-            var procedure = StoredProcedures.Match(CommandText, CommandType);
+            var procedure = StoredProcedures.Match(CommandText);
             if (procedure != null)
                 return StoredProcedures.Run(connection, procedure, values);
             return Execute(connection, TSql.Rewrite(CommandText), values, ResultTypes, behavior);

@@ -14,7 +14,7 @@ namespace SqlServerStandIn
     {
         private static readonly Regex Call = new Regex(@"^\s*(?:exec(?:ute)?\s+)?(?:\[?dbo\]?\.)?\[?(sp_\w+)\]?", RegexOptions.IgnoreCase);
 
-        public static string Match(string commandText, CommandType commandType)
+        public static string Match(string commandText)
         {
             var match = Call.Match(commandText ?? "");
             return match.Success ? match.Groups[1].Value : null;
