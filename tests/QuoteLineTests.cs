@@ -72,7 +72,10 @@ namespace WELSAVO.Custom.Tests
         {
             var older = Quote(DateTime.Today.AddMonths(-2), Item("1R-0750", "SYDAVAN", 300, 600, 2));
             var earlier = Item("1R-0750", "SYDAVAN", 300, 500, 2);
-            var reference = Quote(DateTime.Today.AddMonths(-1), earlier, Item("1R-0750", "SYDAVAN", 300, 450, 1), Item("1R-0750", "SYDAVAN", 300, 550, 1, condition: "Used"));
+            var removed = Item("1R-0750", "SYDAVAN", 300, 580, 3);
+            var reference = Quote(DateTime.Today.AddMonths(-1), earlier, removed, Item("1R-0750", "SYDAVAN", 300, 450, 1), Item("1R-0750", "SYDAVAN", 300, 550, 1, condition: "Used"));
+            // A line removed from the earlier quote was never quoted and does not count.
+            Call(c => { c.QuoteItems.Remove(c.QuoteItems.Find(removed.recId)); c.SaveChanges(UserId); });
             Call(c => c.QuoteFinalItems_Refresh(UserId, older.itemID));
             Call(c => c.QuoteFinalItems_Refresh(UserId, reference.itemID));
             var line = Item("1R-0750", "SYDAVAN", 300, 400, 0);
