@@ -140,14 +140,18 @@ namespace WELSAVO.Custom.Tests
             var quote = NewQuote();
             var supplier = AddSupplier(quote.itemID, "USD", 18m);
             AddQuoteLine(quote.itemID, "Bosch SA", "F-100", 1800m);
+            AddQuoteLine(quote.itemID, "Bosch SA", "F-100", 900m);
             AddQuoteLine(quote.itemID, "Other", "F-200", 50m);
             var leftover = AddItem(supplier.itemID, "OLD-1", 10m);
 
             using (var context = new QuotesContext())
             {
                 var items = context.QuoteBuyoutSuppliers_CreateBuyoutItems(UserId, supplier).ToList();
+                // Each of the two F-100 lines keeps one item on a rerun.
+                Assert.Equal(items.Select(p => p.recId), context.QuoteBuyoutSuppliers_CreateBuyoutItems(UserId, supplier).Select(p => p.recId).ToList());
 
-                var item = Assert.Single(items);
+                Assert.Equal(2, items.Count);
+                var item = items.First(p => p.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR == 1800m);
                 Assert.Equal("F-100", item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber);
                 Assert.Equal(1800m, item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR.Value, 2);
                 Assert.Equal(100m, item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex.Value, 2);

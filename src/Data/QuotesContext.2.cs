@@ -42,10 +42,9 @@ namespace WELSAVO.Custom.Data
                     foreach (oQuoteItems quoteItem in quoteItems)
                     {
                         oQuoteBuyoutItems buyoutItem = new oQuoteBuyoutItems();
-                        // This loop runs backwards so that RemoveAt does not shift entries that
-                        // have not been visited yet. Every existing item matching this line is
-                        // removed from the leftover list. When several match, the one with the
-                        // lowest index is kept.
+                        // This loop runs backwards, and stops at its first match: each line takes
+                        // one existing item (the matching one with the highest index) out of the
+                        // leftover list.
                         for (int buyoutItemIndex = buyoutItems.Count - 1; buyoutItemIndex >= 0; buyoutItemIndex--)
                         {
                             var existingBuyoutItem = ((oQuoteBuyoutItems)buyoutItems[buyoutItemIndex]);
@@ -54,6 +53,7 @@ namespace WELSAVO.Custom.Data
                             {
                                 buyoutItem = existingBuyoutItem;
                                 buyoutItems.RemoveAt(buyoutItemIndex);
+                                break;
                             }
                         }
                         // A recId of 0 or less means no existing item matched, so a new one is
