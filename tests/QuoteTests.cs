@@ -19,6 +19,7 @@ namespace WELSAVO.Custom.Tests
             {
                 var surfaceItem = context.SurfaceItems.Single(p => p.recId == quote.itemID);
                 Assert.Equal(context.GetSurface("oQuotes").recId, surfaceItem.surfaceId);
+                Assert.True(surfaceItem.isActive);
                 var sale = context.Sales.Single();
                 Assert.Equal("QT", sale.itemType);
                 Assert.Equal(1, sale.invoiceNo);

@@ -175,16 +175,16 @@ namespace WELSAVO.Custom.Tests
         }
 
         [Fact]
-        public void BuyoutSupplierCreateFilesItUnderTheBuyoutItemsSurface()
+        public void BuyoutSupplierCreateFilesItUnderTheBuyoutSuppliersSurface()
         {
             var supplier = new oBuyoutSuppliersRepository().Create(UserId, new oQuoteBuyoutSuppliers { ParentSurfaceItemId = 5, QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName = "SYDAVAN" });
 
             Assert.True(supplier.recId > 0);
             Assert.Equal("SYDAVAN", supplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName);
-            Assert.Equal(3059, supplier.surfaceId);
+            Assert.Equal(3061, supplier.surfaceId);
             Assert.True(supplier.isActive);
             var surfaceItem = SurfaceItem(supplier.itemID);
-            Assert.Equal(3059, surfaceItem.surfaceId);
+            Assert.Equal(3061, surfaceItem.surfaceId);
             Assert.Equal(UserId, surfaceItem.createdBy);
             Assert.True(surfaceItem.isActive);
         }

@@ -24,9 +24,8 @@ namespace WELSAVO.Custom.Data
         /// </summary>
         public oQuoteBuyoutSuppliers Create(int userId, oQuoteBuyoutSuppliers entity)
         {
-            // The surface comes from oQuoteBuyoutItems, so the name looked up is
-            // "QuoteBuyoutItems" and suppliers are filed under that surface.
-            oSurface buyout = this.GetSurface<oQuoteBuyoutItems>();
+            // Suppliers are filed under the "QuoteBuyoutSuppliers" surface, as Delete looks them up.
+            oSurface buyout = this.GetSurface<oQuoteBuyoutSuppliers>();
 
             oSurfaceItem surf = new oSurfaceItem
             {

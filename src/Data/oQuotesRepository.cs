@@ -35,11 +35,11 @@ namespace WELSAVO.Custom.Data
 
             var setungs = dataTable.Cast<oSetup>().FirstOrDefault();
 
-            // The surface item is stored inactive, while the quote row itself is set active at 52.
+            // The surface item is stored active, as the quote row itself is.
             var quoteSurfaceItem = new oSurfaceItem
             {
                 surfaceId = quoteSurfaceId,
-                isActive = !quoteIsActive,
+                isActive = quoteIsActive,
                 isDeleted = false,
                 dateCreated = DateTime.Now,
                 createdBy = user.recId
