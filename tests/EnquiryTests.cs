@@ -173,7 +173,8 @@ namespace WELSAVO.Custom.Tests
                 Assert.Equal("1R-0750", Requests(context, quote)[0].QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber);
         }
 
-        /// <summary>A part with an alternate and stock, a CAT-list part, a EUR offer whose supplier has contacts, a rate and freight.</summary>
+        /// <summary>A part with an alternate and stock, a CAT-list part, a EUR offer whose supplier has contacts, a rate and freight;
+        /// the stock supplier "CEP" has no supplier record.</summary>
         private static void Seed()
         {
             using (var context = new QuotesContext())
@@ -188,7 +189,7 @@ namespace WELSAVO.Custom.Tests
                 context.SaveChanges(UserId);
             }
             Run("INSERT INTO publ_Suppliers (itemID, surfaceId, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, "
-                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2}), (901, 3040, 1, {3}, NULL, NULL), (902, 3040, 1, {4}, NULL, NULL)", "ACME GMBH", "EUR", "5", "CAT", "CEP");
+                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2}), (901, 3040, 1, {3}, NULL, NULL)", "ACME GMBH", "EUR", "5", "CAT");
             Run("INSERT INTO qt_Contacts (itemID, surfaceId, isActive, ParentSurfaceItemId, ContactDetails_ContactDetails_ContactName, ContactDetails_ContactDetails_ContactSurname) VALUES (910, 3038, 1, {0}, {1}, {2}), (911, 3038, 1, {0}, {3}, {4})", "900", "Anna", "Berg", "Carl", "Dahl");
             Run("INSERT INTO qt_ExchangeRateManagement (itemID, surfaceId, isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (920, 3060, 1, {0}, {1})", "EUR", "20");
             Run("INSERT INTO qt_FreightManagement (itemID, surfaceId, isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (930, 3046, 1, {0}, {1})", "ACME GMBH", "10");

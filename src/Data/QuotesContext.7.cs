@@ -566,8 +566,8 @@ namespace WELSAVO.Custom.Data
 							string supplierLeadtime = "";
 
 							// The supplier is matched by a trading name equal to the quote item's
-							// supplier text.
-							var supplier = Suppliers.FirstOrDefault(p => p.SupplierDetails_SupplierDetails_SupplierTradingName == supplierName);
+							// supplier text; one with no record gives empty details.
+							var supplier = Suppliers.FirstOrDefault(p => p.SupplierDetails_SupplierDetails_SupplierTradingName == supplierName) ?? new Supplier();
 							// Contacts store the parent id as text, hence ToString. Names are
 							// joined as "Name Surname, Name Surname".
 							contacts = Contacts.Where(p => p.isActive.Value && p.ParentSurfaceItemId == supplier.itemID.ToString()).AsEnumerable().Select(p => string.Format(@"{0} {1}", p.ContactDetails_ContactDetails_ContactName, p.ContactDetails_ContactDetails_ContactSurname)).ToArray().StringJoin(", ");
