@@ -138,6 +138,10 @@ namespace WELSAVO.Custom.Tests
             Call(c => c.QuoteItems_CheckPreviouslyQuotedPrice(UserId, quote.itemID));
             Assert.Equal(130m, Check(stock.recId).OldSellPrice.Value, 2);
             Assert.Equal(135m, Check(stock.recId).CatListCostPrice.Value, 2);
+            // Taken a second time, the removed CAT lines still set the cost and the rows are reused.
+            Call(c => c.QuoteItems_ApplyCATListPrice(UserId, quote.itemID));
+            Assert.Equal(135m, Check(stock.recId).CatListCostPrice.Value, 2);
+            Assert.Equal(2, Read(c => c.QuoteItemsPriceChecks.Count()));
         }
 
         [Fact]

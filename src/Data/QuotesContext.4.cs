@@ -25,12 +25,13 @@ namespace WELSAVO.Custom.Data
 			{
 				// Takes the latest earlier finalised quote (highest itemID below this one) for the
 				// same customer trading name, master part number and condition, where that line
-				// had a quantity selected, dated no later than this quote and within the window.
+				// is active and had a quantity selected, dated no later than this quote and within the window.
 				// Within that quote the highest selling price wins.
 				var matchingQuote = vQuoteItems
 					.Join(vQuotes, item => item.ParentSurfaceItemId, quote => quote.itemID,
 						(item, quote) => new { item, quote })
 					.Where(h => h.quote.IsFinalized.Value
+						&& h.item.isActive.Value
 						&& h.quote.QuoteInformation_CustomerTradingName == currentQuote.QuoteInformation_CustomerTradingName
 						&& h.item.QuoteItems_QuoteItems_PartsMasterPartNumber == currentItem.QuoteItems_QuoteItems_PartsMasterPartNumber
 						&& h.item.QuoteItems_QuoteItems_QuoteItemsCondition == currentItem.QuoteItems_QuoteItems_QuoteItemsCondition

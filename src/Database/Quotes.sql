@@ -1107,8 +1107,7 @@ SELECT qi.recId,
   si.dateUpdated AS UpdatedDate
 FROM publ_QuoteItems qi
 LEFT JOIN pal_SurfaceItem si ON si.recId = qi.itemID
-LEFT JOIN quotes_QuoteItemsPriceCheck pc ON pc.QuoteItemId = qi.recId
-WHERE qi.isActive = 1;
+LEFT JOIN quotes_QuoteItemsPriceCheck pc ON pc.QuoteItemId = qi.recId;
 GO
 -- enquiry lines with audit
 CREATE VIEW quotes_vQuoteEnquiryItems AS
