@@ -207,11 +207,7 @@ namespace WELSAVO.Custom.Tests
         {
             var removed = Item("1R-0750", "SYDAVAN", 999, 999, 5, weight: 9);
             var quote = Quote(DateTime.Today, Item("1R-0750", "SYDAVAN", 100, 125, 2, weight: 1.5m), Item("7X-2054", "CAT", 50, 100, -3, weight: 4), removed);
-            using (var context = new QuotesContext())
-            {
-                context.QuoteItems.Remove(context.QuoteItems.Find(removed.recId));
-                context.SaveChanges(UserId);
-            }
+            Call(c => { c.QuoteItems.Remove(c.QuoteItems.Find(removed.recId)); c.SaveChanges(UserId); });
 
             Call(c => c.Quotes_CalcualteQuoteItemTotals(UserId, quote.recId));
 
