@@ -43,8 +43,9 @@ namespace WELSAVO.Custom.Tests
         }
 
         // Per routine (0 the repository, 1..3 Quotes_ProcessEnquiryItems, 2, 3): parts in the master,
-        // through an alternate, only on the CAT list, nowhere, and a blank line; then line 1 drops below
-        // what is selected and line 3 changes part, with another quote's selections beside them.
+        // through an alternate, only on the CAT list, nowhere, a blank line and one with no part number;
+        // then line 1 drops below what is selected and line 3 changes part, with another quote's
+        // selections beside them.
         [Theory]
         [InlineData(0, "SYDAVAN", "SYD500")]
         [InlineData(1, "CEP", "CEP100")]
@@ -55,7 +56,7 @@ namespace WELSAVO.Custom.Tests
             Seed();
             var quote = Quote("25");
             var other = Quote("25");
-            Process(routine, quote, Line(1, "1R-0750", 4), Line(2, "ALT-1", 2), Line(3, "7X-2054", 10), Line(4, "NEW-99", 1), Line(5, "", 1));
+            Process(routine, quote, Line(1, "1R-0750", 4), Line(2, "ALT-1", 2), Line(3, "7X-2054", 10), Line(4, "NEW-99", 1), Line(5, "", 1), Line(6, null, 1));
             Process(routine, other, Line(1, "1R-0750", 4));
 
             using (var context = new QuotesContext())

@@ -29,7 +29,7 @@ namespace WELSAVO.Custom.Data
             foreach (var thisItem in enquiryList)
             {
                 var enquiryItemSequence = thisItem.QuoteEnquiryItems_QuoteEnquiryItems_Sequence.GetValueOrDefault();
-                var enquiryPartNumber = thisItem.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber.Trim();
+                var enquiryPartNumber = (thisItem.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber ?? "").Trim();
                 var enquiryQuantity = thisItem.QuoteEnquiryItems_QuoteEnquiryItems_Quantity.GetValueOrDefault();
 
                 var masterNumber = "";

@@ -34,7 +34,7 @@ namespace WELSAVO.Custom.Data
 				{
 					// A missing sequence or quantity counts as 0.
 					int sequence = item.QuoteEnquiryItems_QuoteEnquiryItems_Sequence ?? 0;
-					string enquiryPartNumber = item.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber;
+					string enquiryPartNumber = item.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber ?? "";
 					int qty = item.QuoteEnquiryItems_QuoteEnquiryItems_Quantity ?? 0;
 					string masterNumber = "";
 					string requestPartNumber = "";
