@@ -103,7 +103,8 @@ namespace WELSAVO.Custom.Tests
                 Assert.Equal("NEW-77", requests[2].QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber);
                 Assert.Equal(new int?[] { 6, 0, 6 }, Quantities(requests[2]));
                 // 3 released newest first: the EUR offer's 1, then 2 of the stock's 3; all 5 of the CAT.
-                Assert.Equal(new[] { 1, 0, 0, 0 }, Selected(context, quote));
+                // The changed line 1 finds its stock item already offered and adds no second one.
+                Assert.Equal(new[] { 1, 0, 0 }, Selected(context, quote));
                 Assert.Equal(new[] { 3, 1 }, Selected(context, other));
             }
         }

@@ -403,6 +403,13 @@ namespace WELSAVO.Custom.Data
             {
                 foreach (DataRow datarow in inventoryDataTable.Rows)
                 {
+                    // a stock item already offered on this quote is not added again
+                    var uniqueNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
+                    var stockPartNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
+                    if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP"
+                        && p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == uniqueNumber && p.QuoteItems_QuoteItems_PartsMasterPartNumber == stockPartNumber))
+                        continue;
+
                     // create quote items object, this will append all values(if joined)
                     var surfaceItem = new oSurfaceItem();
                     surfaceItem.createdBy = userId;

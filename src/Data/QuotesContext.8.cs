@@ -705,6 +705,15 @@ namespace WELSAVO.Custom.Data
                     // with nothing selected.
                     foreach (DataRow dr in inventoryDT3.Rows)
                     {
+                        // A stock item already offered on this quote is not added again.
+                        string uniqueNumber3 = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
+                        string stockPartNumber3 = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
+                        if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP"
+                            && p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == uniqueNumber3 && p.QuoteItems_QuoteItems_PartsMasterPartNumber == stockPartNumber3))
+                        {
+                            continue;
+                        }
+
                         //add surface items
                         oSurfaceItem sObj4 = new oSurfaceItem();
                         sObj4.createdBy = userId;

@@ -792,12 +792,20 @@ namespace WELSAVO.Custom.Data
               }
             }
 
-            // No check for an existing item is made here, so each run adds a fresh quote item for
-            // every matching stock row.
+            // A stock row already offered on this quote, by the same unique and master number, is
+            // skipped, so a rerun adds no second quote item for it.
             if (!utils.IsNull(itemsToInvestigate))
             {
               foreach (DataRow dr in itemsToInvestigate.Rows)
               {
+                if (xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId, "", Constants.PUBL_PREFIX).Cast<oQuoteItems>()
+                  .Any(q => q.QuoteItems_QuoteItems_QuoteItemsSupplier == "SYDAVAN"
+                    && q.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
+                    && q.QuoteItems_QuoteItems_PartsMasterPartNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString()))
+                {
+                  continue;
+                }
+
                 //create quote items for SYDAVAN for the items returned in the query
                 var surfaceItem = new oSurfaceItem();
                 surfaceItem.createdBy = user.recId;
