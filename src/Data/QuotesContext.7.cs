@@ -315,8 +315,9 @@ namespace WELSAVO.Custom.Data
 				if (mainWhereClause != "")
 				{
 					// Each matching inventory row is added as a new stock quote item, costed at
-					// its average cost, unless this quote already offers it.
-					foreach (var item in Database.SqlQuery<InventoryItem>("select * from publ_InventoryItems where " + mainWhereClause))
+					// its average cost, unless this quote already offers it. The rows are read
+					// with ToList first, so the loop's queries and saves run on no open reader.
+					foreach (var item in Database.SqlQuery<InventoryItem>("select * from publ_InventoryItems where " + mainWhereClause).ToList())
 					{
 						if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP"
 							&& p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber
