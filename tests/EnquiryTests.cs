@@ -175,7 +175,7 @@ namespace WELSAVO.Custom.Tests
                 Assert.Equal("1R-0750", Requests(context, quote)[0].QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber);
         }
 
-        /// <summary>A part with an alternate and stock, a CAT-list part, a EUR offer whose supplier has contacts, a rate and freight;
+        /// <summary>A part with an alternate and stock, a CAT-list part, a EUR offer with alternate numbers whose supplier has contacts, a rate and freight;
         /// the stock supplier "CEP" has no supplier record.</summary>
         private static void Seed()
         {
@@ -187,7 +187,7 @@ namespace WELSAVO.Custom.Tests
                 context.PartsAlternates.Add(new PartsAlternate { PartsAlternates_PartsAlternates_AlternatePartNumber = "ALT-1", PartsAlternates_PartsAlternates_PartsMasterPartNumber = "1R-0750", ParentSurfaceItemId = master.itemID });
                 context.InventoryItems.Add(new InventoryItem { InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber = "1R-0750", InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable = 12, InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost = 300m });
                 context.SupplierPricelistParts.Add(PriceListPart("CAT", "7X-2054", "ZAR", 45m, "Bolt"));
-                context.SupplierPricelistParts.Add(PriceListPart("ACME GMBH", "1R-0750", "EUR", 10m, null));
+                context.SupplierPricelistParts.Add(PriceListPart("ACME GMBH", "1R-0750", "EUR", 10m, null)).SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers = "1R-0750X";
                 context.SaveChanges(UserId);
             }
             Run("INSERT INTO publ_Suppliers (itemID, surfaceId, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, "

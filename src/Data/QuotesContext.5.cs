@@ -551,8 +551,7 @@ namespace WELSAVO.Custom.Data
                 {
                     // check if item haven't already been quoted, if we already got that quote item then don't create another one
                     var quoteItemCheck = true;
-                    var brandCheck = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
-                    var brandCheckNumber = Extensions.IsEmpty(brandCheck) ? datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString() : brandCheck;
+                    var brandCheckNumber = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
                     foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_QuoteItemsPartNumber,QuoteItems_QuoteItems_QuoteItemsBrand,QuoteItems_QuoteItems_QuoteItemsCondition,QuoteItems_QuoteItems_QuoteItemsSupplier", "1," + quoteId.ToString() + "," + brandCheckNumber + "," + datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString() + "," + datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString() + "," + datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString(), "", Constants.PUBL_PREFIX, false))
                     {
                         var existingQuoteItem = (oQuoteItems)xrow;

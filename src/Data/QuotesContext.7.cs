@@ -457,13 +457,9 @@ namespace WELSAVO.Custom.Data
 				{
 					foreach (DataRow item in db.Rows)
 					{
-						// The duplicate key is supplier, brand, condition and this number, which
-						// prefers the alternate numbers column over the part number.
-						string partNumberCheck = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
-						if (partNumberCheck == "")
-						{
-							partNumberCheck = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
-						}
+						// The duplicate key is supplier, brand, condition and the part number that
+						// the offer is stored under.
+						string partNumberCheck = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
 						string brand = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
 						string condition = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
 						string supplier = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();

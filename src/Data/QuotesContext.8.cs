@@ -900,16 +900,11 @@ namespace WELSAVO.Custom.Data
                     {
                         // A price-list row is skipped when the quote already has an active option
                         // with the same part, brand, condition and supplier. The part used is the
-                        // row's alternate numbers when present, otherwise its part number. A rerun
-                        // then does not repeat the same option.
+                        // row's part number, which the option is stored under. A rerun then does
+                        // not repeat the same option.
                         bool canAdd = true;
 
-                        string part = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
-
-                        if (part == "")
-                        {
-                            part = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
-                        }
+                        string part = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
 
                         foreach (var item in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_QuoteItemsPartNumber,QuoteItems_QuoteItems_QuoteItemsBrand,QuoteItems_QuoteItems_QuoteItemsCondition,QuoteItems_QuoteItems_QuoteItemsSupplier", "1," + quoteId + "," + part + "," + dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString() + "," + dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString() + "," + dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString(), "", "publ_"))
                         {

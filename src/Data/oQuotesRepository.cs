@@ -966,8 +966,8 @@ namespace WELSAVO.Custom.Data
               foreach (DataRow dr in oSupplier.Rows)
               {
                 var saveItem = true;
-                // The duplicate check uses the price list's alternate numbers field when it has a
-                // value, and the part number otherwise.
+                // The request line below is matched on the price list's alternate numbers field when
+                // it has a value, and the part number otherwise.
                 var partnumberSave = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
                 if (partnumberSave.IsEmpty())
                 {
@@ -986,7 +986,7 @@ namespace WELSAVO.Custom.Data
                 var passiveValues = new string[] { 
                   "1",
                   quoteId.ToString(),
-                  partnumberSave,
+                  dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString(),
                   dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString(),
                   dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString(),
                   dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString()
