@@ -47,10 +47,10 @@ namespace WELSAVO.Custom.Tests
         // then line 1 drops below what is selected and line 3 changes part, with another quote's
         // selections beside them.
         [Theory]
-        [InlineData(0, "SYDAVAN", "SYD500")]
-        [InlineData(1, "CEP", "CEP100")]
-        [InlineData(2, "CEP", "CEP100")]
-        [InlineData(3, "CEP", "CEP100")]
+        [InlineData(0, "SYDAVAN Inventory", "SYD500")]
+        [InlineData(1, "CEP Inventory", "CEP100")]
+        [InlineData(2, "CEP Inventory", "CEP100")]
+        [InlineData(3, "CEP Inventory", "CEP100")]
         public void RoutineResolvesLinesPricesOptionsBuildsBuyoutAndGivesBackSelections(int routine, string stockSupplier, string numbered)
         {
             Seed();
@@ -83,6 +83,9 @@ namespace WELSAVO.Custom.Tests
                     Assert.Equal(cost, option.QuoteItems_QuoteItems_QuoteItemsCostPrice.Value, 2);
                     Assert.Equal(price, option.QuoteItems_QuoteItems_QuoteItemsSellingPrice.Value, 2);
                 }
+                // Stock is not bought out; CAT, with no supplier record, is, with empty details.
+                Assert.Equal(new[] { "ACME GMBH", "CAT" }, context.QuoteBuyoutSuppliers.Where(p => p.ParentSurfaceItemId == quote)
+                    .Select(p => p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName).OrderBy(p => p).ToArray());
                 var acme = context.QuoteBuyoutSuppliers.Single(p => p.ParentSurfaceItemId == quote && p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName == "ACME GMBH");
                 Assert.Equal("Anna Berg, Carl Dahl", acme.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierContactPerson);
                 Assert.Equal(20m, acme.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate.Value, 2);
@@ -176,7 +179,7 @@ namespace WELSAVO.Custom.Tests
         }
 
         /// <summary>A part with an alternate and stock, a CAT-list part, a EUR offer with alternate numbers whose supplier has contacts, a rate and freight;
-        /// the stock supplier "CEP" has no supplier record.</summary>
+        /// CAT has no supplier record.</summary>
         private static void Seed()
         {
             using (var context = new QuotesContext())
@@ -191,7 +194,7 @@ namespace WELSAVO.Custom.Tests
                 context.SaveChanges(UserId);
             }
             Run("INSERT INTO publ_Suppliers (itemID, surfaceId, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, "
-                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2}), (901, 3040, 1, {3}, NULL, NULL)", "ACME GMBH", "EUR", "5", "CAT");
+                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2})", "ACME GMBH", "EUR", "5");
             Run("INSERT INTO qt_Contacts (itemID, surfaceId, isActive, ParentSurfaceItemId, ContactDetails_ContactDetails_ContactName, ContactDetails_ContactDetails_ContactSurname) VALUES (910, 3038, 1, {0}, {1}, {2}), (911, 3038, 1, {0}, {3}, {4})", "900", "Anna", "Berg", "Carl", "Dahl");
             Run("INSERT INTO qt_ExchangeRateManagement (itemID, surfaceId, isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (920, 3060, 1, {0}, {1})", "EUR", "20");
             Run("INSERT INTO qt_FreightManagement (itemID, surfaceId, isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (930, 3046, 1, {0}, {1})", "ACME GMBH", "10");

@@ -406,7 +406,7 @@ namespace WELSAVO.Custom.Data
                     // a stock item already offered on this quote is not added again
                     var uniqueNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
                     var stockPartNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
-                    if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP"
+                    if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory"
                         && p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == uniqueNumber && p.QuoteItems_QuoteItems_PartsMasterPartNumber == stockPartNumber))
                         continue;
 
@@ -445,7 +445,7 @@ namespace WELSAVO.Custom.Data
                     var figer = (1.0M - defaultMargin / 100.0M);
                     quoteItems.QuoteItems_QuoteItems_QuoteItemsSellingPrice = figer == 0m ? 0m : quoteItems.QuoteItems_QuoteItems_QuoteItemsCostPrice / figer;
                     quoteItems.QuoteItems_QuoteItems_QuoteItemsSubcategory = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory"].ToString();
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP";
+                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP Inventory";
                     quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR";
                     quoteItems.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
 

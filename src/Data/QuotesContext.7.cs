@@ -319,7 +319,7 @@ namespace WELSAVO.Custom.Data
 					// with ToList first, so the loop's queries and saves run on no open reader.
 					foreach (var item in Database.SqlQuery<InventoryItem>("select * from publ_InventoryItems where " + mainWhereClause).ToList())
 					{
-						if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP"
+						if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory"
 							&& p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber
 							&& p.QuoteItems_QuoteItems_PartsMasterPartNumber == item.InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber)) continue;
 						// Selling price is cost / (1 - margin/100): cost 100 at margin 20 gives
@@ -344,7 +344,7 @@ namespace WELSAVO.Custom.Data
 							QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0,
 							QuoteItems_QuoteItems_QuoteItemsSellingPrice = ((1 - (margin / 100)) == 0) ? 0 : (item.InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost ?? 0) / (1 - (margin / 100)),
 							QuoteItems_QuoteItems_QuoteItemsSubcategory = item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory,
-							QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP",
+							QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP Inventory",
 							QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR",
 							QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = ""
 						};

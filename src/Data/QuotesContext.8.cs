@@ -708,7 +708,7 @@ namespace WELSAVO.Custom.Data
                         // A stock item already offered on this quote is not added again.
                         string uniqueNumber3 = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
                         string stockPartNumber3 = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
-                        if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP"
+                        if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory"
                             && p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == uniqueNumber3 && p.QuoteItems_QuoteItems_PartsMasterPartNumber == stockPartNumber3))
                         {
                             continue;
@@ -765,7 +765,7 @@ namespace WELSAVO.Custom.Data
                         qqobj3.QuoteItems_QuoteItems_QuoteItemsSellingPrice = UnitMargin3 == 0 ? 0 : qqobj3.QuoteItems_QuoteItems_QuoteItemsCostPrice / UnitMargin3;
 
                         qqobj3.QuoteItems_QuoteItems_QuoteItemsSubcategory = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory"].ToString();
-                        qqobj3.QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP";
+                        qqobj3.QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP Inventory";
                         qqobj3.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR";
                         qqobj3.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
 

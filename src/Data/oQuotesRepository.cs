@@ -799,7 +799,7 @@ namespace WELSAVO.Custom.Data
               foreach (DataRow dr in itemsToInvestigate.Rows)
               {
                 if (xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId, "", Constants.PUBL_PREFIX).Cast<oQuoteItems>()
-                  .Any(q => q.QuoteItems_QuoteItems_QuoteItemsSupplier == "SYDAVAN"
+                  .Any(q => q.QuoteItems_QuoteItems_QuoteItemsSupplier == "SYDAVAN Inventory"
                     && q.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
                     && q.QuoteItems_QuoteItems_PartsMasterPartNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString()))
                 {
@@ -855,7 +855,7 @@ namespace WELSAVO.Custom.Data
 
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginValue == 0 ? 0 : (quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginValue);
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory"].ToString();
-                quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = "SYDAVAN";
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = "SYDAVAN Inventory";
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR";
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
 
