@@ -82,7 +82,7 @@ namespace WELSAVO.Custom.Tests
             Run("INSERT INTO publ_Suppliers (itemID, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, "
                 + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount, SupplierDetails_SupplierDetails_SupplierDefaultLeadtime) "
                 + "VALUES ({0}, 1, {1}, {2}, {3}, {4})", 900, "Bosch SA", currency, "10", "2 weeks");
-            Run("INSERT INTO qt_ExchangeRateManagement (isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (1, {0}, {1})", currency, "18.5");
+            Run("INSERT INTO qt_ExchangeRateManagement (isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (0, {0}, {1}), (1, {0}, {2})", currency, "99", "18.5");
             Run("INSERT INTO qt_FreightManagement (isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (1, {0}, {1})", "Bosch SA", "5");
         }
 

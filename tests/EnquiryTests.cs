@@ -178,7 +178,7 @@ namespace WELSAVO.Custom.Tests
                 Assert.Equal("1R-0750", Requests(context, quote)[0].QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber);
         }
 
-        /// <summary>A part with an alternate and stock, a CAT-list part, a EUR offer with alternate numbers whose supplier has contacts, a rate and freight;
+        /// <summary>A part with an alternate and stock, a CAT-list part, a EUR offer with alternate numbers whose supplier has contacts, a rate (beside an older inactive one) and freight;
         /// CAT has no supplier record.</summary>
         private static void Seed()
         {
@@ -196,7 +196,7 @@ namespace WELSAVO.Custom.Tests
             Run("INSERT INTO publ_Suppliers (itemID, surfaceId, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, "
                 + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2})", "ACME GMBH", "EUR", "5");
             Run("INSERT INTO qt_Contacts (itemID, surfaceId, isActive, ParentSurfaceItemId, ContactDetails_ContactDetails_ContactName, ContactDetails_ContactDetails_ContactSurname) VALUES (910, 3038, 1, {0}, {1}, {2}), (911, 3038, 1, {0}, {3}, {4})", "900", "Anna", "Berg", "Carl", "Dahl");
-            Run("INSERT INTO qt_ExchangeRateManagement (itemID, surfaceId, isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (920, 3060, 1, {0}, {1})", "EUR", "20");
+            Run("INSERT INTO qt_ExchangeRateManagement (itemID, surfaceId, isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (919, 3060, 0, {0}, {1}), (920, 3060, 1, {0}, {2})", "EUR", "99", "20");
             Run("INSERT INTO qt_FreightManagement (itemID, surfaceId, isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (930, 3046, 1, {0}, {1})", "ACME GMBH", "10");
         }
 

@@ -582,7 +582,7 @@ namespace WELSAVO.Custom.Data
 
                         if (currency != "" && currency != "ZAR")
                         {
-                            var exchangeRate = ExhangeRates.Where(p => p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
+                            var exchangeRate = ExhangeRates.Where(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
                             if (!utils.IsNull(exchangeRate))
                             {
                                 var buyRate = exchangeRate.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();
@@ -688,7 +688,7 @@ namespace WELSAVO.Custom.Data
                     var exchangeRate = 0.0M;
                     if (!Extensions.IsEmpty(currency) && currency != "ZAR")
                     {
-                        var exch = ExhangeRates.Where(p => p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
+                        var exch = ExhangeRates.Where(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
                         if (!utils.IsNull(exch))
                         {
                             var checkRate = exch.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();

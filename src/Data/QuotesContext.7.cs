@@ -484,7 +484,7 @@ namespace WELSAVO.Custom.Data
 							// recorded.
 							if (!currency.IsEmpty() && currency != "ZAR")
 							{
-								var exchange = ExhangeRates.FirstOrDefault(p => p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency);
+								var exchange = ExhangeRates.FirstOrDefault(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency);
 								if (exchange != null)
 								{
 									var exchangeRateValue = exchange.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();

@@ -461,7 +461,7 @@ namespace WELSAVO.Custom.Data
             if (!string.IsNullOrWhiteSpace(quoteBuyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency)
                 && !"ZAR".Equals(quoteBuyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency, StringComparison.OrdinalIgnoreCase))
             {
-                var exchangeRateManagement = ExhangeRates.FirstOrDefault(p => p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency.Equals(quoteBuyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency));
+                var exchangeRateManagement = ExhangeRates.FirstOrDefault(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency.Equals(quoteBuyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency));
                 if (!utils.IsNull(exchangeRateManagement))
                 {
                     quoteBuyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate =
