@@ -14,5 +14,12 @@ namespace WELSAVO.Custom
             get { return _FreightManagement_FreightManagement_Freight; }
             set { _FreightManagement_FreightManagement_Freight = value; }
         }
+
+        private string _FreightManagement_FreightManagement_SupplierTradingName = String.Empty;
+        public string FreightManagement_FreightManagement_SupplierTradingName
+        {
+            get { return _FreightManagement_FreightManagement_SupplierTradingName; }
+            set { _FreightManagement_FreightManagement_SupplierTradingName = value; }
+        }
     }
 }

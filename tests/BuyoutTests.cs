@@ -18,7 +18,7 @@ namespace WELSAVO.Custom.Tests
                 var supplier = context.QuoteBuyoutSuppliers.Add(new QuoteBuyoutSupplier
                 {
                     ParentSurfaceItemId = quoteItemId,
-                    QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName = "Bosch SA",
+                    QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName = "Bosch, SA",
                     QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency = currency,
                     QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate = rate,
                     QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight = freight,
@@ -81,9 +81,9 @@ namespace WELSAVO.Custom.Tests
         {
             Run("INSERT INTO publ_Suppliers (itemID, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, "
                 + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount, SupplierDetails_SupplierDetails_SupplierDefaultLeadtime) "
-                + "VALUES ({0}, 1, {1}, {2}, {3}, {4})", 900, "Bosch SA", currency, "10", "2 weeks");
+                + "VALUES ({0}, 1, {1}, {2}, {3}, {4})", 900, "Bosch, SA", currency, "10", "2 weeks");
             Run("INSERT INTO qt_ExchangeRateManagement (isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (0, {0}, {1}), (1, {0}, {2})", currency, "99", "18.5");
-            Run("INSERT INTO qt_FreightManagement (isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (1, {0}, {1})", "Bosch SA", "5");
+            Run("INSERT INTO qt_FreightManagement (isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (1, {0}, {1})", "Bosch, SA", "5");
         }
 
         [Fact]
@@ -98,7 +98,7 @@ namespace WELSAVO.Custom.Tests
                 created = context.QuoteBuyoutSuppliers_GetOrCreateBuyoutSupplier(quote.itemID, 900);
                 Assert.Equal(0, created.recId);
                 Assert.Equal(quote.itemID, created.ParentSurfaceItemId);
-                Assert.Equal(new[] { "Bosch SA", "USD", "10", "2 weeks" }, new[] { created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName,
+                Assert.Equal(new[] { "Bosch, SA", "USD", "10", "2 weeks" }, new[] { created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName,
                     created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency, created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount,
                     created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime });
                 Assert.Equal(18.5m, created.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate.Value, 2);
@@ -139,8 +139,8 @@ namespace WELSAVO.Custom.Tests
         {
             var quote = NewQuote();
             var supplier = AddSupplier(quote.itemID, "USD", 18m);
-            AddQuoteLine(quote.itemID, "Bosch SA", "F-100", 1800m);
-            AddQuoteLine(quote.itemID, "Bosch SA", "F-100", 900m);
+            AddQuoteLine(quote.itemID, "Bosch, SA", "F-100", 1800m);
+            AddQuoteLine(quote.itemID, "Bosch, SA", "F-100", 900m);
             AddQuoteLine(quote.itemID, "Other", "F-200", 50m);
             var leftover = AddItem(supplier.itemID, "OLD-1", 10m);
 
@@ -230,7 +230,7 @@ namespace WELSAVO.Custom.Tests
         {
             var quote = NewQuote(defaultMargin: margin);
             var supplier = AddSupplier(quote.itemID);
-            var existing = AddQuoteLine(quote.itemID, "Bosch SA", "F-100", 10m, selected: 2);
+            var existing = AddQuoteLine(quote.itemID, "Bosch, SA", "F-100", 10m, selected: 2);
             // F-200 goes first, so the line F-100 updates after it must still count in the totals.
             AddItem(supplier.itemID, "F-200", 1150m, available: 2);
             AddItem(supplier.itemID, "F-100", 900m, available: 5);

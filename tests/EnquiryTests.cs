@@ -77,16 +77,16 @@ namespace WELSAVO.Custom.Tests
                 // Stock and CAT at cost / 0.75; the EUR offer at 10 x 20 = 200, landed 200 + 10% - 5.
                 var options = context.QuoteItems.Where(p => p.ParentSurfaceItemId == quote).ToList();
                 Assert.Equal(3, options.Count);
-                foreach (var (supplier, cost, price) in new[] { (stockSupplier, 300m, 400m), ("ACME GMBH", 215m, 286.67m), ("CAT", 45m, 60m) })
+                foreach (var (supplier, cost, price) in new[] { (stockSupplier, 300m, 400m), ("ACME, GMBH", 215m, 286.67m), ("CAT", 45m, 60m) })
                 {
                     var option = options.Single(p => p.QuoteItems_QuoteItems_QuoteItemsSupplier == supplier);
                     Assert.Equal(cost, option.QuoteItems_QuoteItems_QuoteItemsCostPrice.Value, 2);
                     Assert.Equal(price, option.QuoteItems_QuoteItems_QuoteItemsSellingPrice.Value, 2);
                 }
                 // Stock is not bought out; CAT, with no supplier record, is, with empty details.
-                Assert.Equal(new[] { "ACME GMBH", "CAT" }, context.QuoteBuyoutSuppliers.Where(p => p.ParentSurfaceItemId == quote)
+                Assert.Equal(new[] { "ACME, GMBH", "CAT" }, context.QuoteBuyoutSuppliers.Where(p => p.ParentSurfaceItemId == quote)
                     .Select(p => p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName).OrderBy(p => p).ToArray());
-                var acme = context.QuoteBuyoutSuppliers.Single(p => p.ParentSurfaceItemId == quote && p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName == "ACME GMBH");
+                var acme = context.QuoteBuyoutSuppliers.Single(p => p.ParentSurfaceItemId == quote && p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName == "ACME, GMBH");
                 Assert.Equal("Anna Berg, Carl Dahl", acme.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierContactPerson);
                 Assert.Equal(20m, acme.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate.Value, 2);
                 var buyout = context.QuoteBuyoutItems.Single(p => p.ParentSurfaceItemId == acme.itemID);
@@ -190,14 +190,14 @@ namespace WELSAVO.Custom.Tests
                 context.PartsAlternates.Add(new PartsAlternate { PartsAlternates_PartsAlternates_AlternatePartNumber = "ALT-1", PartsAlternates_PartsAlternates_PartsMasterPartNumber = "1R-0750", ParentSurfaceItemId = master.itemID });
                 context.InventoryItems.Add(new InventoryItem { InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber = "1R-0750", InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable = 12, InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost = 300m });
                 context.SupplierPricelistParts.Add(PriceListPart("CAT", "7X-2054", "ZAR", 45m, "Bolt"));
-                context.SupplierPricelistParts.Add(PriceListPart("ACME GMBH", "1R-0750", "EUR", 10m, null)).SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers = "1R-0750X";
+                context.SupplierPricelistParts.Add(PriceListPart("ACME, GMBH", "1R-0750", "EUR", 10m, null)).SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers = "1R-0750X";
                 context.SaveChanges(UserId);
             }
             Run("INSERT INTO publ_Suppliers (itemID, surfaceId, isActive, SupplierDetails_SupplierDetails_SupplierTradingName, SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency, "
-                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2})", "ACME GMBH", "EUR", "5");
+                + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2})", "ACME, GMBH", "EUR", "5");
             Run("INSERT INTO qt_Contacts (itemID, surfaceId, isActive, ParentSurfaceItemId, ContactDetails_ContactDetails_ContactName, ContactDetails_ContactDetails_ContactSurname) VALUES (910, 3038, 1, {0}, {1}, {2}), (911, 3038, 1, {0}, {3}, {4})", "900", "Anna", "Berg", "Carl", "Dahl");
             Run("INSERT INTO qt_ExchangeRateManagement (itemID, surfaceId, isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (919, 3060, 0, {0}, {1}), (920, 3060, 1, {0}, {2})", "EUR", "99", "20");
-            Run("INSERT INTO qt_FreightManagement (itemID, surfaceId, isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (930, 3046, 1, {0}, {1})", "ACME GMBH", "10");
+            Run("INSERT INTO qt_FreightManagement (itemID, surfaceId, isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (930, 3046, 1, {0}, {1})", "ACME, GMBH", "10");
         }
 
         private static SupplierPricelistPart PriceListPart(string supplier, string part, string currency, decimal price, string description)
@@ -251,7 +251,7 @@ namespace WELSAVO.Custom.Tests
             using (var context = new QuotesContext())
             {
                 foreach (var option in context.QuoteItems.Where(p => p.ParentSurfaceItemId == quoteId).ToList())
-                    option.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = option.QuoteItems_QuoteItems_QuoteItemsSupplier == "ACME GMBH" ? acme : option.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? cat : stock;
+                    option.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = option.QuoteItems_QuoteItems_QuoteItemsSupplier == "ACME, GMBH" ? acme : option.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? cat : stock;
                 foreach (var request in context.QuoteRequestItems.Where(p => p.ParentSurfaceItemId == quoteId).ToList())
                     request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = new[] { 0, stock + acme, 0, cat }[request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence.Value % 4];
                 context.SaveChanges(UserId);

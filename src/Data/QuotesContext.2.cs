@@ -36,7 +36,10 @@ namespace WELSAVO.Custom.Data
                 // removed from it, and whatever is left is deleted at the end.
                 ArrayList buyoutItems = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSupplierItemId.ToString(), "", "publ_", false);
 
-                ArrayList quoteItems = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_QuoteItemsSupplier", $"1,{quoteItemsItemParentSurfaceItemId},{quoteItemsItemSupplier}", "", "publ_", false);
+                // The supplier is compared here, not in the criteria, since a comma in its name
+                // would split the comma-joined values.
+                ArrayList quoteItems = new ArrayList(xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId", $"1,{quoteItemsItemParentSurfaceItemId}", "", "publ_", false).Cast<oQuoteItems>()
+                    .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, quoteItemsItemSupplier, StringComparison.OrdinalIgnoreCase)).ToList());
                 if (quoteItems != null && quoteItems.Count > 0)
                 {
                     foreach (oQuoteItems quoteItem in quoteItems)

@@ -140,13 +140,14 @@ public partial class QuotesContext : DbContext
 	            oQuoteItems newQuoteItem = new oQuoteItems();
                 // Finds an existing quote line with the same part, brand, condition and supplier
                 // under this quote. If several match, the last one wins. With no match, recId
-                // stays 0, so the line is inserted below.
-                foreach (oQuoteItems quoteItem in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_PartsMasterPartNumber,QuoteItems_QuoteItems_QuoteItemsBrand,QuoteItems_QuoteItems_QuoteItemsCondition,QuoteItems_QuoteItems_QuoteItemsSupplier", 1 +
-	                "," + buyoutSupplier.ParentSurfaceItemId +
-	                "," + buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber +
-	                "," + buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand +
-	                "," + buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition +
-	                "," + buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName, "", "publ_", false))
+                // stays 0, so the line is inserted below. The text fields are compared here, not
+                // in the criteria, since a comma in one would split the comma-joined values.
+                foreach (oQuoteItems quoteItem in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId", 1 +
+	                "," + buyoutSupplier.ParentSurfaceItemId, "", "publ_", false).Cast<oQuoteItems>()
+	                .Where(p => string.Equals(p.QuoteItems_QuoteItems_PartsMasterPartNumber, buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, StringComparison.OrdinalIgnoreCase)
+	                    && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsBrand, buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand, StringComparison.OrdinalIgnoreCase)
+	                    && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsCondition, buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition, StringComparison.OrdinalIgnoreCase)
+	                    && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName, StringComparison.OrdinalIgnoreCase)))
 	            {
 	                newQuoteItem = quoteItem;
 	            }

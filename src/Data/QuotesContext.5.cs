@@ -552,7 +552,12 @@ namespace WELSAVO.Custom.Data
                     // check if item haven't already been quoted, if we already got that quote item then don't create another one
                     var quoteItemCheck = true;
                     var brandCheckNumber = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
-                    foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_QuoteItemsPartNumber,QuoteItems_QuoteItems_QuoteItemsBrand,QuoteItems_QuoteItems_QuoteItemsCondition,QuoteItems_QuoteItems_QuoteItemsSupplier", "1," + quoteId.ToString() + "," + brandCheckNumber + "," + datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString() + "," + datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString() + "," + datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString(), "", Constants.PUBL_PREFIX, false))
+                    // the text fields are compared here, since a comma in one would split the comma-joined criteria
+                    foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteItems>()
+                        .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsPartNumber, brandCheckNumber, StringComparison.OrdinalIgnoreCase)
+                            && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsBrand, datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString(), StringComparison.OrdinalIgnoreCase)
+                            && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsCondition, datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString(), StringComparison.OrdinalIgnoreCase)
+                            && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString(), StringComparison.OrdinalIgnoreCase)))
                     {
                         var existingQuoteItem = (oQuoteItems)xrow;
                         quoteItemCheck = false;
@@ -705,7 +710,8 @@ namespace WELSAVO.Custom.Data
                     }
 
                     var buyoutSupplier = new oQuoteBuyoutSuppliers();
-                    foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName,ParentSurfaceItemId", supplierTradingName + "," + quoteId, "", Constants.PUBL_PREFIX, false))
+                    foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "ParentSurfaceItemId", quoteId.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteBuyoutSuppliers>()
+                        .Where(p => string.Equals(p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName, supplierTradingName, StringComparison.OrdinalIgnoreCase)))
                     {
                         buyoutSupplier = (oQuoteBuyoutSuppliers)xrow;
                     }
@@ -740,7 +746,8 @@ namespace WELSAVO.Custom.Data
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = 1137; // default to Stock
 
                         var freight = 0.0M;
-                        foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "FreightManagement_FreightManagement_SupplierTradingName", supplierTradingName, "", "qt_", false))
+                        foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "", "", "", "qt_", false).Cast<oFreightManagement>()
+                            .Where(p => string.Equals(p.FreightManagement_FreightManagement_SupplierTradingName, supplierTradingName, StringComparison.OrdinalIgnoreCase)))
                         {
                             var freightProperty = ((oFreightManagement)xrow).FreightManagement_FreightManagement_Freight;
                             freight = Convert.ToDecimal(freightProperty);
@@ -755,7 +762,9 @@ namespace WELSAVO.Custom.Data
                     }
 
                     // get upplier items for this supplier
-                    var supplierItems = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_QuoteItemsSupplier", "1," + quoteId.ToString() + "," + supplierTradingName, "", Constants.PUBL_PREFIX, false);
+                    // names are compared here, not in the criteria, since a comma in one would split the comma-joined values
+                    var supplierItems = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteItems>()
+                        .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, supplierTradingName, StringComparison.OrdinalIgnoreCase)).ToList();
                     if (supplierItems != null && supplierItems.Count > 0)
                     {
                         // add supplier items to buyout
@@ -764,7 +773,8 @@ namespace WELSAVO.Custom.Data
                             var supplierRow = (oQuoteItems)supplierRowItem;
 
                             var buyoutSupplierItem = new oQuoteBuyoutItems();
-                            foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber,ParentSurfaceItemId", supplierRow.QuoteItems_QuoteItems_PartsMasterPartNumber + "," + buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false))
+                            foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteBuyoutItems>()
+                                .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, supplierRow.QuoteItems_QuoteItems_PartsMasterPartNumber, StringComparison.OrdinalIgnoreCase)))
                             {
                                 buyoutSupplierItem = (oQuoteBuyoutItems)xrow;
                             }
@@ -853,7 +863,8 @@ namespace WELSAVO.Custom.Data
                         foreach (DataRow quoteRequestItem in quoteRequestItems)
                         {
                             var buyoutSupplierItem = new oQuoteBuyoutItems();
-                            foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber,ParentSurfaceItemId", quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString() + "," + buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false))
+                            foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteBuyoutItems>()
+                                .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString(), StringComparison.OrdinalIgnoreCase)))
                             {
                                 buyoutSupplierItem = (oQuoteBuyoutItems)xrow;
                             }

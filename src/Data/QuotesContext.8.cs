@@ -906,7 +906,13 @@ namespace WELSAVO.Custom.Data
 
                         string part = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
 
-                        foreach (var item in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_QuoteItemsPartNumber,QuoteItems_QuoteItems_QuoteItemsBrand,QuoteItems_QuoteItems_QuoteItemsCondition,QuoteItems_QuoteItems_QuoteItemsSupplier", "1," + quoteId + "," + part + "," + dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString() + "," + dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString() + "," + dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString(), "", "publ_"))
+                        // The text fields are compared here, since a comma in one would split the
+                        // comma-joined criteria.
+                        foreach (var item in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId, "", "publ_").Cast<oQuoteItems>()
+                            .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsPartNumber, part, StringComparison.OrdinalIgnoreCase)
+                                && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsBrand, dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString(), StringComparison.OrdinalIgnoreCase)
+                                && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsCondition, dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString(), StringComparison.OrdinalIgnoreCase)
+                                && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString(), StringComparison.OrdinalIgnoreCase)))
                         {
                             canAdd = false;
                         }
@@ -1104,7 +1110,8 @@ namespace WELSAVO.Custom.Data
 
                             // An existing buyout supplier for this quote is reused, and none of
                             // its saved values are refreshed.
-                            foreach (oQuoteBuyoutSuppliers item4 in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteBuyoutSuppliers), "QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName,ParentSurfaceItemId", supplier43 + "," + quoteId, "", "publ_"))
+                            foreach (oQuoteBuyoutSuppliers item4 in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteBuyoutSuppliers), "ParentSurfaceItemId", quoteId.ToString(), "", "publ_").Cast<oQuoteBuyoutSuppliers>()
+                                .Where(p => string.Equals(p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName, supplier43, StringComparison.OrdinalIgnoreCase)))
                             {
                                 qbSupp4 = item4;
                             }
@@ -1148,7 +1155,8 @@ namespace WELSAVO.Custom.Data
                                 // If several freight rows match, the last one wins. The value is a
                                 // percentage of cost, and a string that cannot be converted throws
                                 // into the handler below.
-                                foreach (oFreightManagement FMgrow in xData.GetTypedByCriteriaSpecific("recId", typeof(oFreightManagement), "FreightManagement_FreightManagement_SupplierTradingName", supplier43, "", "qt_"))
+                                foreach (oFreightManagement FMgrow in xData.GetTypedByCriteriaSpecific("recId", typeof(oFreightManagement), "", "", "", "qt_").Cast<oFreightManagement>()
+                                    .Where(p => string.Equals(p.FreightManagement_FreightManagement_SupplierTradingName, supplier43, StringComparison.OrdinalIgnoreCase)))
                                 {
 
                                     qbSupp4.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight = Convert.ToDecimal(FMgrow.FreightManagement_FreightManagement_Freight);
@@ -1166,7 +1174,10 @@ namespace WELSAVO.Custom.Data
                             //add quote buyout items:
 
 
-                            ArrayList quoteItems53 = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId,QuoteItems_QuoteItems_QuoteItemsSupplier", "1," + quoteId + "," + supplier43, "", "publ_");
+                            // Names are compared here, not in the criteria, since a comma in one
+                            // would split the comma-joined values.
+                            ArrayList quoteItems53 = new ArrayList(xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId, "", "publ_").Cast<oQuoteItems>()
+                                .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, supplier43, StringComparison.OrdinalIgnoreCase)).ToList());
 
                             // A supplier with options gets one buyout item per option. Otherwise
                             // every request line is added as an unsourced buyout item.
@@ -1180,7 +1191,8 @@ namespace WELSAVO.Custom.Data
                                     // supplier, and only new ones are written. The quote item cost
                                     // update below therefore happens once per buyout item. A rerun
                                     // does not add freight or take off the discount a second time.
-                                    foreach (oQuoteBuyoutItems item53 in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteBuyoutItems), "QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber,ParentSurfaceItemId", qqRow.QuoteItems_QuoteItems_PartsMasterPartNumber + "," + qbSupp4.itemID, "", "publ_"))
+                                    foreach (oQuoteBuyoutItems item53 in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", qbSupp4.itemID.ToString(), "", "publ_").Cast<oQuoteBuyoutItems>()
+                                        .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, qqRow.QuoteItems_QuoteItems_PartsMasterPartNumber, StringComparison.OrdinalIgnoreCase)))
                                     {
                                         qbitems = item53;
                                     }
@@ -1300,7 +1312,8 @@ namespace WELSAVO.Custom.Data
                                 {
                                     oQuoteBuyoutItems qbitems = new oQuoteBuyoutItems();
 
-                                    foreach (oQuoteBuyoutItems item53 in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteBuyoutItems), "QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber,ParentSurfaceItemId", iqr["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString() + "," + qbSupp4.itemID, "", "publ_"))
+                                    foreach (oQuoteBuyoutItems item53 in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", qbSupp4.itemID.ToString(), "", "publ_").Cast<oQuoteBuyoutItems>()
+                                        .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, iqr["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString(), StringComparison.OrdinalIgnoreCase)))
                                     {
                                         qbitems = item53;
                                     }

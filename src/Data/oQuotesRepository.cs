@@ -993,10 +993,18 @@ namespace WELSAVO.Custom.Data
                 };
 
                 // An active item on this quote with the same part number, brand, condition and
-                // supplier stops a second copy from being created.
-                foreach (oQuoteItems q in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), passiveCriteria.StringJoin(","), passiveValues.StringJoin(","), "", Constants.PUBL_PREFIX))
+                // supplier stops a second copy from being created. Only the first two criteria go to
+                // the query; the text fields are compared here, since a comma in one would split
+                // the comma-joined values.
+                foreach (oQuoteItems q in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), passiveCriteria[0] + "," + passiveCriteria[1], passiveValues[0] + "," + passiveValues[1], "", Constants.PUBL_PREFIX))
                 {
-                  saveItem = false;
+                  if (string.Equals(q.QuoteItems_QuoteItems_QuoteItemsPartNumber, passiveValues[2], StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(q.QuoteItems_QuoteItems_QuoteItemsBrand, passiveValues[3], StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(q.QuoteItems_QuoteItems_QuoteItemsCondition, passiveValues[4], StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(q.QuoteItems_QuoteItems_QuoteItemsSupplier, passiveValues[5], StringComparison.OrdinalIgnoreCase))
+                  {
+                    saveItem = false;
+                  }
                 }
 
                 if (saveItem)
@@ -1160,7 +1168,8 @@ namespace WELSAVO.Custom.Data
                 var buyoutSuppliers = new oQuoteBuyoutSuppliers();
                 // A buyout supplier that already exists for this quote is reused as it is. Its
                 // freight, rate and discount are not refreshed.
-                foreach (oQuoteBuyoutSuppliers bs in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName,ParentSurfaceItemId", supplierTN + "," + quoteId, "", Constants.PUBL_PREFIX))
+                foreach (oQuoteBuyoutSuppliers bs in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "ParentSurfaceItemId", quoteId.ToString(), "", Constants.PUBL_PREFIX).Cast<oQuoteBuyoutSuppliers>()
+                  .Where(p => string.Equals(p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName, supplierTN, StringComparison.OrdinalIgnoreCase)))
                 {
                   buyoutSuppliers = (oQuoteBuyoutSuppliers)bs;
                 }
@@ -1197,7 +1206,8 @@ namespace WELSAVO.Custom.Data
 
                   decimal freightCost = 0;
                   // When several freight rows match, the last one sets the freight.
-                  foreach (oFreightManagement f in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "FreightManagement_FreightManagement_SupplierTradingName", supplierTN, "", "qt_"))
+                  foreach (oFreightManagement f in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "", "", "", "qt_").Cast<oFreightManagement>()
+                    .Where(p => string.Equals(p.FreightManagement_FreightManagement_SupplierTradingName, supplierTN, StringComparison.OrdinalIgnoreCase)))
                   {
                     freightCost = Convert.ToDecimal(f.FreightManagement_FreightManagement_Freight);
                   }
@@ -1212,7 +1222,10 @@ namespace WELSAVO.Custom.Data
                 }
 
                 //apply quote items to buyout items for related supplier id (fetch each item)
-                var itemsToWriteBuyout = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), nameof(oQuoteItems.isActive) + ",ParentSurfaceItemId," + nameof(oQuoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier), "1," + quoteId + "," + supplierTN, "", Constants.PUBL_PREFIX);
+                // Names are compared here, not in the criteria, since a comma in one would split the
+                // comma-joined values.
+                var itemsToWriteBuyout = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), nameof(oQuoteItems.isActive) + ",ParentSurfaceItemId", "1," + quoteId, "", Constants.PUBL_PREFIX).Cast<oQuoteItems>()
+                  .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, supplierTN, StringComparison.OrdinalIgnoreCase)).ToList();
 
                 // When a supplier has no active quote items, placeholder buyout rows are built
                 // from the request lines instead.
@@ -1224,7 +1237,8 @@ namespace WELSAVO.Custom.Data
 
                     // A buyout item that already exists under this supplier for the same master
                     // number is left unchanged, and so is its quote item.
-                    foreach (oQuoteBuyoutItems bos in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), nameof(oQuoteBuyoutItems.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber) + ",ParentSurfaceItemId", oi.QuoteItems_QuoteItems_PartsMasterPartNumber + "," + buyoutSuppliers.itemID, "", Constants.PUBL_PREFIX))
+                    foreach (oQuoteBuyoutItems bos in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSuppliers.itemID.ToString(), "", Constants.PUBL_PREFIX).Cast<oQuoteBuyoutItems>()
+                      .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, oi.QuoteItems_QuoteItems_PartsMasterPartNumber, StringComparison.OrdinalIgnoreCase)))
                     {
                       os = (oQuoteBuyoutItems)bos;
                     }
@@ -1337,7 +1351,8 @@ namespace WELSAVO.Custom.Data
                   {
                     var os = new oQuoteBuyoutItems();
 
-                    foreach (oQuoteBuyoutItems bos in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), nameof(oQuoteBuyoutItems.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber) + ",ParentSurfaceItemId", oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString() + "," + buyoutSuppliers.itemID, "", Constants.PUBL_PREFIX))
+                    foreach (oQuoteBuyoutItems bos in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSuppliers.itemID.ToString(), "", Constants.PUBL_PREFIX).Cast<oQuoteBuyoutItems>()
+                      .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString(), StringComparison.OrdinalIgnoreCase)))
                     {
                       os = (oQuoteBuyoutItems)bos;
                     }
