@@ -1,4 +1,6 @@
 using System;
+using System.Data.Common;
+using System.Data.Entity.Infrastructure.Interception;
 using System.Linq;
 using framework_business;
 using WELSAVO.Custom.Data;
@@ -99,6 +101,35 @@ namespace WELSAVO.Custom.Tests
             }
             using (var context = new QuotesContext())
                 Assert.Equal("1002", context.SurfaceFields.Single(p => p.recId == 100).controlledValue);
+        }
+
+        [Fact]
+        public void NextCEPNumberStaysUniqueWhenAnotherUserTakesOneBetweenTheReadAndTheWrite()
+        {
+            var other = new OtherUserTakesANumber();
+            DbInterception.Add(other);
+            try
+            {
+                using (var context = new QuotesContext())
+                    Assert.Equal("CEP1002", context.PartsMasters_GetNextCEPNumber());
+            }
+            finally { DbInterception.Remove(other); }
+            Assert.Equal("CEP1001", other.Number);
+        }
+
+        /// <summary>Once the counter field has been read, another user's context takes a number.</summary>
+        private class OtherUserTakesANumber : DbCommandInterceptor
+        {
+            public string Number;
+            private bool taken;
+
+            public override void ReaderExecuted(DbCommand command, DbCommandInterceptionContext<DbDataReader> interceptionContext)
+            {
+                if (taken || !command.CommandText.TrimStart().StartsWith("SELECT") || !command.CommandText.Contains("pal_SurfaceField")) return;
+                taken = true;
+                using (var context = new QuotesContext())
+                    Number = context.PartsMasters_GetNextCEPNumber();
+            }
         }
 
         [Fact]

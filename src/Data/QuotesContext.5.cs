@@ -96,9 +96,7 @@ namespace WELSAVO.Custom.Data
                                 var cepNumberField = SurfaceFields.Where(p => p.surfaceId == partsMasterSurfaceId && p.isActive.Value && "PartsMaster_PartsMasterDetails_PartsMasterCEPNumber" == p.surfaceFieldName).FirstOrDefault();
                                 if (!utils.IsNull(cepNumberField))
                                 {
-                                    var number = cepNumberField.controlledValue.TryParseInt().GetValueOrDefault();
-                                    number = number + 1;
-                                    cepNumberField.controlledValue = number.ToString();
+                                    var number = SurfaceFields_NextControlledValue(cepNumberField.recId);
                                     partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = cepNumberField.controlPrefix + number;
                                 }
 
@@ -155,9 +153,7 @@ namespace WELSAVO.Custom.Data
 
                                         if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterCEPNumber")
                                         {
-                                            var number = surfaceField.controlledValue.TryParseInt().GetValueOrDefault();
-                                            number = number + 1;
-                                            surfaceField.controlledValue = number.ToString();
+                                            var number = SurfaceFields_NextControlledValue(surfaceField.recId);
                                             surfaceFieldData.surfaceFieldValueChar = surfaceField.controlPrefix + number;
 
                                             partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = surfaceFieldData.surfaceFieldValueChar;

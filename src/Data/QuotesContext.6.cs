@@ -131,18 +131,25 @@ namespace WELSAVO.Custom.Data
 								select f)
 									.AsNoTracking().FirstOrDefault();
 
-			// A missing or non-numeric controlledValue counts as 0, so the first number handed out
-			// is 1; a stored "41" gives 42.
-			var value = sf.controlledValue.TryParseInt().GetValueOrDefault() + 1;
-
-			// The counter is written back before the number is returned, so the next call
-			// continues from this value.
-			Database.ExecuteSqlCommand("UPDATE pal_SurfaceField set controlledValue = {0} WHERE recId = {1}", value, sf.recId);
+			// The counter is raised and written back before the number is returned, so the next
+			// call continues from this value.
+			var value = SurfaceFields_NextControlledValue(sf.recId);
 
 			// The result is the field's controlPrefix followed directly by the number, with no
 			// padding.
 			return string.Format("{0}{1}", sf.controlPrefix, value);
 
+		}
+
+		/// <summary>
+		/// Raises a number-controlled field's counter and reads it back in one statement, so two
+		/// users asking at the same time never get the same number. A missing or non-numeric
+		/// value counts as 0, so the first number handed out is 1; a stored "41" gives 42.
+		/// </summary>
+		public int SurfaceFields_NextControlledValue(int surfaceFieldId)
+		{
+			return Database.SqlQuery<string>("UPDATE pal_SurfaceField SET controlledValue = CAST(ISNULL(TRY_CAST(controlledValue AS int), 0) + 1 AS nvarchar(200)) OUTPUT INSERTED.controlledValue WHERE recId = {0}", surfaceFieldId)
+				.Single().TryParseInt().GetValueOrDefault();
 		}
 	}
 }

@@ -211,15 +211,7 @@ namespace WELSAVO.Custom.Data
                                     //update cepNumberCount
                                     foreach (oSurfaceField surfaceField in xData.GetTypedByCriteriaSpecific("recId", typeof(oSurfaceField), "surfaceId,isActive,surfaceFieldName", sobj3.surfaceId + ",1,PartsMaster_PartsMasterDetails_PartsMasterCEPNumber", "", "pal_"))
                                     {
-                                        int cepCount = 0;
-
-                                        int.TryParse(surfaceField.controlledValue, out cepCount);
-
-                                        cepCount = cepCount + 1;
-
-                                        surfaceField.controlledValue = cepCount.ToString();
-
-                                        xData.UpdateTyped("recId", surfaceField.recId.ToString(), typeof(oSurfaceField), surfaceField, "pal_");
+                                        int cepCount = SurfaceFields_NextControlledValue(surfaceField.recId);
 
                                         confPM.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = surfaceField.controlPrefix + cepCount.ToString();
                                     }
@@ -334,15 +326,7 @@ namespace WELSAVO.Custom.Data
                                                     // data and to the typed master row.
                                                     if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterCEPNumber")
                                                     {
-                                                        int cepCount = 0;
-
-                                                        int.TryParse(surfaceField.controlledValue, out cepCount);
-
-                                                        cepCount = cepCount + 1;
-
-                                                        surfaceField.controlledValue = cepCount.ToString();
-
-                                                        xData.UpdateTyped("recId", surfaceField.recId.ToString(), typeof(oSurfaceField), surfaceField, "pal_");
+                                                        int cepCount = SurfaceFields_NextControlledValue(surfaceField.recId);
 
                                                         sfData.surfaceFieldValueChar = surfaceField.controlPrefix + cepCount.ToString();
                                                         confPM.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = sfData.surfaceFieldValueChar;

@@ -352,18 +352,14 @@ namespace WELSAVO.Custom.Data
                       partsMaster.PartsMaster_PartsMasterAlternates_AlternatePartNumbers = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
                       partsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription"].ToString();
 
-                      // The number counter is incremented and saved before use, and the new number
-                      // is the prefix followed by the counter. A prefix of "P" with a counter of
-                      // 41 stores 42 and gives "P42". A counter that won't parse starts at 1.
+                      // The number counter is incremented and saved before use, in one statement so
+                      // that two users never get the same number, and the new number is the prefix
+                      // followed by the counter. A prefix of "P" with a counter of 41 stores 42 and
+                      // gives "P42". A counter that won't parse starts at 1.
                       foreach (oSurfaceField f in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceField), "surfaceId,isActive,surfaceFieldName", partsItem.surfaceId + ",1,PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber", "", "pal_"))
                       {
-                        int recentNum = 0;
-                        
-                        Int32.TryParse(f.controlledValue, out recentNum);
-                        recentNum = recentNum + 1;
-
-                        f.controlledValue = recentNum.ToString();
-                        xData.UpdateTyped(Constants.RECID, f.recId.ToString(), typeof(oSurfaceField), f, "pal_");
+                        int recentNum;
+                        using (var context = new QuotesContext()) { recentNum = context.SurfaceFields_NextControlledValue(f.recId); }
                         
                         partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber =  f.controlPrefix + recentNum;
                       }
@@ -464,12 +460,8 @@ namespace WELSAVO.Custom.Data
 
                               if (f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber")
                               {
-                                int recentNum = 0;
-                                Int32.TryParse(f.controlledValue, out recentNum);
-                                recentNum = recentNum + 1;
-
-                                f.controlledValue = recentNum.ToString();
-                                xData.UpdateTyped(Constants.RECID, f.recId.ToString(), typeof(oSurfaceField), f, "pal_");
+                                int recentNum;
+                                using (var context = new QuotesContext()) { recentNum = context.SurfaceFields_NextControlledValue(f.recId); }
 
                                 oFd.surfaceFieldValueChar = f.controlPrefix + recentNum;
                                 partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber = oFd.surfaceFieldValueChar;

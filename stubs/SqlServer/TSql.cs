@@ -64,6 +64,7 @@ namespace SqlServerStandIn
                 else if (word == "SCOPE_IDENTITY") token = "last_insert_rowid";
                 else if (word == "LEN" && next(1) == "(") token = "LENGTH";
                 else if (word == "ISNULL" && next(1) == "(") token = "IFNULL";
+                else if (word == "TRY_CAST" && next(1) == "(") token = "CAST";
                 else if (word == "GO" && (i == 0 || t[i - 1].Contains("\n")) && (i + 1 == t.Count || t[i + 1].Contains("\n"))) token = word = ";";
                 else if (word == "SET" && next(1) == "IDENTITY_INSERT") { i = Skip(t, i, 3); continue; }
 
@@ -101,7 +102,7 @@ namespace SqlServerStandIn
                 else if (depth == 0 && word == "VALUES") values = true;
                 else if (depth == 0 && word == "OUTPUT" && next(1) == "INSERTED")
                 {
-                    // OUTPUT INSERTED.col becomes RETURNING col at the end of the INSERT.
+                    // OUTPUT INSERTED.col becomes RETURNING col at the end of the INSERT or UPDATE.
                     int j = i;
                     while (NextWord(t, j, 1) == "INSERTED") j = Skip(t, j, 3);
                     returning = string.Join(", ", t.Skip(i).Take(j - i + 1).Where(s => s.Trim().Length > 0 && s != "," && s != "." && s.ToUpperInvariant() != "OUTPUT" && s.ToUpperInvariant() != "INSERTED"));
