@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using framework_business;
@@ -20,10 +21,11 @@ namespace WELSAVO.Custom.Data
         { get { return "pal_"; } }
 
         /// <summary>
-        /// Process-wide cache keyed by surface name. Entries are never removed, and a lookup that
-        /// finds no surface stores null, which later calls return.
+        /// Process-wide cache keyed by surface name, safe to read and write from several threads.
+        /// Entries are never removed, and a lookup that finds no surface stores null, which later
+        /// calls return.
         /// </summary>
-        private static Dictionary<string, oSurface> SurfaceCache = new Dictionary<string, oSurface>(); // This eliminate 2 database hits -will only work in a single server env
+        private static ConcurrentDictionary<string, oSurface> SurfaceCache = new ConcurrentDictionary<string, oSurface>(); // This eliminate 2 database hits -will only work in a single server env
         private static object surfaceCacheLock = new object();
 
         #endregion Vars
