@@ -39,9 +39,14 @@ namespace WELSAVO.Custom.Data
 
         public static QuoteBuyoutSupplier GetParent(this QuoteBuyoutItem entity, QuotesContext context = null)
         {
-            if (Extensions.IsNull(context)) { context = new QuotesContext(); }
-            // Returns null when no supplier matches and throws if more than one does.
-            return context.QuoteBuyoutSuppliers.SingleOrDefault(p => p.itemID == entity.ParentSurfaceItemId);
+            QuotesContext ownContext = null;
+            if (Extensions.IsNull(context)) { context = ownContext = new QuotesContext(); }
+            // Returns null when no supplier matches and throws if more than one does. A context
+            // made here is disposed once the supplier is read.
+            using (ownContext)
+            {
+                return context.QuoteBuyoutSuppliers.SingleOrDefault(p => p.itemID == entity.ParentSurfaceItemId);
+            }
         }
 
         #region Private fields

@@ -54,7 +54,7 @@ namespace WELSAVO.Custom.Data
                     {
                         // check if part number exists as alternate number
                         var alternatePartCheck = PartsAlternates
-                                                    .Where(p => p.PartsAlternates_PartsAlternates_AlternatePartNumber == enquiryPartNumber.Replace("'", "''") && p.isActive.Value && p.ParentSurfaceItemId != 0)
+                                                    .Where(p => p.PartsAlternates_PartsAlternates_AlternatePartNumber == enquiryPartNumber && p.isActive.Value && p.ParentSurfaceItemId != 0)
                                                     .Select(p => new { p.PartsAlternates_PartsAlternates_AlternatePartNumber, p.PartsAlternates_PartsAlternates_PartsMasterPartNumber })
                                                     .FirstOrDefault();
                         if (!utils.IsNull(alternatePartCheck)) // part exists as a alternate numebr in part master
@@ -76,7 +76,7 @@ namespace WELSAVO.Custom.Data
                             var supplierPriceListPart = SupplierPricelistParts
                                                             .Where(p => "CAT" == p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName
                                                                         && "Current" == p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus
-                                                                        && enquiryPartNumber.Replace("'", "''").ToUpper() == p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber.ToUpper() && p.isActive.Value)
+                                                                        && enquiryPartNumber.ToUpper() == p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber.ToUpper() && p.isActive.Value)
                                                             .FirstOrDefault();
 
                             if (!utils.IsNull(supplierPriceListPart)) // exists as supplier pricelist parts

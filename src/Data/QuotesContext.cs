@@ -411,7 +411,7 @@ namespace WELSAVO.Custom.Data
                 var errorMessages = dbEx.EntityValidationErrors.SelectMany(x => x.ValidationErrors).Select(x => x.ErrorMessage);
                 var fullErrorMessage = string.Join("; ", errorMessages);
                 var exceptionMessage = string.Concat(dbEx.Message, " The validation errors are: ", fullErrorMessage);
-                throw;
+                throw new DbEntityValidationException(exceptionMessage, dbEx.EntityValidationErrors);
 
             }
         }
