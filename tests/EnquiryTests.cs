@@ -42,8 +42,8 @@ namespace WELSAVO.Custom.Tests
             }
         }
 
-        // Per routine (0 the repository, 1..3 Quotes_ProcessEnquiryItems, 2, 3): parts in the master,
-        // through an alternate, only on the CAT list, nowhere, a blank line and one with no part number;
+        // Per routine (0 the repository, 1..3 Quotes_ProcessEnquiryItems, 2, 3): parts in the master
+        // (typed with a leading space), through an alternate, only on the CAT list, nowhere, a blank line and one with no part number;
         // then line 1 drops below what is selected and line 3 changes part, with another quote's
         // selections beside them.
         [Theory]
@@ -56,7 +56,7 @@ namespace WELSAVO.Custom.Tests
             Seed();
             var quote = Quote("25");
             var other = Quote("25");
-            Process(routine, quote, Line(1, "1R-0750", 4), Line(2, "ALT-1", 2), Line(3, "7X-2054", 10), Line(4, "NEW-99", 1), Line(5, "", 1), Line(6, null, 1));
+            Process(routine, quote, Line(1, " 1R-0750", 4), Line(2, "ALT-1", 2), Line(3, "7X-2054", 10), Line(4, "NEW-99", 1), Line(5, "", 1), Line(6, null, 1));
             Process(routine, other, Line(1, "1R-0750", 4));
 
             using (var context = new QuotesContext())
@@ -142,6 +142,35 @@ namespace WELSAVO.Custom.Tests
         }
 
         [Fact]
+        public void ProcessEnquiryItems2LeavesOutARemovedLineAndHandsAFailureOnToItsCaller()
+        {
+            Seed();
+            var quote = Quote("25");
+            Process(2, quote, Line(1, "1R-0750", 4));
+            using (var context = new QuotesContext())
+            {
+                // The line is removed and entered again as another part, of which 5 are then selected.
+                context.QuoteEnquiryItems.Remove(context.QuoteEnquiryItems.Single(p => p.ParentSurfaceItemId == quote));
+                context.QuoteEnquiryItems.Add(new QuoteEnquiryItem { ParentSurfaceItemId = quote, QuoteEnquiryItems_QuoteEnquiryItems_Sequence = 1,
+                    QuoteEnquiryItems_QuoteEnquiryItems_PartNumber = "7X-2054", QuoteEnquiryItems_QuoteEnquiryItems_Quantity = 10 });
+                context.SaveChanges(UserId);
+                context.Quotes_ProcessEnquiryItems2(UserId, quote);
+            }
+            Run("UPDATE publ_QuoteRequestItems SET QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = 5 WHERE ParentSurfaceItemId = {0}", quote);
+            using (var context = new QuotesContext())
+            {
+                context.Quotes_ProcessEnquiryItems2(UserId, quote);
+                var request = Assert.Single(Requests(context, quote));
+                Assert.Equal("7X-2054", request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber);
+                Assert.Equal(5, request.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected);
+
+                // A quote that is not there fails; the failure is recorded and thrown.
+                Assert.Throws<NullReferenceException>(() => context.Quotes_ProcessEnquiryItems2(UserId, 999));
+                Assert.Single(Exceptions(context));
+            }
+        }
+
+        [Fact]
         public void AHundredPercentMarginPricesStockAndLandedOffersAtZero()
         {
             Seed();
@@ -178,7 +207,7 @@ namespace WELSAVO.Custom.Tests
                 Assert.Equal("1R-0750", Requests(context, quote)[0].QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber);
         }
 
-        /// <summary>A part with an alternate and stock, a CAT-list part, a EUR offer with alternate numbers whose supplier has contacts, a rate (beside an older inactive one) and freight;
+        /// <summary>A part with an alternate and stock (and a written-off stock row), a CAT-list part, a EUR offer with alternate numbers whose supplier has contacts, a rate (beside an older inactive one) and freight;
         /// CAT has no supplier record.</summary>
         private static void Seed()
         {
@@ -197,6 +226,9 @@ namespace WELSAVO.Custom.Tests
                 + "SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount) VALUES (900, 3040, 1, {0}, {1}, {2})", "ACME, GMBH", "EUR", "5");
             Run("INSERT INTO qt_Contacts (itemID, surfaceId, isActive, ParentSurfaceItemId, ContactDetails_ContactDetails_ContactName, ContactDetails_ContactDetails_ContactSurname) VALUES (910, 3038, 1, {0}, {1}, {2}), (911, 3038, 1, {0}, {3}, {4})", "900", "Anna", "Berg", "Carl", "Dahl");
             Run("INSERT INTO qt_ExchangeRateManagement (itemID, surfaceId, isActive, ExchangeRateManagement_ExchangeRateManagement_ForexCurrency, ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate) VALUES (919, 3060, 0, {0}, {1}), (920, 3060, 1, {0}, {2})", "EUR", "99", "20");
+            Run("INSERT INTO publ_InventoryItems (itemID, surfaceId, isActive, InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber, "
+                + "InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber, InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost) "
+                + "VALUES (940, 3044, 0, {0}, {1}, {2})", "1R-0750", "OLD-1", 999);
             Run("INSERT INTO qt_FreightManagement (itemID, surfaceId, isActive, FreightManagement_FreightManagement_SupplierTradingName, FreightManagement_FreightManagement_Freight) VALUES (930, 3046, 1, {0}, {1})", "ACME, GMBH", "10");
         }
 

@@ -29,12 +29,12 @@ namespace WELSAVO.Custom.Data
 				var enquiryNumbers = "";
 
 				// Materialised with ToList so the loop's SaveChanges calls do not overlap an open
-				// query. Lines are processed in sequence order.
-				foreach (var item in vQuoteEnquiryItems.Where(p => p.ParentSurfaceItemId == quoteId).OrderBy(p => p.QuoteEnquiryItems_QuoteEnquiryItems_Sequence).ToList())
+				// query. Active lines are processed in sequence order.
+				foreach (var item in vQuoteEnquiryItems.Where(p => p.ParentSurfaceItemId == quoteId && p.isActive.Value).OrderBy(p => p.QuoteEnquiryItems_QuoteEnquiryItems_Sequence).ToList())
 				{
 					// A missing sequence or quantity counts as 0.
 					int sequence = item.QuoteEnquiryItems_QuoteEnquiryItems_Sequence ?? 0;
-					string enquiryPartNumber = item.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber ?? "";
+					string enquiryPartNumber = (item.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber ?? "").Trim();
 					int qty = item.QuoteEnquiryItems_QuoteEnquiryItems_Quantity ?? 0;
 					string masterNumber = "";
 					string requestPartNumber = "";
@@ -317,7 +317,7 @@ namespace WELSAVO.Custom.Data
 					// Each matching inventory row is added as a new stock quote item, costed at
 					// its average cost, unless this quote already offers it. The rows are read
 					// with ToList first, so the loop's queries and saves run on no open reader.
-					foreach (var item in Database.SqlQuery<InventoryItem>("select * from publ_InventoryItems where " + mainWhereClause).ToList())
+					foreach (var item in Database.SqlQuery<InventoryItem>("select * from publ_InventoryItems where isActive = 1 and " + mainWhereClause).ToList())
 					{
 						if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory"
 							&& p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber
@@ -773,9 +773,11 @@ SELECT
 			}
 			catch (Exception ex)
 			{
-				// Failures go to the shared handler along with the current user.
+				// Failures go to the shared handler along with the current user, then on to the
+				// caller.
 				vUserShared su = Users.Find(userId);
 				exception.HandleException("surface:", MethodBase.GetCurrentMethod().Name, ex, su, true);
+				throw;
 			}
 		}
 	}
