@@ -397,13 +397,12 @@ namespace WELSAVO.Custom.Data
 
             if (!utils.IsNull(inventoryDataTable))
             {
+                // a stock item the quote already offered before this run is not added again
+                var offeredStock = QuoteItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory").ToList();
                 foreach (DataRow datarow in inventoryDataTable.Rows)
                 {
-                    // a stock item already offered on this quote is not added again
-                    var uniqueNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
-                    var stockPartNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
-                    if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory"
-                        && p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == uniqueNumber && p.QuoteItems_QuoteItems_PartsMasterPartNumber == stockPartNumber))
+                    if (offeredStock.Any(p => p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
+                        && p.QuoteItems_QuoteItems_PartsMasterPartNumber == datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString()))
                         continue;
 
                     // create quote items object, this will append all values(if joined)

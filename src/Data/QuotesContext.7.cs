@@ -315,12 +315,12 @@ namespace WELSAVO.Custom.Data
 				if (mainWhereClause != "")
 				{
 					// Each matching inventory row is added as a new stock quote item, costed at
-					// its average cost, unless this quote already offers it. The rows are read
-					// with ToList first, so the loop's queries and saves run on no open reader.
+					// its average cost, unless the quote already offered it before this run. The rows
+					// are read with ToList first, so the loop's queries and saves run on no open reader.
+					var offeredStock = QuoteItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory").ToList();
 					foreach (var item in Database.SqlQuery<InventoryItem>("select * from publ_InventoryItems where isActive = 1 and " + mainWhereClause).ToList())
 					{
-						if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory"
-							&& p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber
+						if (offeredStock.Any(p => p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber
 							&& p.QuoteItems_QuoteItems_PartsMasterPartNumber == item.InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber)) continue;
 						// Selling price is cost / (1 - margin/100): cost 100 at margin 20 gives
 						// 125. A margin of exactly 100 would divide by zero, so the price is set

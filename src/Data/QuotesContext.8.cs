@@ -686,14 +686,12 @@ namespace WELSAVO.Custom.Data
                 if (inventoryDT3 != null)
                 {
                     // Each matching inventory row adds one new stock option to the quote, starting
-                    // with nothing selected.
+                    // with nothing selected, unless the quote already offered it before this run.
+                    var offeredStock3 = QuoteItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory").ToList();
                     foreach (DataRow dr in inventoryDT3.Rows)
                     {
-                        // A stock item already offered on this quote is not added again.
-                        string uniqueNumber3 = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
-                        string stockPartNumber3 = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
-                        if (QuoteItems.Any(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory"
-                            && p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == uniqueNumber3 && p.QuoteItems_QuoteItems_PartsMasterPartNumber == stockPartNumber3))
+                        if (offeredStock3.Any(p => p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
+                            && p.QuoteItems_QuoteItems_PartsMasterPartNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString()))
                         {
                             continue;
                         }

@@ -784,15 +784,15 @@ namespace WELSAVO.Custom.Data
               }
             }
 
-            // A stock row already offered on this quote, by the same unique and master number, is
-            // skipped, so a rerun adds no second quote item for it.
+            // A stock row the quote already offered before this run, by the same unique and master
+            // number, is skipped, so a rerun adds no second quote item for it.
             if (!utils.IsNull(itemsToInvestigate))
             {
+              var offeredStock = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId, "", Constants.PUBL_PREFIX).Cast<oQuoteItems>()
+                .Where(q => q.QuoteItems_QuoteItems_QuoteItemsSupplier == "SYDAVAN Inventory").ToList();
               foreach (DataRow dr in itemsToInvestigate.Rows)
               {
-                if (xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId, "", Constants.PUBL_PREFIX).Cast<oQuoteItems>()
-                  .Any(q => q.QuoteItems_QuoteItems_QuoteItemsSupplier == "SYDAVAN Inventory"
-                    && q.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
+                if (offeredStock.Any(q => q.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
                     && q.QuoteItems_QuoteItems_PartsMasterPartNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString()))
                 {
                   continue;
