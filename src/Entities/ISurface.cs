@@ -1,12 +1,12 @@
 namespace WELSAVO.Custom.Entities
 {
     /// <summary>
-    /// Interface ISurface
+    /// Implemented by entities that carry a surface id.
     /// </summary>
     public interface ISurface
     {
         /// <summary>
-        /// Implemented by entities that carry a surface id.
+        /// The recId of the surface (pal_Surface) the row belongs to.
         /// </summary>
         int surfaceId { get; set; }
     }

@@ -206,11 +206,11 @@ namespace WELSAVO.Custom.Entities
         public bool? vatRegistered { get; set; }
         [Column("vatRegistrationNumber")]
         public string vatRegistrationNumber { get; set; }
+        [Column("versionDate")]
+        public DateTime? versionDate { get; set; }
         /// <summary>
         /// versionNo is text, so comparing two of them orders by characters, not by number.
         /// </summary>
-        [Column("versionDate")]
-        public DateTime? versionDate { get; set; }
         [Column("versionNo")]
         public string versionNo { get; set; }
     }
