@@ -30,12 +30,12 @@ namespace WELSAVO.Custom.Data
 
 				// Materialised with ToList so the loop's SaveChanges calls do not overlap an open
 				// query. Active lines are processed in sequence order.
-				foreach (var item in vQuoteEnquiryItems.Where(p => p.ParentSurfaceItemId == quoteId && p.isActive.Value).OrderBy(p => p.QuoteEnquiryItems_QuoteEnquiryItems_Sequence).ToList())
+				foreach (var enquiryItem in vQuoteEnquiryItems.Where(p => p.ParentSurfaceItemId == quoteId && p.isActive.Value).OrderBy(p => p.QuoteEnquiryItems_QuoteEnquiryItems_Sequence).ToList())
 				{
 					// A missing sequence or quantity counts as 0.
-					int sequence = item.QuoteEnquiryItems_QuoteEnquiryItems_Sequence ?? 0;
-					string enquiryPartNumber = (item.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber ?? "").Trim();
-					int qty = item.QuoteEnquiryItems_QuoteEnquiryItems_Quantity ?? 0;
+					int sequence = enquiryItem.QuoteEnquiryItems_QuoteEnquiryItems_Sequence ?? 0;
+					string enquiryPartNumber = (enquiryItem.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber ?? "").Trim();
+					int qty = enquiryItem.QuoteEnquiryItems_QuoteEnquiryItems_Quantity ?? 0;
 					string masterNumber = "";
 					string requestPartNumber = "";
 					string requestDescription = "";
@@ -47,67 +47,67 @@ namespace WELSAVO.Custom.Data
 					if (enquiryPartNumber != "")
 					{
 						//CHECK IF PART ALREADY IN MASTER LIST (ACTIVE RECORD)
-						var pm = PartsMasters.FirstOrDefault(p => p.isActive.Value && p.PartsMaster_PartsMasterDetails_PartsMasterPartNumber == enquiryPartNumber);
-						if (!utils.IsNull(pm))
+						var partsMaster = PartsMasters.FirstOrDefault(p => p.isActive.Value && p.PartsMaster_PartsMasterDetails_PartsMasterPartNumber == enquiryPartNumber);
+						if (!utils.IsNull(partsMaster))
 						{
-							masterNumber = pm.PartsMaster_PartsMasterDetails_PartsMasterPartNumber;
+							masterNumber = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterPartNumber;
 							requestPartNumber = masterNumber;
-							requestDescription = pm.PartsMaster_PartsMasterDetails_PartsMasterDescription;
-							requestAddDescription = pm.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
-							requestWeight = pm.PartsMaster_PartsMasterDetails_PartsMasterWeightKG ?? 0;
+							requestDescription = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription;
+							requestAddDescription = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
+							requestWeight = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterWeightKG ?? 0;
 						}
 						else
 						{
 							//CHECK IF PART ALREADY IN ALTERNATE NUMBER LIST AND USED IN REQUEST
-							var pa = PartsAlternates.FirstOrDefault(p => p.PartsAlternates_PartsAlternates_AlternatePartNumber == enquiryPartNumber && p.ParentSurfaceItemId != 0 && p.isActive.Value);
+							var partsAlternate = PartsAlternates.FirstOrDefault(p => p.PartsAlternates_PartsAlternates_AlternatePartNumber == enquiryPartNumber && p.ParentSurfaceItemId != 0 && p.isActive.Value);
 							// Only alternates attached to a master record (ParentSurfaceItemId not
 							// 0) count. If no active master is found, description and weight stay
 							// empty.
-							if (!utils.IsNull(pa))
+							if (!utils.IsNull(partsAlternate))
 							{
-								requestPartNumber = pa.PartsAlternates_PartsAlternates_AlternatePartNumber;
-								masterNumber = pa.PartsAlternates_PartsAlternates_PartsMasterPartNumber;
+								requestPartNumber = partsAlternate.PartsAlternates_PartsAlternates_AlternatePartNumber;
+								masterNumber = partsAlternate.PartsAlternates_PartsAlternates_PartsMasterPartNumber;
 
-								var pm2 = PartsMasters.FirstOrDefault(p => p.isActive.Value && p.PartsMaster_PartsMasterDetails_PartsMasterPartNumber == masterNumber);
-								if (!utils.IsNull(pm2))
+								var masterOfAlternate = PartsMasters.FirstOrDefault(p => p.isActive.Value && p.PartsMaster_PartsMasterDetails_PartsMasterPartNumber == masterNumber);
+								if (!utils.IsNull(masterOfAlternate))
 								{
-									requestDescription = pm2.PartsMaster_PartsMasterDetails_PartsMasterDescription;
-									requestAddDescription = pm2.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
-									requestWeight = pm2.PartsMaster_PartsMasterDetails_PartsMasterWeightKG ?? 0;
+									requestDescription = masterOfAlternate.PartsMaster_PartsMasterDetails_PartsMasterDescription;
+									requestAddDescription = masterOfAlternate.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
+									requestWeight = masterOfAlternate.PartsMaster_PartsMasterDetails_PartsMasterWeightKG ?? 0;
 								}
 							}
 							else
 							{
 								//CHECK IF PART ALREADY IN SUPPLIER PRICELIST - CATERPILLAR
-								var ps = SupplierPricelistParts.FirstOrDefault(p => p.isActive.Value && p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName == "CAT" && p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus == "Current" && p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber == enquiryPartNumber);
+								var pricelistPart = SupplierPricelistParts.FirstOrDefault(p => p.isActive.Value && p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName == "CAT" && p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus == "Current" && p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber == enquiryPartNumber);
 								// A part found only on the current "CAT" list is registered as a
 								// master with an alternate pointing at itself. Its master and
 								// request numbers are equal, so it counts as a master match below.
-								if (!utils.IsNull(ps))
+								if (!utils.IsNull(pricelistPart))
 								{
 									requestPartNumber = enquiryPartNumber;
-									masterNumber = ps.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber;
-									requestDescription = ps.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription;
-									requestAddDescription = ps.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription;
-									requestWeight = ps.SupplierPricelistParts_SupplierPricelistParts_WeightKG ?? 0;
+									masterNumber = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber;
+									requestDescription = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription;
+									requestAddDescription = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription;
+									requestWeight = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_WeightKG ?? 0;
 
 									var newMaster = new PartsMaster()
 									{
 										isActive = true,
-										PartsMaster_PartsMasterAlternates_AlternatePartNumbers = ps.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers,
-										PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription = ps.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription,
-										PartsMaster_PartsMasterDetails_PartsMasterDescription = ps.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription,
-										PartsMaster_PartsMasterDetails_PartsMasterItemVetted = Convert.ToInt32(WELSAVOComboEnquiryItemVetted.Yes),
-										PartsMaster_PartsMasterDetails_PartsMasterPartNumber = ps.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber,
-										PartsMaster_PartsMasterDetails_MasterNumber = ps.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber,
-										PartsMaster_PartsMasterDetails_PartsMasterWeightKG = ps.SupplierPricelistParts_SupplierPricelistParts_WeightKG ?? 0,
-										PartsMaster_PartsMasterDetails_PartsMasterWeightLBS = ps.SupplierPricelistParts_SupplierPricelistParts_WeightLBS ?? 0
+										PartsMaster_PartsMasterAlternates_AlternatePartNumbers = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers,
+										PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription,
+										PartsMaster_PartsMasterDetails_PartsMasterDescription = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription,
+										PartsMaster_PartsMasterDetails_PartsMasterItemVetted = (int)WELSAVOComboEnquiryItemVetted.Yes,
+										PartsMaster_PartsMasterDetails_PartsMasterPartNumber = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber,
+										PartsMaster_PartsMasterDetails_MasterNumber = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber,
+										PartsMaster_PartsMasterDetails_PartsMasterWeightKG = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_WeightKG ?? 0,
+										PartsMaster_PartsMasterDetails_PartsMasterWeightLBS = pricelistPart.SupplierPricelistParts_SupplierPricelistParts_WeightLBS ?? 0
 									};
 									// The CEP number is taken before the alternate is built so
 									// that both records carry the same value.
 									newMaster.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = PartsMasters_GetNextCEPNumber();
 
-									var newAlt = new PartsAlternate()
+									var newAlternate = new PartsAlternate()
 									{
 										isActive = true,
 										PartsAlternates_PartsAlternates_PartsMasterCEPNumber = newMaster.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber,
@@ -117,8 +117,8 @@ namespace WELSAVO.Custom.Data
 
 									PartsMasters.Add(newMaster);
 									SaveChanges(userId);
-									newAlt.ParentSurfaceItemId = newMaster.itemID;
-									PartsAlternates.Add(newAlt);
+									newAlternate.ParentSurfaceItemId = newMaster.itemID;
+									PartsAlternates.Add(newAlternate);
 									SaveChanges(userId);
 								}
 								else
@@ -136,7 +136,7 @@ namespace WELSAVO.Custom.Data
 										isActive = true,
 										PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = PartsMasters_GetNextCEPNumber(),
 										PartsMaster_PartsMasterDetails_PartsMasterDescription = requestDescription,
-										PartsMaster_PartsMasterDetails_PartsMasterItemVetted = Convert.ToInt32(WELSAVOComboEnquiryItemVetted.Yes),
+										PartsMaster_PartsMasterDetails_PartsMasterItemVetted = (int)WELSAVOComboEnquiryItemVetted.Yes,
 										PartsMaster_PartsMasterDetails_MasterNumber = requestPartNumber,
 										PartsMaster_PartsMasterDetails_PartsMasterPartNumber = requestPartNumber,
 
@@ -146,7 +146,7 @@ namespace WELSAVO.Custom.Data
 									// before the alternate takes it as its parent id.
 									SaveChanges(userId);
 
-									var newAlt = new PartsAlternate()
+									var newAlternate = new PartsAlternate()
 									{
 										PartsAlternates_PartsAlternates_PartsMasterCEPNumber = newMaster.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber,
 										PartsAlternates_PartsAlternates_AlternatePartNumber = newMaster.PartsMaster_PartsMasterDetails_MasterNumber,
@@ -155,7 +155,7 @@ namespace WELSAVO.Custom.Data
 										ParentSurfaceItemId = newMaster.itemID
 									};
 
-									PartsAlternates.Add(newAlt);
+									PartsAlternates.Add(newAlternate);
 									SaveChanges(userId);
 								}
 							}
@@ -208,10 +208,10 @@ namespace WELSAVO.Custom.Data
 					else if ((requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected > 0 && requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != (masterNumber.IsEmpty() ? enquiryPartNumber : requestPartNumber))
 						|| (qty < requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected))
 					{
-						// newQty is the amount of selection to take back from quote items. If the
+						// qtyToRelease is the amount of selection to take back from quote items. If the
 						// part changed, it is the whole old selection. Otherwise it is the old
 						// selected minus the new qty: 5 selected with qty 3 releases 2.
-						int newQty = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected ?? 0;
+						int qtyToRelease = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected ?? 0;
 
 						// If the part changed, the line restarts with nothing selected and the
 						// whole old selection is released. If the part is the same but qty
@@ -224,7 +224,7 @@ namespace WELSAVO.Custom.Data
 						}
 						else
 						{
-							newQty = (requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected ?? 0) - qty;
+							qtyToRelease = (requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected ?? 0) - qty;
 
 							requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = 0;
 							requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = qty;
@@ -234,18 +234,18 @@ namespace WELSAVO.Custom.Data
 						//Change selected quantity in buyout
 						foreach (var quoteItem in QuoteItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && (p.QuoteItems_QuoteItems_QuoteItemsPartNumber == requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber || p.QuoteItems_QuoteItems_PartsMasterPartNumber == requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber)).OrderByDescending(p => p.itemID).ToList())
 						{
-							// Spends newQty across items until it reaches 0. Releasing 4 against
+							// Spends qtyToRelease across items until it reaches 0. Releasing 4 against
 							// items selected 3 and then 5 takes the first to 0 with 1 left, then
 							// takes the second to 4.
-							if (newQty <= 0) break;
-							if (quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected >= newQty)
+							if (qtyToRelease <= 0) break;
+							if (quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected >= qtyToRelease)
 							{
-								quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected - newQty;
-								newQty = 0;
+								quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected - qtyToRelease;
+								qtyToRelease = 0;
 							}
 							else
 							{
-								newQty = newQty - (quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected ?? 0);
+								qtyToRelease = qtyToRelease - (quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected ?? 0);
 								quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
 							}
 							SaveChanges(userId);
@@ -290,60 +290,60 @@ namespace WELSAVO.Custom.Data
 
 				//CHECK INVENTORY DATA
 				var margin = quote.QuoteCustomerDetails_QuoteCustomerDetails_QuoteCustomerDefaultMargin.TryParseDecimal() ?? 0;
-				var mainWhereClause = "";
-				var subWhereClause = "";
+				var inventoryWhereClause = "";
+				var pricelistWhereClause = "";
 
 				if (masterEnquiryNumbers != "")
 				{
-					mainWhereClause = " InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber in (" + masterEnquiryNumbers + ") ";
+					inventoryWhereClause = " InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber in (" + masterEnquiryNumbers + ") ";
 				}
 				if (masterAlternateEnquiryNumbers != "")
 				{
-					mainWhereClause = (mainWhereClause == "") ? " InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + masterAlternateEnquiryNumbers + ") " : mainWhereClause + " or InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + masterAlternateEnquiryNumbers + ") ";
+					inventoryWhereClause = (inventoryWhereClause == "") ? " InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + masterAlternateEnquiryNumbers + ") " : inventoryWhereClause + " or InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + masterAlternateEnquiryNumbers + ") ";
 				}
 				if (enquiryNumbers != "")
 				{
-					subWhereClause = " SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + enquiryNumbers + ") ";
+					pricelistWhereClause = " SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + enquiryNumbers + ") ";
 				}
 				//ENCLOSE WHERE STATEMENT IN BRACKETS
-				if (mainWhereClause != "")
+				if (inventoryWhereClause != "")
 				{
 					// The brackets keep the master and alternate tests together as one condition.
-					mainWhereClause = " ( " + mainWhereClause + " ) ";
+					inventoryWhereClause = " ( " + inventoryWhereClause + " ) ";
 				}
 				//INSERT ALL EXISTING PARTS IN CEP INVENTORY TABLE
-				if (mainWhereClause != "")
+				if (inventoryWhereClause != "")
 				{
 					// Each matching inventory row is added as a new stock quote item, costed at
 					// its average cost, unless the quote already offered it before this run. The rows
 					// are read with ToList first, so the loop's queries and saves run on no open reader.
 					var offeredStock = QuoteItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory").ToList();
-					foreach (var item in Database.SqlQuery<InventoryItem>("select * from publ_InventoryItems where isActive = 1 and " + mainWhereClause).ToList())
+					foreach (var inventoryItem in Database.SqlQuery<InventoryItem>("select * from publ_InventoryItems where isActive = 1 and " + inventoryWhereClause).ToList())
 					{
-						if (offeredStock.Any(p => p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber
-							&& p.QuoteItems_QuoteItems_PartsMasterPartNumber == item.InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber)) continue;
+						if (offeredStock.Any(p => p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber
+							&& p.QuoteItems_QuoteItems_PartsMasterPartNumber == inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber)) continue;
 						// Selling price is cost / (1 - margin/100): cost 100 at margin 20 gives
 						// 125. A margin of exactly 100 would divide by zero, so the price is set
 						// to 0 instead.
-						var quoteItemObj = new QuoteItem()
+						var quoteItem = new QuoteItem()
 						{
 							isActive = true,
 							ParentSurfaceItemId = quoteId,
-							QuoteItems_QuoteItems_InventoryItemsUniqueNumber = item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber,
-							QuoteItems_QuoteItems_PartsMasterPartNumber = item.InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber,
+							QuoteItems_QuoteItems_InventoryItemsUniqueNumber = inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber,
+							QuoteItems_QuoteItems_PartsMasterPartNumber = inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber,
 							QuoteItems_QuoteItems_QuoteItemsBinLocation = "",
-							QuoteItems_QuoteItems_QuoteItemsBrand = item.InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsBrand,
-							QuoteItems_QuoteItems_QuoteItemsCategory = item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsCategory,
-							QuoteItems_QuoteItems_QuoteItemsCondition = item.InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsCondition,
-							QuoteItems_QuoteItems_QuoteItemsCostPrice = item.InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost ?? 0,
+							QuoteItems_QuoteItems_QuoteItemsBrand = inventoryItem.InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsBrand,
+							QuoteItems_QuoteItems_QuoteItemsCategory = inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsCategory,
+							QuoteItems_QuoteItems_QuoteItemsCondition = inventoryItem.InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsCondition,
+							QuoteItems_QuoteItems_QuoteItemsCostPrice = inventoryItem.InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost ?? 0,
 							QuoteItems_QuoteItems_QuoteItemsLeadTime = "STOCK",
 							QuoteItems_QuoteItems_QuoteItemsMargin = margin,
-							QuoteItems_QuoteItems_QuoteItemsMinorCode = item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsMinorCode,
-							QuoteItems_QuoteItems_QuoteItemsPartNumber = (item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber.IsEmpty()) ? item.InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber : item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber,
-							QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = item.InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable ?? 0,
+							QuoteItems_QuoteItems_QuoteItemsMinorCode = inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsMinorCode,
+							QuoteItems_QuoteItems_QuoteItemsPartNumber = (inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber.IsEmpty()) ? inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber : inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber,
+							QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = inventoryItem.InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable ?? 0,
 							QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0,
-							QuoteItems_QuoteItems_QuoteItemsSellingPrice = ((1 - (margin / 100)) == 0) ? 0 : (item.InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost ?? 0) / (1 - (margin / 100)),
-							QuoteItems_QuoteItems_QuoteItemsSubcategory = item.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory,
+							QuoteItems_QuoteItems_QuoteItemsSellingPrice = ((1 - (margin / 100)) == 0) ? 0 : (inventoryItem.InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost ?? 0) / (1 - (margin / 100)),
+							QuoteItems_QuoteItems_QuoteItemsSubcategory = inventoryItem.InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory,
 							QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP Inventory",
 							QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR",
 							QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = ""
@@ -352,33 +352,33 @@ namespace WELSAVO.Custom.Data
 						// The lowest-sequence active request line matching by master or part
 						// number supplies sequence, weight and description. Without one, those
 						// fields stay unset.
-						var reqItem = QuoteRequestItems
-							.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && (p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber == quoteItemObj.QuoteItems_QuoteItems_PartsMasterPartNumber || p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == quoteItemObj.QuoteItems_QuoteItems_QuoteItemsPartNumber))
+						var requestItem = QuoteRequestItems
+							.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && (p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber == quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber || p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber))
 							.OrderBy(p => p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence)
 							.FirstOrDefault();
-						if (!utils.IsNull(reqItem))
+						if (!utils.IsNull(requestItem))
 						{
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = reqItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence ?? 0;
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsWeightKG = reqItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG ?? 0;
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsDescription = reqItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence ?? 0;
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG ?? 0;
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
 						}
 						// Stock offers get supplier sequence 0; supplier offers get 1 to 3 further
 						// down.
-						quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = 0;
+						quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = 0;
 
-						QuoteItems.Add(quoteItemObj);
+						QuoteItems.Add(quoteItem);
 						SaveChanges(userId);
 					}
 				}
 				// Stays an empty table when there are no enquiry numbers, which skips the supplier
 				// and buyout steps.
-				DataTable db = new DataTable();
-				if (subWhereClause != "")
+				DataTable pricelistTable = new DataTable();
+				if (pricelistWhereClause != "")
 				{
 					// The query does not use the returned surface, so it is built and run once per
-					// result and db keeps only the last table. With no result, db stays the empty
-					// table created above.
-					foreach (oSurface item in framework_business.xData.GetTypedByCriteriaSpecific("recId", typeof(oSurface), "name", "SupplierPricelistParts", "", "pal_", false))
+					// result and pricelistTable keeps only the last table. With no result,
+					// pricelistTable stays the empty table created above.
+					foreach (oSurface surface in framework_business.xData.GetTypedByCriteriaSpecific("recId", typeof(oSurface), "name", "SupplierPricelistParts", "", "pal_", false))
 					{
 						StringBuilder stringBuilder = new StringBuilder();
 
@@ -426,7 +426,7 @@ namespace WELSAVO.Custom.Data
 						stringBuilder.AppendLine("     left outer join publ_PartsAlternates m on m.PartsAlternates_PartsAlternates_AlternatePartNumber = p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber   ");
 						stringBuilder.AppendLine("     where p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current'  ");
 						stringBuilder.AppendLine("     and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName IN ('CAT', 'SURPLUS WAREHOUSE')  ");
-						stringBuilder.AppendLine("     and   " + subWhereClause + " ");
+						stringBuilder.AppendLine("     and   " + pricelistWhereClause + " ");
 						stringBuilder.AppendLine(") t   ");
 						stringBuilder.AppendLine("where t.priceRank = 1  ");
 						// UNION also drops rows that are identical in both halves.
@@ -445,102 +445,102 @@ namespace WELSAVO.Custom.Data
 						stringBuilder.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice ");
 
 						stringBuilder.AppendLine("from publ_SupplierPricelistParts p ");
-						stringBuilder.AppendLine("where " + subWhereClause + "  ");
+						stringBuilder.AppendLine("where " + pricelistWhereClause + "  ");
 						stringBuilder.AppendLine("and p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current' ");
 						stringBuilder.AppendLine("and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName NOT IN ('CAT', 'SURPLUS WAREHOUSE') ");
 
-						db = xData.GetCustomTypedTable(stringBuilder.ToString(), false);
+						pricelistTable = xData.GetCustomTypedTable(stringBuilder.ToString(), false);
 					}
 				}
 
-				if (!db.IsEmpty())
+				if (!pricelistTable.IsEmpty())
 				{
-					foreach (DataRow item in db.Rows)
+					foreach (DataRow pricelistRow in pricelistTable.Rows)
 					{
 						// The duplicate key is supplier, brand, condition and the part number that
 						// the offer is stored under.
-						string partNumberCheck = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
-						string brand = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
-						string condition = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
-						string supplier = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
+						string partNumber = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+						string brand = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
+						string condition = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
+						string supplier = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
 
-						if (!QuoteItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsPartNumber == partNumberCheck && p.QuoteItems_QuoteItems_QuoteItemsBrand == brand
+						if (!QuoteItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsPartNumber == partNumber && p.QuoteItems_QuoteItems_QuoteItemsBrand == brand
 							&& p.QuoteItems_QuoteItems_QuoteItemsCondition == condition && p.QuoteItems_QuoteItems_QuoteItemsSupplier == supplier).Any())
 						{
-							QuoteItem quoteItemObj = new QuoteItem();
-							quoteItemObj.isActive = true;
-							quoteItemObj.ParentSurfaceItemId = quoteId;
-							quoteItemObj.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = "";
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsBrand = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsCategory = "";
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsCondition = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
+							QuoteItem quoteItem = new QuoteItem();
+							quoteItem.isActive = true;
+							quoteItem.ParentSurfaceItemId = quoteId;
+							quoteItem.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = "";
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsCategory = "";
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
 							// An unparseable price becomes 0.
-							var salesPrice = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice"].ToString().TryParseDecimal() ?? 0;
-							var currency = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency"].ToString();
+							var salesPrice = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice"].ToString().TryParseDecimal() ?? 0;
+							var currency = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency"].ToString();
 							// Non-ZAR prices are converted with the buy rate: 10 at a rate of 18.5
 							// becomes 185. With no rate row or an unparseable rate, the price
 							// stays in the supplier currency, while the currency is still
 							// recorded.
 							if (!currency.IsEmpty() && currency != "ZAR")
 							{
-								var exchange = ExhangeRates.FirstOrDefault(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency);
-								if (exchange != null)
+								var exchangeRate = ExhangeRates.FirstOrDefault(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency);
+								if (exchangeRate != null)
 								{
-									var exchangeRateValue = exchange.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();
+									var exchangeRateValue = exchangeRate.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();
 									if (exchangeRateValue.HasValue)
 									{
 										salesPrice = salesPrice * exchangeRateValue.Value;
 									}
 								}
 							}
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsCostPrice = salesPrice;
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsLeadTime = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime"].ToString();
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsMargin = margin;
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsMinorCode = "";
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsPartNumber = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability"].ToString().TryParseInt() ?? 0;
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = salesPrice;
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime"].ToString();
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsMargin = margin;
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsMinorCode = "";
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability"].ToString().TryParseInt() ?? 0;
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
 							// Guards the division on the next line. The same test there yields 0
 							// before dividing.
-							var marginDecimal = (1 - (margin / 100)) == 0 ? 0 : 1 - (margin / 100);
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSellingPrice = ((1 - (margin / 100)) == 0) ? 0 : (salesPrice / marginDecimal);
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSubcategory = "";
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSupplier = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote"].ToString();
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = currency;
+							var marginDivisor = (1 - (margin / 100)) == 0 ? 0 : 1 - (margin / 100);
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = ((1 - (margin / 100)) == 0) ? 0 : (salesPrice / marginDivisor);
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory = "";
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote"].ToString();
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = currency;
 
 							// The request line is found by a master number equal to the offered
 							// part, or by a part number equal to the alternate (else part) number.
 							// The lowest sequence wins.
-							string requestPartNumber = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
-							if (requestPartNumber.IsEmpty()) requestPartNumber = item["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+							string requestPartNumber = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
+							if (requestPartNumber.IsEmpty()) requestPartNumber = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
 
-							var reqItem = QuoteRequestItems
-									.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && (p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber == quoteItemObj.QuoteItems_QuoteItems_QuoteItemsPartNumber || p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == requestPartNumber))
+							var requestItem = QuoteRequestItems
+									.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && (p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber == quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber || p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == requestPartNumber))
 									.OrderBy(p => p.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence.Value)
 									.FirstOrDefault();
 
-							if (!utils.IsNull(reqItem))
+							if (!utils.IsNull(requestItem))
 							{
-								quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = reqItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence ?? 0;
-								quoteItemObj.QuoteItems_QuoteItems_QuoteItemsWeightKG = reqItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG ?? 0;
-								quoteItemObj.QuoteItems_QuoteItems_QuoteItemsDescription = reqItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+								quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence ?? 0;
+								quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG ?? 0;
+								quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
 								// The master number copied here is the key that buyout items are
 								// matched on below.
-								quoteItemObj.QuoteItems_QuoteItems_PartsMasterPartNumber = reqItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber;
+								quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber;
 							}
 							// Ranks offers: "CEP Inventory" is 1, "CAT" is 2 and any other
 							// supplier is 3.
-							quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = (quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory"? 1 : (quoteItemObj.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? 2 : 3));
+							quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = (quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory"? 1 : (quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? 2 : 3));
 
-							QuoteItems.Add(quoteItemObj);
+							QuoteItems.Add(quoteItem);
 							SaveChanges(userId);
 						}
 					}
 
 					//SETUP BUYOUT SUPPLIER TABLE + ITEMS
-					var dt = xData.GetCustomTypedTable(string.Format(@"
+					var supplierTable = xData.GetCustomTypedTable(string.Format(@"
 						select 
 							MAX(QuoteItems_QuoteItems_QuoteItemsSupplierCurrency) as QuoteItems_QuoteItems_QuoteItemsSupplierCurrency
 							,QuoteItems_QuoteItems_QuoteItemsSupplier
@@ -550,12 +550,12 @@ namespace WELSAVO.Custom.Data
 							and ParentSurfaceItemId = {0}
 						group by QuoteItems_QuoteItems_QuoteItemsSupplier", quoteId), false);
 
-					if (dt != null && dt.Rows.Count > 0)
+					if (supplierTable != null && supplierTable.Rows.Count > 0)
 					{
-						foreach (DataRow row in dt.Rows)
+						foreach (DataRow supplierRow in supplierTable.Rows)
 						{
-							string supplierName = row["QuoteItems_QuoteItems_QuoteItemsSupplier"].ToString();
-							string currency = row["QuoteItems_QuoteItems_QuoteItemsSupplierCurrency"].ToString();
+							string supplierName = supplierRow["QuoteItems_QuoteItems_QuoteItemsSupplier"].ToString();
+							string currency = supplierRow["QuoteItems_QuoteItems_QuoteItemsSupplierCurrency"].ToString();
 
 							string contacts = "";
 							string contactEmail = "";
@@ -583,30 +583,30 @@ namespace WELSAVO.Custom.Data
 							var exchangeRateValue = 0M;
 							if (!currency.IsEmpty() && currency != "ZAR")
 							{
-								var exchange = ExhangeRates.FirstOrDefault(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency);
-								if (!utils.IsNull(exchange))
+								var exchangeRate = ExhangeRates.FirstOrDefault(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency);
+								if (!utils.IsNull(exchangeRate))
 								{
-									exchangeRateValue = exchange.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal() ?? 0;
+									exchangeRateValue = exchangeRate.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal() ?? 0;
 								}
 							}
 
-							var suppObj = QuoteBuyoutSuppliers.FirstOrDefault(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName == supplierName) ?? new QuoteBuyoutSupplier();
+							var buyoutSupplier = QuoteBuyoutSuppliers.FirstOrDefault(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName == supplierName) ?? new QuoteBuyoutSupplier();
 							// An existing buyout supplier is reused unchanged. Contact details,
 							// rates, freight and status are set only when it is created.
-							if (suppObj.recId == 0)
+							if (buyoutSupplier.recId == 0)
 							{
-								suppObj.isActive = true;
-								suppObj.ParentSurfaceItemId = quoteId;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName = supplierName;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierTelephone = contactPhone;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierEmail = contactEmail;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierContactPerson = contacts;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierVATRate = supplierVatRate.TryParseDecimal() ?? 0;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency = supplierCurrency;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate = exchangeRateValue;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount = supplierDefaultDiscount;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime = supplierLeadtime;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = Convert.ToInt32(QuoteBuyoutSuppliersQuoteBuyoutQuoteType.Normal);
+								buyoutSupplier.isActive = true;
+								buyoutSupplier.ParentSurfaceItemId = quoteId;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName = supplierName;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierTelephone = contactPhone;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierEmail = contactEmail;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierContactPerson = contacts;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierVATRate = supplierVatRate.TryParseDecimal() ?? 0;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency = supplierCurrency;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate = exchangeRateValue;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount = supplierDefaultDiscount;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime = supplierLeadtime;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = (int)QuoteBuyoutSuppliersQuoteBuyoutQuoteType.Normal;
 
 								var freightRateValue = 0M;
 								var freight = Freights.FirstOrDefault(p => p.isActive.Value && p.FreightManagement_FreightManagement_SupplierTradingName == supplierName);
@@ -614,35 +614,35 @@ namespace WELSAVO.Custom.Data
 								{
 									freightRateValue = freight.FreightManagement_FreightManagement_Freight.TryParseDecimal() ?? 0;
 								}
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight = freightRateValue;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty = 0;
-								suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus = Convert.ToInt32(QuoteBuyoutSuppliersQuoteBuyoutSupplierStatus.New);
-								QuoteBuyoutSuppliers.Add(suppObj);
-								// Saved before its items so that suppObj.itemID is available as
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight = freightRateValue;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty = 0;
+								buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus = (int)QuoteBuyoutSuppliersQuoteBuyoutSupplierStatus.New;
+								QuoteBuyoutSuppliers.Add(buyoutSupplier);
+								// Saved before its items so that buyoutSupplier.itemID is available as
 								// their parent id.
 								SaveChanges(userId);
 							}
 
 							//MAIN BUYOUT ITEMS
-							var items = QuoteItems.Where(p => p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == supplierName).ToList();
-							if (items.Any())
+							var supplierItems = QuoteItems.Where(p => p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == supplierName).ToList();
+							if (supplierItems.Any())
 							{
-								foreach (var quoteItem in items)
+								foreach (var quoteItem in supplierItems)
 								{
 									// There is one buyout item per supplier and master number. An
 									// existing one is left untouched, so the pricing below applies
 									// only once.
-									var buyoutItemObj = QuoteBuyoutItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == suppObj.itemID
+									var buyoutItem = QuoteBuyoutItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == buyoutSupplier.itemID
 										&& p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber == quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber)
 										.FirstOrDefault() ?? new QuoteBuyoutItem();
 
-									if (buyoutItemObj.recId == 0)
+									if (buyoutItem.recId == 0)
 									{
-										buyoutItemObj.isActive = true;
-										buyoutItemObj.ParentSurfaceItemId = suppObj.itemID;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition;
+										buyoutItem.isActive = true;
+										buyoutItem.ParentSurfaceItemId = buyoutSupplier.itemID;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition;
 										var costPriceZAR = quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice ?? 0;
 										var costPriceFX = 0M;
 										if (exchangeRateValue != 0)
@@ -651,27 +651,27 @@ namespace WELSAVO.Custom.Data
 											// at 18.5 gives 10.
 											costPriceFX = costPriceZAR / exchangeRateValue;
 										}
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = costPriceZAR;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = costPriceFX;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = costPriceZAR;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = costPriceFX;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription;
 										decimal supplierDefaultDiscountDecimal = 0;
 										decimal.TryParse(supplierDefaultDiscount, out supplierDefaultDiscountDecimal);
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = supplierDefaultDiscountDecimal;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = supplierDefaultDiscountDecimal;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
 
 										// Freight is a percentage of the ZAR cost, and the default
 										// discount is taken off as an amount. Cost 200 at freight
 										// 5 gives 10; with discount 15 the total is 195.
-										var freightCost = ((suppObj.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight ?? 0) / 100) * costPriceZAR;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = freightCost;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = costPriceZAR + freightCost - supplierDefaultDiscountDecimal;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
+										var freightCost = ((buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight ?? 0) / 100) * costPriceZAR;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = freightCost;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = costPriceZAR + freightCost - supplierDefaultDiscountDecimal;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
 
 										// The quote item takes the landed cost, and its selling
 										// price is recomputed from it with the same margin rule.
@@ -679,9 +679,9 @@ namespace WELSAVO.Custom.Data
 										// once per buyout item.
 										quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = costPriceZAR + freightCost - supplierDefaultDiscountDecimal;
 
-										var marg = (1 - (margin / 100)) == 0 ? 0 : 1 - (margin / 100);
-										quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = ((1 - (margin / 100)) == 0) ? 0 : ((quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice ?? 0) / marg);
-										QuoteBuyoutItems.Add(buyoutItemObj);
+										var marginDivisor = (1 - (margin / 100)) == 0 ? 0 : 1 - (margin / 100);
+										quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = ((1 - (margin / 100)) == 0) ? 0 : ((quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice ?? 0) / marginDivisor);
+										QuoteBuyoutItems.Add(buyoutItem);
 										SaveChanges(userId);
 									}
 								}
@@ -691,7 +691,7 @@ namespace WELSAVO.Custom.Data
 								// ROW_NUMBER ordered by sequence keeps the lowest-sequence active
 								// request line for each master number. With one row left per
 								// group, the SUM is that line's quantity.
-								foreach (DataRow reqItem in xData.GetCustomTypedTable(@";WITH cte AS (
+								foreach (DataRow requestRow in xData.GetCustomTypedTable(@";WITH cte AS (
     SELECT *, 
             ROW_NUMBER() 
             OVER(PARTITION BY QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber 
@@ -726,43 +726,43 @@ SELECT
         ORDER BY 
         	QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber ", false).Rows)
 								{
-									var buyoutItemObj = QuoteBuyoutItems.FirstOrDefault(p => p.isActive.Value && p.ParentSurfaceItemId == suppObj.itemID
-											&& p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber == reqItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString()
+									var buyoutItem = QuoteBuyoutItems.FirstOrDefault(p => p.isActive.Value && p.ParentSurfaceItemId == buyoutSupplier.itemID
+											&& p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber == requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString()
 									) ?? new QuoteBuyoutItem();
 
-									if (buyoutItemObj.recId == 0)
+									if (buyoutItem.recId == 0)
 									{
-										buyoutItemObj.isActive = true;
-										buyoutItemObj.ParentSurfaceItemId = suppObj.itemID;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = reqItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString();
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = "";
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = "";
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 0;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 0;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = reqItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription"].ToString();
+										buyoutItem.isActive = true;
+										buyoutItem.ParentSurfaceItemId = buyoutSupplier.itemID;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString();
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = "";
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = "";
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 0;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 0;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription"].ToString();
 										decimal supplierDefaultDiscountDecimal = 0;
 										decimal.TryParse(supplierDefaultDiscount, out supplierDefaultDiscountDecimal);
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = supplierDefaultDiscountDecimal;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = 0;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = reqItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString();
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = 0;
-										int reqQtyReq = 0;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = supplierDefaultDiscountDecimal;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = 0;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString();
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = 0;
+										int quantityRequired = 0;
 										// Unparseable values fall back to 0.
-										int.TryParse(reqItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired"].ToString(), out reqQtyReq);
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = reqQtyReq;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = 0;
-										decimal reqWeightKG = 0;
-										decimal.TryParse(reqItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG"].ToString(), out reqWeightKG);
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = reqWeightKG;
+										int.TryParse(requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired"].ToString(), out quantityRequired);
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = quantityRequired;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = 0;
+										decimal weightKG = 0;
+										decimal.TryParse(requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG"].ToString(), out weightKG);
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = weightKG;
 
-										int reqSequence = 0;
-										int.TryParse(reqItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence"].ToString(), out reqSequence);
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = reqSequence;
-										buyoutItemObj.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
+										int itemSequence = 0;
+										int.TryParse(requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence"].ToString(), out itemSequence);
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = itemSequence;
+										buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
 
-										QuoteBuyoutItems.Add(buyoutItemObj);
+										QuoteBuyoutItems.Add(buyoutItem);
 										SaveChanges(userId);
 									}
 								}
@@ -775,8 +775,8 @@ SELECT
 			{
 				// Failures go to the shared handler along with the current user, then on to the
 				// caller.
-				vUserShared su = Users.Find(userId);
-				exception.HandleException("surface:", MethodBase.GetCurrentMethod().Name, ex, su, true);
+				vUserShared currentUser = Users.Find(userId);
+				exception.HandleException("surface:", MethodBase.GetCurrentMethod().Name, ex, currentUser, true);
 				throw;
 			}
 		}
