@@ -25,17 +25,17 @@ namespace WELSAVO.Custom.Data
             var alternateNumberList = "";
 
             // foreach item in the enquiry items list
-            var enquiryList = QuoteEnquiryItems.Where(p => p.ParentSurfaceItemId == quoteId && p.isActive.Value).OrderBy(p => p.QuoteEnquiryItems_QuoteEnquiryItems_Sequence).ToList();
-            foreach (var thisItem in enquiryList)
+            var enquiryItems = QuoteEnquiryItems.Where(p => p.ParentSurfaceItemId == quoteId && p.isActive.Value).OrderBy(p => p.QuoteEnquiryItems_QuoteEnquiryItems_Sequence).ToList();
+            foreach (var enquiryItem in enquiryItems)
             {
-                var enquiryItemSequence = thisItem.QuoteEnquiryItems_QuoteEnquiryItems_Sequence.GetValueOrDefault();
-                var enquiryPartNumber = (thisItem.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber ?? "").Trim();
-                var enquiryQuantity = thisItem.QuoteEnquiryItems_QuoteEnquiryItems_Quantity.GetValueOrDefault();
+                var enquiryItemSequence = enquiryItem.QuoteEnquiryItems_QuoteEnquiryItems_Sequence.GetValueOrDefault();
+                var enquiryPartNumber = (enquiryItem.QuoteEnquiryItems_QuoteEnquiryItems_PartNumber ?? "").Trim();
+                var enquiryQuantity = enquiryItem.QuoteEnquiryItems_QuoteEnquiryItems_Quantity.GetValueOrDefault();
 
                 var masterNumber = "";
                 var partNumber = "";
                 var description = "";
-                var additionalDetl = "";
+                var additionalDescription = "";
                 var weight = 0.0M;
 
                 // check if part number exists in part master if not check alt number, else build as new part
@@ -47,26 +47,26 @@ namespace WELSAVO.Custom.Data
                         masterNumber = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterPartNumber;
                         partNumber = masterNumber;
                         description = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription;
-                        additionalDetl = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
+                        additionalDescription = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
                         weight = partsMaster.PartsMaster_PartsMasterDetails_PartsMasterWeightKG.GetValueOrDefault();
                     }
                     else
                     {
                         // check if part number exists as alternate number
-                        var alternatePartCheck = PartsAlternates
+                        var alternatePart = PartsAlternates
                                                     .Where(p => p.PartsAlternates_PartsAlternates_AlternatePartNumber == enquiryPartNumber && p.isActive.Value && p.ParentSurfaceItemId != 0)
                                                     .Select(p => new { p.PartsAlternates_PartsAlternates_AlternatePartNumber, p.PartsAlternates_PartsAlternates_PartsMasterPartNumber })
                                                     .FirstOrDefault();
-                        if (!utils.IsNull(alternatePartCheck)) // part exists as a alternate numebr in part master
+                        if (!utils.IsNull(alternatePart)) // part exists as a alternate numebr in part master
                         {
-                            partNumber = alternatePartCheck.PartsAlternates_PartsAlternates_AlternatePartNumber;
-                            masterNumber = alternatePartCheck.PartsAlternates_PartsAlternates_PartsMasterPartNumber;
+                            partNumber = alternatePart.PartsAlternates_PartsAlternates_AlternatePartNumber;
+                            masterNumber = alternatePart.PartsAlternates_PartsAlternates_PartsMasterPartNumber;
 
                             var alternatePartsMaster = PartsMasters.Where(p => p.PartsMaster_PartsMasterDetails_PartsMasterPartNumber == masterNumber).FirstOrDefault();
                             if (!utils.IsNull(alternatePartsMaster))
                             {
                                 description = alternatePartsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription; // described in part master
-                                additionalDetl = alternatePartsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
+                                additionalDescription = alternatePartsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription;
                                 weight = alternatePartsMaster.PartsMaster_PartsMasterDetails_PartsMasterWeightKG.GetValueOrDefault();
                             }
                         }
@@ -84,7 +84,7 @@ namespace WELSAVO.Custom.Data
                                 partNumber = enquiryPartNumber;
                                 masterNumber = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber;
                                 description = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription;
-                                additionalDetl = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription;
+                                additionalDescription = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription;
                                 weight = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_WeightKG.GetValueOrDefault();
 
                                 // create the part in the part master
@@ -96,29 +96,27 @@ namespace WELSAVO.Custom.Data
                                 var cepNumberField = SurfaceFields.Where(p => p.surfaceId == partsMasterSurfaceId && p.isActive.Value && "PartsMaster_PartsMasterDetails_PartsMasterCEPNumber" == p.surfaceFieldName).FirstOrDefault();
                                 if (!utils.IsNull(cepNumberField))
                                 {
-                                    var number = SurfaceFields_NextControlledValue(cepNumberField.recId);
-                                    partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = cepNumberField.controlPrefix + number;
+                                    var nextCepNumber = SurfaceFields_NextControlledValue(cepNumberField.recId);
+                                    partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = cepNumberField.controlPrefix + nextCepNumber;
                                 }
 
                                 partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterDescription = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription;
-                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = new int?(1074);
+                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = (int)WELSAVOComboEnquiryItemVetted.Yes;
                                 partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterPartNumber = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber;
                                 partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber;
-                                var weightKG = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_WeightKG.GetValueOrDefault();
-                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterWeightKG = new decimal?(weightKG);
-                                var weightLBS = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_WeightLBS.GetValueOrDefault();
-                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterWeightLBS = new decimal?(weightLBS);
+                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterWeightKG = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_WeightKG.GetValueOrDefault();
+                                partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterWeightLBS = supplierPriceListPart.SupplierPricelistParts_SupplierPricelistParts_WeightLBS.GetValueOrDefault();
                                 PartsMasters.Add(partMasterItem);
 
                                 this.SaveChanges(userId);
 
                                 // create the parts alternate
-                                var alernateItem = new PartsAlternate();
-                                alernateItem.PartsAlternates_PartsAlternates_PartsMasterCEPNumber = partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber;
-                                alernateItem.PartsAlternates_PartsAlternates_AlternatePartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
-                                alernateItem.PartsAlternates_PartsAlternates_PartsMasterPartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
-                                alernateItem.ParentSurfaceItemId = new int?(partMasterItem.itemID);
-                                PartsAlternates.Add(alernateItem);
+                                var alternateItem = new PartsAlternate();
+                                alternateItem.PartsAlternates_PartsAlternates_PartsMasterCEPNumber = partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber;
+                                alternateItem.PartsAlternates_PartsAlternates_AlternatePartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
+                                alternateItem.PartsAlternates_PartsAlternates_PartsMasterPartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
+                                alternateItem.ParentSurfaceItemId = partMasterItem.itemID;
+                                PartsAlternates.Add(alternateItem);
 
                                 this.SaveChanges(userId);
                             }
@@ -127,7 +125,7 @@ namespace WELSAVO.Custom.Data
                                 partNumber = enquiryPartNumber;
                                 masterNumber = enquiryPartNumber;
                                 description = "***Description Required***";
-                                additionalDetl = "";
+                                additionalDescription = "";
 
                                 var partMasterItem = new PartsMaster();
                                 PartsMasters.Add(partMasterItem);
@@ -136,25 +134,25 @@ namespace WELSAVO.Custom.Data
                                 var partsMasterSurfaceId = this.GetSurface<PartsMaster>().recId;
                                 foreach (var surfaceField in SurfaceFields.Where(p => p.surfaceId == partsMasterSurfaceId && p.isActive.Value).ToList())
                                 {
-                                    var fieldType = surfaceField.surfaceFieldTypeId != FieldType.NoEntryProvided.GetHashCode()
-                                                    && surfaceField.surfaceFieldTypeId != FieldType.NumberControlled.GetHashCode()
-                                                    && surfaceField.surfaceFieldTypeId != FieldType.Empty.GetHashCode();
+                                    var needsFieldData = surfaceField.surfaceFieldTypeId != (int)FieldType.NoEntryProvided
+                                                    && surfaceField.surfaceFieldTypeId != (int)FieldType.NumberControlled
+                                                    && surfaceField.surfaceFieldTypeId != (int)FieldType.Empty;
 
-                                    if (fieldType)
+                                    if (needsFieldData)
                                     {
                                         var surfaceFieldData = new SurfaceFieldData
                                         {
-                                            surfaceFieldID = surfaceField.recId, surfaceFieldLookupID = new int?(0),
-                                            surfaceFieldValueBool = new bool?(false), surfaceFieldValueChar = string.Empty, surfaceFieldValueDate = new DateTime?((DateTime)SqlDateTime.MinValue),
-                                            surfaceFieldValueDecimal = new decimal?(0.0M), surfaceFieldValueNum = new int?(0), surfaceFieldValueTime = new DateTime?((DateTime)SqlDateTime.MinValue),
+                                            surfaceFieldID = surfaceField.recId, surfaceFieldLookupID = 0,
+                                            surfaceFieldValueBool = false, surfaceFieldValueChar = string.Empty, surfaceFieldValueDate = (DateTime)SqlDateTime.MinValue,
+                                            surfaceFieldValueDecimal = 0.0M, surfaceFieldValueNum = 0, surfaceFieldValueTime = (DateTime)SqlDateTime.MinValue,
                                             surfaceId = partMasterItem.surfaceId,
                                             surfaceItemId = partMasterItem.itemID
                                         };
 
                                         if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterCEPNumber")
                                         {
-                                            var number = SurfaceFields_NextControlledValue(surfaceField.recId);
-                                            surfaceFieldData.surfaceFieldValueChar = surfaceField.controlPrefix + number;
+                                            var nextCepNumber = SurfaceFields_NextControlledValue(surfaceField.recId);
+                                            surfaceFieldData.surfaceFieldValueChar = surfaceField.controlPrefix + nextCepNumber;
 
                                             partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber = surfaceFieldData.surfaceFieldValueChar;
                                         }
@@ -165,8 +163,8 @@ namespace WELSAVO.Custom.Data
                                         }
                                         else if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterItemVetted")
                                         {
-                                            surfaceFieldData.surfaceFieldLookupID = new int?(1074);
-                                            partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = new int?(1074);
+                                            surfaceFieldData.surfaceFieldLookupID = (int)WELSAVOComboEnquiryItemVetted.Yes;
+                                            partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = (int)WELSAVOComboEnquiryItemVetted.Yes;
                                         }
                                         else if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterPartNumber")
                                         {
@@ -182,12 +180,12 @@ namespace WELSAVO.Custom.Data
 
                                 this.SaveChanges(userId);
 
-                                var alernateItem = new PartsAlternate();
-                                alernateItem.PartsAlternates_PartsAlternates_PartsMasterCEPNumber = partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber;
-                                alernateItem.PartsAlternates_PartsAlternates_AlternatePartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
-                                alernateItem.PartsAlternates_PartsAlternates_PartsMasterPartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
-                                alernateItem.ParentSurfaceItemId = new int?(partMasterItem.itemID);
-                                PartsAlternates.Add(alernateItem);
+                                var alternateItem = new PartsAlternate();
+                                alternateItem.PartsAlternates_PartsAlternates_PartsMasterCEPNumber = partMasterItem.PartsMaster_PartsMasterDetails_PartsMasterCEPNumber;
+                                alternateItem.PartsAlternates_PartsAlternates_AlternatePartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
+                                alternateItem.PartsAlternates_PartsAlternates_PartsMasterPartNumber = partMasterItem.PartsMaster_PartsMasterDetails_MasterNumber;
+                                alternateItem.ParentSurfaceItemId = partMasterItem.itemID;
+                                PartsAlternates.Add(alternateItem);
 
                                 this.SaveChanges(userId);
                             }
@@ -214,9 +212,9 @@ namespace WELSAVO.Custom.Data
                 // get quote request items item, check if quantity is different, update qty values on quote request item, re calculate quote item quantities
                 var quoteRequestItemManagement = new oQuoteRequestItems();
 
-                foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteRequestItems), "ParentSurfaceItemId,isActive,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", quoteId.ToString() + ",1," + enquiryItemSequence.ToString(), "", Constants.PUBL_PREFIX, false))
+                foreach (var requestItemRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteRequestItems), "ParentSurfaceItemId,isActive,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", quoteId.ToString() + ",1," + enquiryItemSequence.ToString(), "", Constants.PUBL_PREFIX, false))
                 {
-                    quoteRequestItemManagement = (oQuoteRequestItems)xrow;
+                    quoteRequestItemManagement = (oQuoteRequestItems)requestItemRow;
                 }
 
                 if ((quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == 0 && (enquiryPartNumber == "" || enquiryQuantity == 0))
@@ -228,12 +226,12 @@ namespace WELSAVO.Custom.Data
                     {
                         framework_business.xData.DeletePublishedSurfaceItem(quoteRequestItemManagement.surfaceId, quoteRequestItemManagement.itemID);
 
-                        foreach (var itemrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), Constants.RECID, quoteRequestItemManagement.itemID.ToString(), "", "pal_", false))
+                        foreach (var surfaceItemRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), Constants.RECID, quoteRequestItemManagement.itemID.ToString(), "", "pal_", false))
                         {
                             // mark the surface item as deleted
-                            ((oSurfaceItem)itemrow).isDeleted = true;
-                            ((oSurfaceItem)itemrow).isActive = false;
-                            xData.UpdateTyped(Constants.RECID, ((oSurfaceItem)itemrow).recId.ToString(), typeof(oSurfaceItem), (oSurfaceItem)itemrow, "pal_", false);
+                            ((oSurfaceItem)surfaceItemRow).isDeleted = true;
+                            ((oSurfaceItem)surfaceItemRow).isActive = false;
+                            xData.UpdateTyped(Constants.RECID, ((oSurfaceItem)surfaceItemRow).recId.ToString(), typeof(oSurfaceItem), (oSurfaceItem)surfaceItemRow, "pal_", false);
                         }
                     }
                     continue;
@@ -256,17 +254,17 @@ namespace WELSAVO.Custom.Data
                             || enquiryQuantity < quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected)
                         {
                             // reselect
-                            var quantity = 0;
+                            var quantityToDeduct = 0;
                             if (quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != (masterNumber == "" ? enquiryPartNumber : partNumber))
                             {
-                                quantity = quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
+                                quantityToDeduct = quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
                                 quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = enquiryQuantity;
                                 quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = enquiryQuantity;
                                 quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = 0;
                             }
                             else
                             {
-                                quantity = quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected - enquiryQuantity;
+                                quantityToDeduct = quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected - enquiryQuantity;
                                 quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = 0;
                                 quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = enquiryQuantity;
                                 quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = enquiryQuantity;
@@ -280,25 +278,25 @@ namespace WELSAVO.Custom.Data
                                                             or QuoteItems_QuoteItems_PartsMasterPartNumber = '{2}'
                                                         )", quoteId, (quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber ?? "").Replace("'", "''"), (quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber ?? "").Replace("'", "''"));
 
-                            var qtreqitem = xData.GetCustomCollection(Constants.RECID, typeof(oQuoteItems), quoteItemSQL, "itemID DESC", Constants.PUBL_PREFIX, false);
-                            foreach (var xitem in qtreqitem) // deduct qty from quote item
+                            var matchingQuoteItems = xData.GetCustomCollection(Constants.RECID, typeof(oQuoteItems), quoteItemSQL, "itemID DESC", Constants.PUBL_PREFIX, false);
+                            foreach (var quoteItemRow in matchingQuoteItems) // deduct qty from quote item
                             {
-                                if (quantity > 0)
+                                if (quantityToDeduct > 0)
                                 {
-                                    var quiteItem = (oQuoteItems)xitem;
+                                    var quoteItem = (oQuoteItems)quoteItemRow;
 
-                                    if (quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected >= quantity)
+                                    if (quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected >= quantityToDeduct)
                                     {
-                                        quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected - quantity;
-                                        quantity = 0;
+                                        quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected - quantityToDeduct;
+                                        quantityToDeduct = 0;
                                     }
                                     else
                                     {
-                                        quantity = quantity - quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
-                                        quiteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
+                                        quantityToDeduct = quantityToDeduct - quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+                                        quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
                                     }
 
-                                    xData.UpdateTyped(Constants.RECID, quiteItem.recId.ToString(), typeof(oQuoteItems), quiteItem, Constants.PUBL_PREFIX, false);
+                                    xData.UpdateTyped(Constants.RECID, quoteItem.recId.ToString(), typeof(oQuoteItems), quoteItem, Constants.PUBL_PREFIX, false);
                                 }
                             }
                         }
@@ -311,24 +309,24 @@ namespace WELSAVO.Custom.Data
                     }
 
                     quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription = description;
-                    quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsAdditionalDescription = additionalDetl;
+                    quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsAdditionalDescription = additionalDescription;
                     quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = masterNumber == "" ? "Not found" : masterNumber;
                     quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = masterNumber == "" ? enquiryPartNumber : partNumber;
                     quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG = weight;
 
                     if (quoteRequestItemManagement.recId == 0)
                     {
-                        var sItem = new oSurfaceItem();
-                        sItem.createdBy = userId;
-                        sItem.dateCreated = DateTime.Now;
-                        sItem.isActive = true;
-                        sItem.surfaceId = 3055;
-                        sItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), sItem, "pal_", false);
+                        var surfaceItem = new oSurfaceItem();
+                        surfaceItem.createdBy = userId;
+                        surfaceItem.dateCreated = DateTime.Now;
+                        surfaceItem.isActive = true;
+                        surfaceItem.surfaceId = 3055;
+                        surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_", false);
                         quoteRequestItemManagement.isActive = true;
-                        quoteRequestItemManagement.itemID = sItem.recId;
+                        quoteRequestItemManagement.itemID = surfaceItem.recId;
                         quoteRequestItemManagement.ParentSurfaceItemId = quoteId;
                         quoteRequestItemManagement.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence = enquiryItemSequence;
-                        quoteRequestItemManagement.surfaceId = sItem.surfaceId;
+                        quoteRequestItemManagement.surfaceId = surfaceItem.surfaceId;
                         quoteRequestItemManagement.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteRequestItems), quoteRequestItemManagement, Constants.PUBL_PREFIX, false);
                     }
                     else
@@ -361,37 +359,37 @@ namespace WELSAVO.Custom.Data
 
             // get time the current quote, append data to the qoute items surface, inventory and supplier pricelist
             // inventory join
-            var join1 = "";
-            var join2 = "";
+            var inventoryFilter = "";
+            var pricelistFilter = "";
 
             if (!Extensions.IsEmpty(masterNumberList))
-                join1 = " InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber in (" + masterNumberList + ") ";
+                inventoryFilter = " InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber in (" + masterNumberList + ") ";
 
             if (!Extensions.IsEmpty(alternateNumberList))
             {
-                if (Extensions.IsEmpty(join1))
-                    join1 = " InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + alternateNumberList + ") ";
+                if (Extensions.IsEmpty(inventoryFilter))
+                    inventoryFilter = " InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + alternateNumberList + ") ";
                 else
-                    join1 = join1 + " or InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + alternateNumberList + ") ";
+                    inventoryFilter = inventoryFilter + " or InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + alternateNumberList + ") ";
             }
 
             if (!Extensions.IsEmpty(partNumberList))
-                join2 = " SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + partNumberList + ") ";
+                pricelistFilter = " SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + partNumberList + ") ";
 
-            if (!Extensions.IsEmpty(join1))
-                join1 = " ( " + join1 + " ) ";
+            if (!Extensions.IsEmpty(inventoryFilter))
+                inventoryFilter = " ( " + inventoryFilter + " ) ";
 
             var inventoryDataTable = new DataTable();
-            if (!Extensions.IsEmpty(join1))
+            if (!Extensions.IsEmpty(inventoryFilter))
             {
-                foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "InventoryItems", "", "pal_", false))
+                foreach (var surfaceRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "InventoryItems", "", "pal_", false))
                 {
-                    var inventorySurface = (oSurface)xrow;
+                    var inventorySurface = (oSurface)surfaceRow;
 
                     if (inventorySurface.isPublished)
-                        inventoryDataTable = framework_business.xData.GetCustomTypedTable("select * from publ_InventoryItems where isActive = 1 and " + join1 + " ", false);
+                        inventoryDataTable = framework_business.xData.GetCustomTypedTable("select * from publ_InventoryItems where isActive = 1 and " + inventoryFilter + " ", false);
                     else
-                        inventoryDataTable = framework_business.xData.GetCustomTypedTable("select * from qt_InventoryItems where " + join1, false);
+                        inventoryDataTable = framework_business.xData.GetCustomTypedTable("select * from qt_InventoryItems where " + inventoryFilter, false);
                 }
             }
 
@@ -399,10 +397,10 @@ namespace WELSAVO.Custom.Data
             {
                 // a stock item the quote already offered before this run is not added again
                 var offeredStock = QuoteItems.Where(p => p.isActive.Value && p.ParentSurfaceItemId == quoteId && p.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory").ToList();
-                foreach (DataRow datarow in inventoryDataTable.Rows)
+                foreach (DataRow inventoryRow in inventoryDataTable.Rows)
                 {
-                    if (offeredStock.Any(p => p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
-                        && p.QuoteItems_QuoteItems_PartsMasterPartNumber == datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString()))
+                    if (offeredStock.Any(p => p.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == inventoryRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
+                        && p.QuoteItems_QuoteItems_PartsMasterPartNumber == inventoryRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString()))
                         continue;
 
                     // create quote items object, this will append all values(if joined)
@@ -412,69 +410,69 @@ namespace WELSAVO.Custom.Data
                     surfaceItem.isActive = true;
                     surfaceItem.surfaceId = 3058;
                     surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_", false);
-                    var quoteItems = new oQuoteItems();
-                    quoteItems.isActive = true;
-                    quoteItems.itemID = surfaceItem.recId;
-                    quoteItems.ParentSurfaceItemId = quoteId;
-                    quoteItems.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
-                    quoteItems.QuoteItems_QuoteItems_PartsMasterPartNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsBrand = datarow["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsBrand"].ToString();
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsCategory = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsCategory"].ToString();
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsCondition = datarow["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsCondition"].ToString();
-                    var inventorycost = 0.0M;
-                    decimal.TryParse(datarow["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost"].ToString(), out inventorycost);
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsCostPrice = inventorycost;
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsLeadTime = "STOCK";
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsMargin = defaultMargin;
+                    var quoteItem = new oQuoteItems();
+                    quoteItem.isActive = true;
+                    quoteItem.itemID = surfaceItem.recId;
+                    quoteItem.ParentSurfaceItemId = quoteId;
+                    quoteItem.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = inventoryRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
+                    quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber = inventoryRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand = inventoryRow["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsBrand"].ToString();
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsCategory = inventoryRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsCategory"].ToString();
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition = inventoryRow["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsCondition"].ToString();
+                    var inventoryCost = 0.0M;
+                    decimal.TryParse(inventoryRow["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost"].ToString(), out inventoryCost);
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = inventoryCost;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = "STOCK";
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsMargin = defaultMargin;
 
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsMinorCode = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsMinorCode"].ToString();
-                    var alternatePartNumber = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber"].ToString();
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsMinorCode = inventoryRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsMinorCode"].ToString();
+                    var alternatePartNumber = inventoryRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber"].ToString();
                     if (alternatePartNumber == "")
-                        alternatePartNumber = quoteItems.QuoteItems_QuoteItems_PartsMasterPartNumber;
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber = alternatePartNumber;
+                        alternatePartNumber = quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber = alternatePartNumber;
                     var inventoryQuantity = 0;
-                    Int32.TryParse(datarow["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable"].ToString(), out inventoryQuantity);
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = inventoryQuantity;
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
-                    var figer = (1.0M - defaultMargin / 100.0M);
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSellingPrice = figer == 0m ? 0m : quoteItems.QuoteItems_QuoteItems_QuoteItemsCostPrice / figer;
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSubcategory = datarow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory"].ToString();
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP Inventory";
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR";
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
+                    Int32.TryParse(inventoryRow["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable"].ToString(), out inventoryQuantity);
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = inventoryQuantity;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
+                    var marginDivisor = (1.0M - defaultMargin / 100.0M);
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginDivisor == 0m ? 0m : quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginDivisor;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory = inventoryRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory"].ToString();
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = "CEP Inventory";
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR";
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
 
                     // will we get the data from the quote request items to join in
                     var quoteRequestItemsSQL = string.Format(@"select * from publ_QuoteRequestItems where ParentSurfaceItemId = {0} and isActive = 1
                                                     and (
                                                         QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = '{1}' 
                                                         or QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = '{2}'
-                                                    )", quoteId, (quoteItems.QuoteItems_QuoteItems_PartsMasterPartNumber ?? "").Replace("'", "''"), (quoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber ?? "").Replace("'", "''"));
+                                                    )", quoteId, (quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber ?? "").Replace("'", "''"), (quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber ?? "").Replace("'", "''"));
 
-                    var qtreqitem = xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), quoteRequestItemsSQL, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX, false);
-                    foreach (var xitem in qtreqitem)
+                    var matchingRequestItems = xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), quoteRequestItemsSQL, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX, false);
+                    foreach (var requestItemRow in matchingRequestItems)
                     {
-                        var quiteItem = (oQuoteRequestItems)xitem;
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsWeightKG = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsDescription = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+                        var requestItem = (oQuoteRequestItems)requestItemRow;
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
                         break;
                     }
 
-                    quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = 0;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = 0;
 
-                    quoteItems.surfaceId = surfaceItem.surfaceId;
-                    quoteItems.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteItems), quoteItems, Constants.PUBL_PREFIX, false);
+                    quoteItem.surfaceId = surfaceItem.surfaceId;
+                    quoteItem.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteItems), quoteItem, Constants.PUBL_PREFIX, false);
                 }
             }
 
             // supplier pricelist join
             var supplierPricelistDataTable = new DataTable();
-            if (!Extensions.IsEmpty(join2))
+            if (!Extensions.IsEmpty(pricelistFilter))
             {
-                foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "SupplierPricelistParts", "", "pal_", false))
+                foreach (var surfaceRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "SupplierPricelistParts", "", "pal_", false))
                 {
-                    var supplierPricelistSurface = (oSurface)xrow;
+                    var supplierPricelistSurface = (oSurface)surfaceRow;
 
                     var spSQL = new System.Text.StringBuilder();
                     spSQL.AppendLine("select SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName, ");
@@ -515,7 +513,7 @@ namespace WELSAVO.Custom.Data
                     spSQL.AppendLine("     left outer join publ_PartsAlternates m on m.PartsAlternates_PartsAlternates_AlternatePartNumber = p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber   ");
                     spSQL.AppendLine("     where p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current'  ");
                     spSQL.AppendLine("     and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName IN ('CAT', 'SURPLUS WAREHOUSE')  ");
-                    spSQL.AppendLine("     and   " + join2 + " ");
+                    spSQL.AppendLine("     and   " + pricelistFilter + " ");
                     spSQL.AppendLine(") t   ");
                     spSQL.AppendLine("where t.priceRank = 1  ");
 
@@ -532,7 +530,7 @@ namespace WELSAVO.Custom.Data
                     spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote, ");
                     spSQL.AppendLine("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice ");
                     spSQL.AppendLine("from publ_SupplierPricelistParts p ");
-                    spSQL.AppendLine("where " + join2 + "  ");
+                    spSQL.AppendLine("where " + pricelistFilter + "  ");
                     spSQL.AppendLine("and p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current' ");
                     spSQL.AppendLine("and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName NOT IN ('CAT', 'SURPLUS WAREHOUSE') ");
 
@@ -542,23 +540,22 @@ namespace WELSAVO.Custom.Data
 
             if (supplierPricelistDataTable != null)
             {
-                foreach (DataRow datarow in supplierPricelistDataTable.Rows)
+                foreach (DataRow pricelistRow in supplierPricelistDataTable.Rows)
                 {
                     // check if item haven't already been quoted, if we already got that quote item then don't create another one
-                    var quoteItemCheck = true;
-                    var brandCheckNumber = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                    var isNewQuoteItem = true;
+                    var pricelistPartNumber = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
                     // the text fields are compared here, since a comma in one would split the comma-joined criteria
-                    foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteItems>()
-                        .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsPartNumber, brandCheckNumber, StringComparison.OrdinalIgnoreCase)
-                            && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsBrand, datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString(), StringComparison.OrdinalIgnoreCase)
-                            && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsCondition, datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString(), StringComparison.OrdinalIgnoreCase)
-                            && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString(), StringComparison.OrdinalIgnoreCase)))
+                    foreach (var existingQuoteItem in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteItems>()
+                        .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsPartNumber, pricelistPartNumber, StringComparison.OrdinalIgnoreCase)
+                            && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsBrand, pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString(), StringComparison.OrdinalIgnoreCase)
+                            && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsCondition, pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString(), StringComparison.OrdinalIgnoreCase)
+                            && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString(), StringComparison.OrdinalIgnoreCase)))
                     {
-                        var existingQuoteItem = (oQuoteItems)xrow;
-                        quoteItemCheck = false;
+                        isNewQuoteItem = false;
                     }
 
-                    if (quoteItemCheck)
+                    if (isNewQuoteItem)
                     {
                         // create quote items object, this will append all values(if joined)
                         var surfaceItem = new oSurfaceItem();
@@ -567,71 +564,71 @@ namespace WELSAVO.Custom.Data
                         surfaceItem.isActive = true;
                         surfaceItem.surfaceId = 3058;
                         surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_", false);
-                        var quoteItems = new oQuoteItems();
-                        quoteItems.isActive = true;
-                        quoteItems.itemID = surfaceItem.recId;
-                        quoteItems.ParentSurfaceItemId = quoteId;
-                        quoteItems.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = "";
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsBrand = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsCategory = "";
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsCondition = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
+                        var quoteItem = new oQuoteItems();
+                        quoteItem.isActive = true;
+                        quoteItem.itemID = surfaceItem.recId;
+                        quoteItem.ParentSurfaceItemId = quoteId;
+                        quoteItem.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = "";
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsCategory = "";
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
                         var supplierCost = 0.0M;
-                        decimal.TryParse(datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice"].ToString(), out supplierCost);
-                        var currency = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency"].ToString();
+                        decimal.TryParse(pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice"].ToString(), out supplierCost);
+                        var currency = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency"].ToString();
 
                         if (currency != "" && currency != "ZAR")
                         {
-                            var exchangeRate = ExhangeRates.Where(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
-                            if (!utils.IsNull(exchangeRate))
+                            var exchangeRateEntry = ExhangeRates.Where(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
+                            if (!utils.IsNull(exchangeRateEntry))
                             {
-                                var buyRate = exchangeRate.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();
+                                var buyRate = exchangeRateEntry.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();
                                 if (buyRate.HasValue)
                                     supplierCost = supplierCost * buyRate.Value;
                             }
                         }
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsCostPrice = supplierCost;
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsLeadTime = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime"].ToString();
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsMargin = defaultMargin;
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsMinorCode = "";
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = supplierCost;
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime"].ToString();
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsMargin = defaultMargin;
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsMinorCode = "";
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
                         var availableQuantity = 0;
-                        Int32.TryParse(datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability"].ToString(), out availableQuantity);
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = availableQuantity;
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
-                        var figer = (1.0M - defaultMargin / 100.0M);
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSellingPrice = figer == 0m ? 0m : quoteItems.QuoteItems_QuoteItems_QuoteItemsCostPrice / figer;
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSubcategory = "";
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote"].ToString();
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = currency;
+                        Int32.TryParse(pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability"].ToString(), out availableQuantity);
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = availableQuantity;
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
+                        var marginDivisor = (1.0M - defaultMargin / 100.0M);
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginDivisor == 0m ? 0m : quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginDivisor;
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory = "";
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote"].ToString();
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = currency;
 
                         // will we get the data from the quote request items to join in
-                        var quoteRequestItemPartNumber = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
+                        var quoteRequestItemPartNumber = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
                         if (Extensions.IsEmpty(quoteRequestItemPartNumber))
-                            quoteRequestItemPartNumber = datarow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                            quoteRequestItemPartNumber = pricelistRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
 
                         var quoteRequestItemsSQL = string.Format(@"select * from publ_QuoteRequestItems where ParentSurfaceItemId = {0} and isActive = 1 
                                                             and (
                                                                 QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = '{1}' 
                                                                 or QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = '{2}'
-                                                            )", quoteId, (quoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber ?? "").Replace("'", "''"), (quoteRequestItemPartNumber ?? "").Replace("'", "''"));
+                                                            )", quoteId, (quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber ?? "").Replace("'", "''"), (quoteRequestItemPartNumber ?? "").Replace("'", "''"));
 
-                        var qtreqitem = xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), quoteRequestItemsSQL, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX, false);
-                        foreach (var xitem in qtreqitem)
+                        var matchingRequestItems = xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), quoteRequestItemsSQL, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX, false);
+                        foreach (var requestItemRow in matchingRequestItems)
                         {
-                            var quiteItem = (oQuoteRequestItems)xitem;
-                            quoteItems.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
-                            quoteItems.QuoteItems_QuoteItems_QuoteItemsWeightKG = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
-                            quoteItems.QuoteItems_QuoteItems_QuoteItemsDescription = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
-                            quoteItems.QuoteItems_QuoteItems_PartsMasterPartNumber = quiteItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber;
+                            var requestItem = (oQuoteRequestItems)requestItemRow;
+                            quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
+                            quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
+                            quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+                            quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber;
                             break;
                         }
 
-                        quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory" ? 1 : quoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? 2 : 3;
+                        quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier == "CEP Inventory" ? 1 : quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier == "CAT" ? 2 : 3;
 
-                        quoteItems.surfaceId = surfaceItem.surfaceId;
-                        quoteItems.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteItems), quoteItems, Constants.PUBL_PREFIX, false);
+                        quoteItem.surfaceId = surfaceItem.surfaceId;
+                        quoteItem.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteItems), quoteItem, Constants.PUBL_PREFIX, false);
                     }
                 }
             }
@@ -650,10 +647,10 @@ namespace WELSAVO.Custom.Data
             var supplierList = framework_business.xData.GetCustomTypedTable(supplierSQL, false);
             if (supplierList != null && supplierList.Rows.Count > 0)
             {
-                foreach (DataRow row in supplierList.Rows)
+                foreach (DataRow supplierGroupRow in supplierList.Rows)
                 {
-                    var supplierTradingName = row["QuoteItems_QuoteItems_QuoteItemsSupplier"].ToString();
-                    var currency = row["QuoteItems_QuoteItems_QuoteItemsSupplierCurrency"].ToString();
+                    var supplierTradingName = supplierGroupRow["QuoteItems_QuoteItems_QuoteItemsSupplier"].ToString();
+                    var currency = supplierGroupRow["QuoteItems_QuoteItems_QuoteItemsSupplierCurrency"].ToString();
 
                     var contactSQL = "SELECT * FROM dbo.qt_Suppliers WHERE SupplierDetails_SupplierDetails_SupplierTradingName = '" + supplierTradingName.Replace("'", "''") + "'";
                     var contactPerson = "";
@@ -664,9 +661,9 @@ namespace WELSAVO.Custom.Data
                     var discount = "";
                     var leadtime = "";
 
-                    foreach (var xrow in xData.GetCustomCollection(Constants.RECID, typeof(oSuppliers), contactSQL, "", Constants.PUBL_PREFIX, false))
+                    foreach (var supplierRecord in xData.GetCustomCollection(Constants.RECID, typeof(oSuppliers), contactSQL, "", Constants.PUBL_PREFIX, false))
                     {
-                        var supplier = (oSuppliers)xrow;
+                        var supplier = (oSuppliers)supplierRecord;
 
                         foreach (DataRow contactRow in framework_business.xData.GetChildSurfaceQueryData(3038, supplier.itemID, userId, false).Rows)
                         {
@@ -688,27 +685,27 @@ namespace WELSAVO.Custom.Data
                     var exchangeRate = 0.0M;
                     if (!Extensions.IsEmpty(currency) && currency != "ZAR")
                     {
-                        var exch = ExhangeRates.Where(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
-                        if (!utils.IsNull(exch))
+                        var exchangeRateEntry = ExhangeRates.Where(p => p.isActive.Value && p.ExchangeRateManagement_ExchangeRateManagement_ForexCurrency == currency).FirstOrDefault();
+                        if (!utils.IsNull(exchangeRateEntry))
                         {
-                            var checkRate = exch.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();
-                            if (checkRate.HasValue)
-                                exchangeRate = checkRate.Value;
+                            var buyRate = exchangeRateEntry.ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate.TryParseDecimal();
+                            if (buyRate.HasValue)
+                                exchangeRate = buyRate.Value;
                         }
 
                         // get the currency symbol
                         var forexCurrency = Currencies.Where(p => p.Currencies_Currencies_CurrencyCode == currency).FirstOrDefault();
                         if (!utils.IsNull(forexCurrency))
                         {
-                            var ziplicity = forexCurrency.Currencies_Currencies_CurrencySymbol;
+                            var currencySymbol = forexCurrency.Currencies_Currencies_CurrencySymbol;
                         }
                     }
 
                     var buyoutSupplier = new oQuoteBuyoutSuppliers();
-                    foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "ParentSurfaceItemId", quoteId.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteBuyoutSuppliers>()
+                    foreach (var existingSupplier in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "ParentSurfaceItemId", quoteId.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteBuyoutSuppliers>()
                         .Where(p => string.Equals(p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName, supplierTradingName, StringComparison.OrdinalIgnoreCase)))
                     {
-                        buyoutSupplier = (oQuoteBuyoutSuppliers)xrow;
+                        buyoutSupplier = existingSupplier;
                     }
 
                     if (buyoutSupplier.recId == 0)
@@ -730,27 +727,26 @@ namespace WELSAVO.Custom.Data
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierTelephone = telephone;
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierEmail = email;
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierContactPerson = contactPerson;
-                        var vatrate = 0.0M;
-                        decimal.TryParse(vat, out vatrate);
-                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierVATRate = vatrate;
+                        var vatRate = 0.0M;
+                        decimal.TryParse(vat, out vatRate);
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierVATRate = vatRate;
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency = foreignSupplierCurrency;
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate = exchangeRate;
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount = discount;
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime = leadtime;
 
-                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = 1137; // default to Stock
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = (int)QuoteBuyoutSuppliersQuoteBuyoutQuoteType.Normal; // default to Stock
 
                         var freight = 0.0M;
-                        foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "", "", "", "qt_", false).Cast<oFreightManagement>()
+                        foreach (var freightRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "", "", "", "qt_", false).Cast<oFreightManagement>()
                             .Where(p => string.Equals(p.FreightManagement_FreightManagement_SupplierTradingName, supplierTradingName, StringComparison.OrdinalIgnoreCase)))
                         {
-                            var freightProperty = ((oFreightManagement)xrow).FreightManagement_FreightManagement_Freight;
-                            freight = Convert.ToDecimal(freightProperty);
+                            freight = Convert.ToDecimal(freightRow.FreightManagement_FreightManagement_Freight);
                         }
 
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight = freight;
                         buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty = 0.0M;
-                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus = 1131; // pending
+                        buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus = (int)QuoteBuyoutSuppliersQuoteBuyoutSupplierStatus.New; // pending
 
                         buyoutSupplier.surfaceId = surfaceItem.surfaceId;
                         buyoutSupplier.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutSuppliers), buyoutSupplier, Constants.PUBL_PREFIX, false);
@@ -763,15 +759,13 @@ namespace WELSAVO.Custom.Data
                     if (supplierItems != null && supplierItems.Count > 0)
                     {
                         // add supplier items to buyout
-                        foreach (var supplierRowItem in supplierItems)
+                        foreach (var supplierQuoteItem in supplierItems)
                         {
-                            var supplierRow = (oQuoteItems)supplierRowItem;
-
                             var buyoutSupplierItem = new oQuoteBuyoutItems();
-                            foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteBuyoutItems>()
-                                .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, supplierRow.QuoteItems_QuoteItems_PartsMasterPartNumber, StringComparison.OrdinalIgnoreCase)))
+                            foreach (var existingItem in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteBuyoutItems>()
+                                .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, supplierQuoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber, StringComparison.OrdinalIgnoreCase)))
                             {
-                                buyoutSupplierItem = (oQuoteBuyoutItems)xrow;
+                                buyoutSupplierItem = existingItem;
                             }
 
                             if (buyoutSupplierItem.recId == 0)
@@ -788,39 +782,39 @@ namespace WELSAVO.Custom.Data
                                 buyoutSupplierItem.isActive = true;
                                 buyoutSupplierItem.itemID = surfaceItem.recId;
                                 buyoutSupplierItem.ParentSurfaceItemId = buyoutSupplier.itemID;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = supplierRow.QuoteItems_QuoteItems_PartsMasterPartNumber;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = supplierRow.QuoteItems_QuoteItems_QuoteItemsBrand;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = supplierRow.QuoteItems_QuoteItems_QuoteItemsCondition;
-                                var supplierCost = supplierRow.QuoteItems_QuoteItems_QuoteItemsCostPrice;
-                                var exchangeRateforex = 0.0M;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = supplierQuoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsBrand;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsCondition;
+                                var supplierCost = supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice;
+                                var costPriceForex = 0.0M;
                                 if (exchangeRate != 0.0M)
-                                    exchangeRateforex = supplierCost / exchangeRate;
+                                    costPriceForex = supplierCost / exchangeRate;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = supplierCost;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = exchangeRateforex;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = supplierRow.QuoteItems_QuoteItems_QuoteItemsDescription;
-                                var discountExists = 0.0M;
-                                decimal.TryParse(discount, out discountExists);
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discountExists;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = costPriceForex;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsDescription;
+                                var discountAmount = 0.0M;
+                                decimal.TryParse(discount, out discountAmount);
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discountAmount;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0.0M;
                                 var freightCalc = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight / 100.0M * supplierCost;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = freightCalc;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = leadtime;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = supplierRow.QuoteItems_QuoteItems_QuoteItemsPartNumber;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = supplierRow.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = supplierRow.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = supplierCost + freightCalc - discountExists;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = supplierRow.QuoteItems_QuoteItems_QuoteItemsWeightKG;
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = supplierRow.QuoteItems_QuoteItems_QuoteItemsSequenceNumber;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = supplierCost + freightCalc - discountAmount;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG;
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
 
                                 buyoutSupplierItem.surfaceId = surfaceItem.surfaceId;
                                 buyoutSupplierItem.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutItems), buyoutSupplierItem, Constants.PUBL_PREFIX, false);
 
                                 // clean up quote item, selling price is the new _cost_ price with margin. take existing cost price, minus all further costs  to get new cost price, then calculate the margin
-                                supplierRow.QuoteItems_QuoteItems_QuoteItemsCostPrice = supplierCost + freightCalc - discountExists;
-                                var figger = (1.0M - defaultMargin / 100.0M);
-                                supplierRow.QuoteItems_QuoteItems_QuoteItemsSellingPrice = figger == 0.0M ? 0.0M : supplierRow.QuoteItems_QuoteItems_QuoteItemsCostPrice / figger;
-                                xData.UpdateTyped(Constants.RECID, supplierRow.recId.ToString(), typeof(oQuoteItems), supplierRow, Constants.PUBL_PREFIX, false);
+                                supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = supplierCost + freightCalc - discountAmount;
+                                var marginDivisor = (1.0M - defaultMargin / 100.0M);
+                                supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginDivisor == 0.0M ? 0.0M : supplierQuoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginDivisor;
+                                xData.UpdateTyped(Constants.RECID, supplierQuoteItem.recId.ToString(), typeof(oQuoteItems), supplierQuoteItem, Constants.PUBL_PREFIX, false);
                             }
                         }
                     }
@@ -858,10 +852,10 @@ namespace WELSAVO.Custom.Data
                         foreach (DataRow quoteRequestItem in quoteRequestItems)
                         {
                             var buyoutSupplierItem = new oQuoteBuyoutItems();
-                            foreach (var xrow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteBuyoutItems>()
+                            foreach (var existingItem in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX, false).Cast<oQuoteBuyoutItems>()
                                 .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString(), StringComparison.OrdinalIgnoreCase)))
                             {
-                                buyoutSupplierItem = (oQuoteBuyoutItems)xrow;
+                                buyoutSupplierItem = existingItem;
                             }
 
                             if (buyoutSupplierItem.recId == 0)
@@ -884,9 +878,9 @@ namespace WELSAVO.Custom.Data
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 0.0M;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 0.0M;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = quoteRequestItem["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription"].ToString();
-                                var discountExists = 0.0M;
-                                decimal.TryParse(discount, out discountExists);
-                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discountExists;
+                                var discountAmount = 0.0M;
+                                decimal.TryParse(discount, out discountAmount);
+                                buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discountAmount;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0.0M;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = 0.0M;
                                 buyoutSupplierItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = leadtime;
