@@ -17,7 +17,7 @@ public partial class QuotesContext : DbContext
 	    /// </summary>
 	    public WELSAVO.Custom.Entities.QuoteBuyoutItem QuoteBuyoutItem_Recalculate(int userId, WELSAVO.Custom.Entities.QuoteBuyoutItem item)
 	    {
-	        WELSAVO.Custom.Entities.QuoteBuyoutItem newBuyoutItem = QuoteBuyoutItems.Find(item.recId);
+	        WELSAVO.Custom.Entities.QuoteBuyoutItem storedBuyoutItem = QuoteBuyoutItems.Find(item.recId);
             QuoteBuyoutSupplier buyoutSupplier = QuoteBuyoutSuppliers.SingleOrDefault(p => p.itemID == item.ParentSurfaceItemId);
 
 
@@ -25,7 +25,7 @@ public partial class QuotesContext : DbContext
             decimal costPriceForex = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex ?? 0;
             decimal costPriceZAR = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR ?? 0;
             decimal discount = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount ?? 0;
-            int quantityRequired = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable ?? 0;
+            int quantityAvailable = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable ?? 0;
             decimal freight = 0; decimal duty = 0; decimal totalCost = 0;
 
             if ((buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency.IsEmpty() == false) &&
@@ -42,18 +42,18 @@ public partial class QuotesContext : DbContext
             // gives 1000 - 100 + 50 + 200 = 1150.
             totalCost = (costPriceZAR - (costPriceZAR*discount/100)+freight+duty);
             
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand;
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition;
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = costPriceForex;
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = costPriceZAR;
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discount;
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = duty;
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = freight;
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = costPriceForex;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = costPriceZAR;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discount;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = duty;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = freight;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime;
             // The available quantity read above is written back unchanged.
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = quantityRequired;
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = totalCost;
-            newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = quantityAvailable;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = totalCost;
+            storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected;
             // Saved before exporting because the export reads buyout items through xData, not
             // through this context.
             this.SaveChanges(userId);
@@ -62,14 +62,14 @@ public partial class QuotesContext : DbContext
             // only when the item has a quantity or a cost.
             if (this.GetBuyoutStatusesQuoteReceived().Id.Equals(buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus.GetValueOrDefault()))
             {
-                if (newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable > 0 || newBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost > 0)
+                if (storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable > 0 || storedBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost > 0)
                 {
                     // This exports every selected buyout item of the supplier, not just this one.
                     this.QuoteBuyoutItems_ExportQuoteItems(userId, buyoutSupplier.recId);
                 }
             }
 
-            return newBuyoutItem;
+            return storedBuyoutItem;
         }
 
         /// <summary>
@@ -78,31 +78,31 @@ public partial class QuotesContext : DbContext
         /// </summary>
         public WELSAVO.Custom.Entities.QuoteBuyoutItem QuoteBuyoutItems_Clone(int userId, int quoteBuyoutItemId)
         {            
-            WELSAVO.Custom.Entities.QuoteBuyoutItem item = QuoteBuyoutItems.Find(quoteBuyoutItemId);
-            if (item.IsNull() == false)
+            WELSAVO.Custom.Entities.QuoteBuyoutItem sourceItem = QuoteBuyoutItems.Find(quoteBuyoutItemId);
+            if (sourceItem.IsNull() == false)
             {
                 WELSAVO.Custom.Entities.QuoteBuyoutItem newItem = new WELSAVO.Custom.Entities.QuoteBuyoutItem()
                 {
                     isActive = true,
-                    ParentSurfaceItemId = item.ParentSurfaceItemId.GetValueOrDefault(),
-                    QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = item.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex.GetValueOrDefault(),
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG,
-                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = item.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence,
-                    surfaceId = item.surfaceId
+                    ParentSurfaceItemId = sourceItem.ParentSurfaceItemId.GetValueOrDefault(),
+                    QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex.GetValueOrDefault(),
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG,
+                    QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = sourceItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence,
+                    surfaceId = sourceItem.surfaceId
                 };
 
                 QuoteBuyoutItems.Add(newItem);
@@ -137,86 +137,86 @@ public partial class QuotesContext : DbContext
 	        foreach (oQuoteBuyoutItems buyoutItem in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteBuyoutItems), "isActive,ParentSurfaceItemId,QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected,QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable",
 	            1 + "," + buyoutSupplier.itemID + "," + 1 + "," + "~>0", "", "publ_", false))
 	        {
-	            oQuoteItems newQuoteItem = new oQuoteItems();
+	            oQuoteItems quoteItem = new oQuoteItems();
                 // Finds an existing quote line with the same part, brand, condition and supplier
                 // under this quote. If several match, the last one wins. With no match, recId
                 // stays 0, so the line is inserted below. The text fields are compared here, not
                 // in the criteria, since a comma in one would split the comma-joined values.
-                foreach (oQuoteItems quoteItem in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId", 1 +
+                foreach (oQuoteItems matchingQuoteItem in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId", 1 +
 	                "," + buyoutSupplier.ParentSurfaceItemId, "", "publ_", false).Cast<oQuoteItems>()
 	                .Where(p => string.Equals(p.QuoteItems_QuoteItems_PartsMasterPartNumber, buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, StringComparison.OrdinalIgnoreCase)
 	                    && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsBrand, buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand, StringComparison.OrdinalIgnoreCase)
 	                    && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsCondition, buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition, StringComparison.OrdinalIgnoreCase)
 	                    && string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName, StringComparison.OrdinalIgnoreCase)))
 	            {
-	                newQuoteItem = quoteItem;
+	                quoteItem = matchingQuoteItem;
 	            }
 
-                foreach (oQuotes qt in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuotes), "itemID",
+                foreach (oQuotes quoteRow in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuotes), "itemID",
                     buyoutSupplier.ParentSurfaceItemId.ToString(), "", "publ_", false))
                 {
-                    decimal qtMargin=0;
+                    decimal defaultMargin=0;
                     // A default margin that does not parse leaves the margin at 0. If no quote is
                     // found, the line keeps the margin it already had.
-                    decimal.TryParse(qt.QuoteItems_QuoteItems_QuoteItemsDefaultMargin, out qtMargin);
-                    newQuoteItem.QuoteItems_QuoteItems_QuoteItemsMargin = qtMargin;
+                    decimal.TryParse(quoteRow.QuoteItems_QuoteItems_QuoteItemsDefaultMargin, out defaultMargin);
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsMargin = defaultMargin;
                 }
 
-                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime;
-                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost;
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime;
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost;
                 // Margin is taken on the selling price, not marked up on cost: 900 cost at a 25
                 // margin gives 900 / 0.75 = 1200. A 100 margin would divide by zero, so the
                 // selling price becomes 0 instead.
-                decimal oneMinMargin = 1 - newQuoteItem.QuoteItems_QuoteItems_QuoteItemsMargin/100;
-	            newQuoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = oneMinMargin == 0
+                decimal marginDivisor = 1 - quoteItem.QuoteItems_QuoteItems_QuoteItemsMargin/100;
+	            quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginDivisor == 0
 	                ? 0
-	                : newQuoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice/oneMinMargin;
-	            newQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable =
+	                : quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice/marginDivisor;
+	            quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable =
 	                buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable;
 
-	            if (newQuoteItem.recId > 0)
+	            if (quoteItem.recId > 0)
 	            {
 	                //Update
-                    xData.UpdateTyped("recId", newQuoteItem.recId.ToString(), typeof(oQuoteItems), (object)newQuoteItem, "publ_", false);
+                    xData.UpdateTyped("recId", quoteItem.recId.ToString(), typeof(oQuoteItems), quoteItem, "publ_", false);
 	            }
 	            else
 	            {
                     //Insert
-                    oSurfaceItem surItemNew = new oSurfaceItem();
-                    surItemNew.createdBy = userId;
-                    surItemNew.dateCreated = DateTime.Now;
-                    surItemNew.isActive = true;
-                    surItemNew.isDeleted = false;
-                    surItemNew.surfaceId = 3058;
+                    oSurfaceItem surfaceItem = new oSurfaceItem();
+                    surfaceItem.createdBy = userId;
+                    surfaceItem.dateCreated = DateTime.Now;
+                    surfaceItem.isActive = true;
+                    surfaceItem.isDeleted = false;
+                    surfaceItem.surfaceId = 3058;
                     // The surface item is saved first because its recId becomes the new quote
                     // line's itemID.
-                    surItemNew.recId = framework_business.xData.SaveTyped("recId", typeof(oSurfaceItem), (object)surItemNew, "pal_", false);
+                    surfaceItem.recId = framework_business.xData.SaveTyped("recId", typeof(oSurfaceItem), surfaceItem, "pal_", false);
 
-	                newQuoteItem.isActive = true;
-                    newQuoteItem.itemID = surItemNew.recId;
-                    newQuoteItem.ParentSurfaceItemId = buyoutSupplier.ParentSurfaceItemId.GetValueOrDefault();
-	                newQuoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber =
+	                quoteItem.isActive = true;
+                    quoteItem.itemID = surfaceItem.recId;
+                    quoteItem.ParentSurfaceItemId = buyoutSupplier.ParentSurfaceItemId.GetValueOrDefault();
+	                quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber =
 	                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber;
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsBrand =
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand =
 	                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand;
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsCondition =
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition =
 	                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition;
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsDescription =
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription =
 	                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription;
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber =
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber =
 	                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber;
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier =
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier =
 	                    buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName;
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG =
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG =
 	                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG;
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency =
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency =
 	                    buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency;
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber =
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber =
 	                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence;
-	                newQuoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = 4;
-                    newQuoteItem.surfaceId = surItemNew.surfaceId;
-                    newQuoteItem.recId = xData.SaveTyped("recId", typeof(oQuoteItems), (object)newQuoteItem, "publ_", false);
+	                quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber = 4;
+                    quoteItem.surfaceId = surfaceItem.surfaceId;
+                    quoteItem.recId = xData.SaveTyped("recId", typeof(oQuoteItems), quoteItem, "publ_", false);
 
 
 	            }

@@ -20,10 +20,10 @@ namespace WELSAVO.Custom.Data
             int buyoutSupplierItemId = buyoutSupplier.itemID;
 
             // A supplier without a parent is treated as parent 0 in both lookups.
-            int quoteItemsItemParentSurfaceItemId = buyoutSupplier.ParentSurfaceItemId ?? 0;
+            int quoteId = buyoutSupplier.ParentSurfaceItemId ?? 0;
             // The trading name must not be null. This runs outside the try, so a failure here
             // bypasses HandleException.
-            string quoteItemsItemSupplier = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName.Trim();
+            string supplierTradingName = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName.Trim();
             decimal quoteBuyoutSupplierExchangeRate = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate ?? 0;
             // If no "Non-Stock Only" type exists, the nullable id is null and this comparison is
             // false, so every request line is kept. A supplier with no quote type is compared as
@@ -38,8 +38,8 @@ namespace WELSAVO.Custom.Data
 
                 // The supplier is compared here, not in the criteria, since a comma in its name
                 // would split the comma-joined values.
-                ArrayList quoteItems = new ArrayList(xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId", $"1,{quoteItemsItemParentSurfaceItemId}", "", "publ_", false).Cast<oQuoteItems>()
-                    .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, quoteItemsItemSupplier, StringComparison.OrdinalIgnoreCase)).ToList());
+                ArrayList quoteItems = new ArrayList(xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItems), "isActive,ParentSurfaceItemId", $"1,{quoteId}", "", "publ_", false).Cast<oQuoteItems>()
+                    .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, supplierTradingName, StringComparison.OrdinalIgnoreCase)).ToList());
                 if (quoteItems != null && quoteItems.Count > 0)
                 {
                     foreach (oQuoteItems quoteItem in quoteItems)
@@ -50,7 +50,7 @@ namespace WELSAVO.Custom.Data
                         // leftover list.
                         for (int buyoutItemIndex = buyoutItems.Count - 1; buyoutItemIndex >= 0; buyoutItemIndex--)
                         {
-                            var existingBuyoutItem = ((oQuoteBuyoutItems)buyoutItems[buyoutItemIndex]);
+                            var existingBuyoutItem = (oQuoteBuyoutItems)buyoutItems[buyoutItemIndex];
                             if (quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber == existingBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber
                                 && quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber == existingBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber)
                             {
@@ -81,23 +81,23 @@ namespace WELSAVO.Custom.Data
                             buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber;
                             buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand;
                             buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition;
-                            decimal costPrice = quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice;
-                            decimal costPriceRand = 0;
+                            decimal costPriceZAR = quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice;
+                            decimal costPriceForex = 0;
                             if (quoteBuyoutSupplierExchangeRate != 0)
                             {
                                 // The quote line's cost is divided by the supplier rate. Example:
                                 // cost 1800 at rate 18 gives 100. A rate of 0 leaves the result at
                                 // 0 instead of throwing DivideByZeroException.
-                                costPriceRand = costPrice / quoteBuyoutSupplierExchangeRate;
+                                costPriceForex = costPriceZAR / quoteBuyoutSupplierExchangeRate;
                             }
 
-                            buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = costPrice;
-                            buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = costPriceRand;
+                            buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = costPriceZAR;
+                            buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = costPriceForex;
                             buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription;
                             // The default discount is stored as text; a null or unparsable value
                             // becomes 0.
-                            decimal toDecimal = Extensions.TryParseDecimal(buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount) ?? 0;
-                            buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = toDecimal;
+                            decimal defaultDiscount = Extensions.TryParseDecimal(buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount) ?? 0;
+                            buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = defaultDiscount;
                             // Freight, duty and total start at 0 and are filled in by
                             // RecalculateBuyoutItems.
                             buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
@@ -125,7 +125,7 @@ namespace WELSAVO.Custom.Data
                     // sharing the master number. Example: M1 at sequence 2 with quantity 5 and at
                     // sequence 1 with quantity 3 yields one M1 row with quantity 3. Rows with a
                     // NULL master number share one partition.
-                    var customTypedTable = xData.GetCustomTypedTable(
+                    var requestLines = xData.GetCustomTypedTable(
                         $";WITH cte AS ("
                         + "    SELECT *, "
                         + "            ROW_NUMBER() "
@@ -134,7 +134,7 @@ namespace WELSAVO.Custom.Data
                         + "    FROM "
                         + "    publ_QuoteRequestItems "
                         + "   WHERE "
-                        + "   isActive = 1 AND ParentSurfaceItemId = " + quoteItemsItemParentSurfaceItemId + " ) "
+                        + "   isActive = 1 AND ParentSurfaceItemId = " + quoteId + " ) "
                         + "SELECT QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber "
                         + "       , QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber "
                         + "       , QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription "
@@ -153,14 +153,14 @@ namespace WELSAVO.Custom.Data
 
                     // This starts empty, so when the supplier is not Non-Stock Only the Rows.Count
                     // check below lets every request line through.
-                    System.Data.DataTable dtCriteria = new System.Data.DataTable();
+                    System.Data.DataTable stockedParts = new System.Data.DataTable();
                     // Non-Stock Only: part numbers found in the current pricelist of the fixed
                     // inventory supplier are looked up here and skipped below. Apostrophes are
                     // doubled to keep each value a single SQL string literal.
-                    if (quoteBuyoutQuoteTypeIsNonStockOnly && customTypedTable != null && customTypedTable.Rows.Count > 0)
+                    if (quoteBuyoutQuoteTypeIsNonStockOnly && requestLines != null && requestLines.Rows.Count > 0)
                     {
                         string whereCriteria = "";
-                        foreach (System.Data.DataRow row in customTypedTable.Rows)
+                        foreach (System.Data.DataRow row in requestLines.Rows)
                         {
                             if (whereCriteria == "")
                                 whereCriteria = "'" + row["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString().Replace("'", "''") + "'";
@@ -168,24 +168,24 @@ namespace WELSAVO.Custom.Data
                                 whereCriteria = whereCriteria + ",'" + row["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString().Replace("'", "''") + "'";
                         }
                         if (whereCriteria != "")
-                            dtCriteria = xData.GetCustomTypedTable(@"select SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber from publ_SupplierPricelistParts p  where p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current'  and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName = 'SYDAVAN Inventory'  and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + whereCriteria + ") ", false);
+                            stockedParts = xData.GetCustomTypedTable(@"select SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber from publ_SupplierPricelistParts p  where p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current'  and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName = 'SYDAVAN Inventory'  and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + whereCriteria + ") ", false);
                     }
-                    foreach (System.Data.DataRow drCriteria in customTypedTable.Rows)
+                    foreach (System.Data.DataRow requestLine in requestLines.Rows)
                     {
                         // A row is skipped only when its part number is empty and its master
                         // number is "Not found".
-                        if (!drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString().Equals("") || !drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString().Equals("Not found"))
+                        if (!requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString().Equals("") || !requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString().Equals("Not found"))
                         {
                             // Apostrophes are doubled again because DataTable.Select uses its own
                             // quoted-literal syntax.
-                            if (dtCriteria == null || dtCriteria.Rows.Count <= 0 || dtCriteria.Select("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber = '" + drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString().Replace("'", "''") + "'").Count() <= 0)
+                            if (stockedParts == null || stockedParts.Rows.Count <= 0 || stockedParts.Select("SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber = '" + requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString().Replace("'", "''") + "'").Count() <= 0)
                             {
                                 oQuoteBuyoutItems buyoutItem = new oQuoteBuyoutItems();
                                 for (int buyoutItemIndex = buyoutItems.Count - 1; buyoutItemIndex >= 0; buyoutItemIndex--)
                                 {
-                                    var existingBuyoutItem = ((oQuoteBuyoutItems)buyoutItems[buyoutItemIndex]);
-                                    if (drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString() == existingBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber
-                                        && drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString() == existingBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber)
+                                    var existingBuyoutItem = (oQuoteBuyoutItems)buyoutItems[buyoutItemIndex];
+                                    if (requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString() == existingBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber
+                                        && requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString() == existingBuyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber)
                                     {
                                         buyoutItem = existingBuyoutItem;
                                         buyoutItems.RemoveAt(buyoutItemIndex);
@@ -206,7 +206,7 @@ namespace WELSAVO.Custom.Data
                                     buyoutItem.isActive = true;
                                     buyoutItem.itemID = surfaceItem.recId;
                                     buyoutItem.ParentSurfaceItemId = buyoutSupplierItemId;
-                                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString();
+                                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString();
                                     // Lines built from request lines have zero cost and zero
                                     // quantity available. Because of that, the export below, which
                                     // needs quantity available above 0, ignores them until they
@@ -215,20 +215,20 @@ namespace WELSAVO.Custom.Data
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = "";
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 0;
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 0;
-                                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription"].ToString();
-                                    decimal toDecimal = Extensions.TryParseDecimal(buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount) ?? 0;
-                                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = toDecimal;
+                                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription"].ToString();
+                                    decimal defaultDiscount = Extensions.TryParseDecimal(buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount) ?? 0;
+                                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = defaultDiscount;
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = 0;
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime;
-                                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString();
+                                    buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString();
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = 0;
-                                    int quantityRequired = Extensions.TryParseInt(drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired"].ToString()) ?? 0;
+                                    int quantityRequired = Extensions.TryParseInt(requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired"].ToString()) ?? 0;
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = quantityRequired;
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = 0;
-                                    decimal weightKG = Extensions.TryParseDecimal(drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG"].ToString()) ?? 0;
+                                    decimal weightKG = Extensions.TryParseDecimal(requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG"].ToString()) ?? 0;
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = weightKG;
-                                    int itemSequence = Extensions.TryParseInt(drCriteria["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence"].ToString()) ?? 0;
+                                    int itemSequence = Extensions.TryParseInt(requestLine["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence"].ToString()) ?? 0;
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = itemSequence;
                                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
                                     buyoutItem.surfaceId = surfaceItem.surfaceId;
@@ -285,16 +285,16 @@ namespace WELSAVO.Custom.Data
 
             // Inactive items are recalculated as well, since no isActive filter is applied.
             var buyoutItems = QuoteBuyoutItems.Where(p => p.ParentSurfaceItemId == itemId);
-            decimal freightRecalc = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight ?? 0;
-            decimal dutyRecalc = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty ?? 0;
+            decimal freightPercentage = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight ?? 0;
+            decimal dutyPercentage = buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty ?? 0;
 
             foreach (QuoteBuyoutItem buyoutItem in buyoutItems)
             {
                 // Freight and duty are percentages of the undiscounted cost, while the discount
                 // only reduces the cost itself. Example: cost 1000, discount 10, freight 5, duty
                 // 20 gives freight 50, duty 200 and total 1000 - 100 + 50 + 200 = 1150.
-                buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR * freightRecalc / 100;
-                buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR * dutyRecalc / 100;
+                buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR * freightPercentage / 100;
+                buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR * dutyPercentage / 100;
                 buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost =
                     buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR
                     - (buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR * buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount / 100)

@@ -242,11 +242,11 @@ namespace WELSAVO.Custom.Data
                 // A Display value not in the list gives -1. Unknown statuses therefore sort ahead
                 // of Buyout and compare equal to one another. A null lookup throws
                 // NullReferenceException.
-                int x = sortOrderQuoteStatus.FindIndex(p => p == lookup1.Display);
-                int y = sortOrderQuoteStatus.FindIndex(p => p == lookup2.Display);
+                int rank1 = sortOrderQuoteStatus.FindIndex(p => p == lookup1.Display);
+                int rank2 = sortOrderQuoteStatus.FindIndex(p => p == lookup2.Display);
                 // Ranks are compared as integers. For example, Sent (2) against Draft (3) gives a
                 // negative result, so Sent sorts first.
-                return x.CompareTo(y);
+                return rank1.CompareTo(rank2);
             }
         }
     }

@@ -18,7 +18,7 @@ namespace WELSAVO.Custom.Data
 			var notCheckedItems = vQuoteItems.Where(p => p.ParentSurfaceItemId == currentQuote.itemID && p.IsPriceChecked.Value == false).ToList();
 			// Returns without saving when every line is already checked.
 			if (notCheckedItems.Any() == false) return;
-			var currentQuotes = new List<QuoteItemsPriceCheck>();
+			var newPriceChecks = new List<QuoteItemsPriceCheck>();
 			// CAT list lines never take a previously quoted price.
 			var partsToCheck = notCheckedItems.Where(p => p.IsCatList.Value == false);
 			foreach (var currentItem in partsToCheck)
@@ -30,18 +30,18 @@ namespace WELSAVO.Custom.Data
 				var matchingQuote = vQuoteItems
 					.Join(vQuotes, item => item.ParentSurfaceItemId, quote => quote.itemID,
 						(item, quote) => new { item, quote })
-					.Where(h => h.quote.IsFinalized.Value
-						&& h.item.isActive.Value
-						&& h.quote.QuoteInformation_CustomerTradingName == currentQuote.QuoteInformation_CustomerTradingName
-						&& h.item.QuoteItems_QuoteItems_PartsMasterPartNumber == currentItem.QuoteItems_QuoteItems_PartsMasterPartNumber
-						&& h.item.QuoteItems_QuoteItems_QuoteItemsCondition == currentItem.QuoteItems_QuoteItems_QuoteItemsCondition
-						&& h.item.QuoteItems_QuoteItems_QuoteItemsQuantitySelected > 0
-						&& h.quote.None_QuoteInformation_QuoteDate.Value <= currentQuote.None_QuoteInformation_QuoteDate.Value
-						&& h.quote.itemID < currentQuote.itemID
-						&& h.quote.None_QuoteInformation_QuoteDate.Value >= withinDate)
-					.OrderByDescending(h => h.quote.itemID)
-					.ThenByDescending(h => h.item.QuoteItems_QuoteItems_QuoteItemsSellingPrice.Value)
-					.Select(h => new { quote = h.quote, item = h.item })
+					.Where(pair => pair.quote.IsFinalized.Value
+						&& pair.item.isActive.Value
+						&& pair.quote.QuoteInformation_CustomerTradingName == currentQuote.QuoteInformation_CustomerTradingName
+						&& pair.item.QuoteItems_QuoteItems_PartsMasterPartNumber == currentItem.QuoteItems_QuoteItems_PartsMasterPartNumber
+						&& pair.item.QuoteItems_QuoteItems_QuoteItemsCondition == currentItem.QuoteItems_QuoteItems_QuoteItemsCondition
+						&& pair.item.QuoteItems_QuoteItems_QuoteItemsQuantitySelected > 0
+						&& pair.quote.None_QuoteInformation_QuoteDate.Value <= currentQuote.None_QuoteInformation_QuoteDate.Value
+						&& pair.quote.itemID < currentQuote.itemID
+						&& pair.quote.None_QuoteInformation_QuoteDate.Value >= withinDate)
+					.OrderByDescending(pair => pair.quote.itemID)
+					.ThenByDescending(pair => pair.item.QuoteItems_QuoteItems_QuoteItemsSellingPrice.Value)
+					.Select(pair => new { quote = pair.quote, item = pair.item })
 					.FirstOrDefault();
 
 				// An existing check row for the item is reused, so a rerun updates it rather than
@@ -71,12 +71,12 @@ namespace WELSAVO.Custom.Data
 				if (priceCheck.QuoteItemId == 0)
 				{
 					priceCheck.QuoteItemId = currentItem.recId;
-					currentQuotes.Add(priceCheck);
+					newPriceChecks.Add(priceCheck);
 				}
 			}
-			if (currentQuotes.Any())
+			if (newPriceChecks.Any())
 			{
-				QuoteItemsPriceChecks.AddRange(currentQuotes);
+				QuoteItemsPriceChecks.AddRange(newPriceChecks);
 			}
 			SaveChanges(userId);
 		}
@@ -90,7 +90,7 @@ namespace WELSAVO.Custom.Data
 				.ThenBy(p => p.QuoteItems_QuoteItems_QuoteItemsSupplierSequenceNumber)
 				.ThenBy(p => p.QuoteItems_QuoteItems_QuoteItemsSupplier)
 				.ToList();
-			var currentQuotes = new List<QuoteItemsPriceCheck>();
+			var newPriceChecks = new List<QuoteItemsPriceCheck>();
 			foreach (var quoteItem in allItems)
 			{
 				if ("CAT".Equals(quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier))
@@ -110,10 +110,10 @@ namespace WELSAVO.Custom.Data
 				if (priceCheck.QuoteItemId == 0)
 				{
 					priceCheck.QuoteItemId = quoteItem.recId;
-					currentQuotes.Add(priceCheck);
+					newPriceChecks.Add(priceCheck);
 				}
 			}
-			QuoteItemsPriceChecks.AddRange(currentQuotes);
+			QuoteItemsPriceChecks.AddRange(newPriceChecks);
 
 			// Runs after the loop, because the maximum costs are read from allItems, which still
 			// holds the CAT lines.
@@ -126,110 +126,110 @@ namespace WELSAVO.Custom.Data
 		{
 			try
 			{
-				ArrayList arrItems = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteRequestItems), "isActive,ParentSurfaceItemId", "1," + quoteId, "", "publ_", false);
-				ArrayList arrItemsFinal = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItemsFinal), "isActive,ParentSurfaceItemId", "1," + quoteId, "", "publ_", false);
-				string strCustomSearchCriteria = "select * from publ_QuoteItems where ParentSurfaceItemId = " + quoteId + "  and isActive = 1 and QuoteItems_QuoteItems_QuoteItemsQuantitySelected > 0";
-				ArrayList arrItemsRequired = xData.GetCustomCollection("recId", typeof(oQuoteItems), strCustomSearchCriteria, "", "publ_", false);
+				ArrayList requestItems = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteRequestItems), "isActive,ParentSurfaceItemId", "1," + quoteId, "", "publ_", false);
+				ArrayList finalItems = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItemsFinal), "isActive,ParentSurfaceItemId", "1," + quoteId, "", "publ_", false);
+				string selectedItemsSql = "select * from publ_QuoteItems where ParentSurfaceItemId = " + quoteId + "  and isActive = 1 and QuoteItems_QuoteItems_QuoteItemsQuantitySelected > 0";
+				ArrayList selectedQuoteItems = xData.GetCustomCollection("recId", typeof(oQuoteItems), selectedItemsSql, "", "publ_", false);
 				// Every existing final line is retired before rebuilding, so each refresh starts
 				// from nothing.
-				foreach (oQuoteItemsFinal itemFinal in arrItemsFinal)
+				foreach (oQuoteItemsFinal existingFinalItem in finalItems)
 				{
-					foreach (oSurfaceItem item in xData.GetTypedByCriteriaSpecific("recId", typeof(oSurfaceItem), "recId", itemFinal.itemID.ToString(), "", "pal_", false))
+					foreach (oSurfaceItem surfaceItem in xData.GetTypedByCriteriaSpecific("recId", typeof(oSurfaceItem), "recId", existingFinalItem.itemID.ToString(), "", "pal_", false))
 					{
-						item.isActive = false;
-						item.isDeleted = true;
-						xData.UpdateTyped("recId", item.recId.ToString(), typeof(oSurfaceItem), item, "pal_", false);
+						surfaceItem.isActive = false;
+						surfaceItem.isDeleted = true;
+						xData.UpdateTyped("recId", surfaceItem.recId.ToString(), typeof(oSurfaceItem), surfaceItem, "pal_", false);
 					}
 
-					xData.DeletePublishedSurfaceItem(itemFinal.surfaceId, itemFinal.itemID);
+					xData.DeletePublishedSurfaceItem(existingFinalItem.surfaceId, existingFinalItem.itemID);
 				}
-				foreach (oQuoteItems item in arrItemsRequired)
+				foreach (oQuoteItems quoteItem in selectedQuoteItems)
 				{
-					string strItemsSplit = "";
-					int iAvailableCount = item.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+					string allocations = "";
+					int remainingQuantity = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
 					// Requests are filled greedily in list order and matched on either master or
 					// part number. Quantities are reduced on these in-memory requests, so a later
 					// quote line for the same part only gets what is left. Example: 10 selected
 					// against requests of 4 and 8 gives "a:4,b:6", leaving 2 on the second.
-					foreach (oQuoteRequestItems itemRequest in arrItems)
+					foreach (oQuoteRequestItems requestItem in requestItems)
 					{
-						if (iAvailableCount <= 0) { break; }
-						if (itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber == item.QuoteItems_QuoteItems_PartsMasterPartNumber
-							|| itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == item.QuoteItems_QuoteItems_QuoteItemsPartNumber)
+						if (remainingQuantity <= 0) { break; }
+						if (requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber == quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber
+							|| requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber)
 						{
 							// Requests already fully allocated are skipped.
-							if (itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected > 0)
+							if (requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected > 0)
 							{
-								if (iAvailableCount >= itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected)
+								if (remainingQuantity >= requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected)
 								{
-									if (strItemsSplit == "") { strItemsSplit = itemRequest.itemID.ToString() + ":" + itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected; }
-									else { strItemsSplit += "," + itemRequest.itemID + ":" + itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected; }
-									iAvailableCount -= itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
-									itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = 0;
+									if (allocations == "") { allocations = requestItem.itemID.ToString() + ":" + requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected; }
+									else { allocations += "," + requestItem.itemID + ":" + requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected; }
+									remainingQuantity -= requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
+									requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = 0;
 								}
 								else
 								{
-									if (strItemsSplit == "") { strItemsSplit = itemRequest.itemID.ToString() + ":" + iAvailableCount; }
-									else { strItemsSplit += "," + itemRequest.itemID + ":" + iAvailableCount; }
-									itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected -= iAvailableCount;
-									iAvailableCount = 0;
+									if (allocations == "") { allocations = requestItem.itemID.ToString() + ":" + remainingQuantity; }
+									else { allocations += "," + requestItem.itemID + ":" + remainingQuantity; }
+									requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected -= remainingQuantity;
+									remainingQuantity = 0;
 								}
 							}
 						}
 					}
 					// An empty split string still yields one entry with no colon. That entry saves
 					// a final line with quantity 0 and an empty request.
-					foreach (string strItemFinal in strItemsSplit.Split(','))
+					foreach (string allocation in allocations.Split(','))
 					{
-						string strItemID = "";
-						int iQuantity = 0;
-						if (strItemFinal.IndexOf(":") >= 0)
+						string requestItemId = "";
+						int quantity = 0;
+						if (allocation.IndexOf(":") >= 0)
 						{
-							strItemID = strItemFinal.Substring(0, strItemFinal.IndexOf(":"));
+							requestItemId = allocation.Substring(0, allocation.IndexOf(":"));
 							// Reads the quantity after "id:". TryParse leaves 0 if the text is not
 							// a number.
-							int.TryParse(strItemFinal.Replace(strItemID + ":", ""), out iQuantity);
+							int.TryParse(allocation.Replace(requestItemId + ":", ""), out quantity);
 						}
-						oQuoteRequestItems itemRequest = new oQuoteRequestItems();
+						oQuoteRequestItems requestItem = new oQuoteRequestItems();
 						// If several requests share the itemID, the last one returned is used.
-						foreach (oQuoteRequestItems item1 in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteRequestItems), "itemID", strItemID, "", "publ_", false))
+						foreach (oQuoteRequestItems matchingRequest in xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteRequestItems), "itemID", requestItemId, "", "publ_", false))
 						{
-							itemRequest = item1;
+							requestItem = matchingRequest;
 						}
-						oSurfaceItem newItem = new oSurfaceItem();
-						newItem.createdBy = userId;
-						newItem.dateCreated = DateTime.Now;
-						newItem.isActive = true;
-						newItem.isDeleted = false;
-						newItem.surfaceId = 3056;
+						oSurfaceItem surfaceItem = new oSurfaceItem();
+						surfaceItem.createdBy = userId;
+						surfaceItem.dateCreated = DateTime.Now;
+						surfaceItem.isActive = true;
+						surfaceItem.isDeleted = false;
+						surfaceItem.surfaceId = 3056;
 						// Saved first because its recId becomes the final line's itemID.
-						newItem.recId = xData.SaveTyped("recId", typeof(oSurfaceItem), newItem, "pal_", false);
+						surfaceItem.recId = xData.SaveTyped("recId", typeof(oSurfaceItem), surfaceItem, "pal_", false);
 						oQuoteItemsFinal finalItem = new oQuoteItemsFinal();
 						finalItem.isActive = true;
-						finalItem.itemID = newItem.recId;
+						finalItem.itemID = surfaceItem.recId;
 						finalItem.ParentSurfaceItemId = quoteId;
 						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalAdditionalDescription = "";
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalBrand = item.QuoteItems_QuoteItems_QuoteItemsBrand;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalCategory = item.QuoteItems_QuoteItems_QuoteItemsCategory;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalCondition = item.QuoteItems_QuoteItems_QuoteItemsCondition;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalDescription = item.QuoteItems_QuoteItems_QuoteItemsDescription;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalBrand = quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalCategory = quoteItem.QuoteItems_QuoteItems_QuoteItemsCategory;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalCondition = quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalDescription = quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription;
 						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalDimensionalDescription = "";
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalLeadTime = item.QuoteItems_QuoteItems_QuoteItemsLeadTime;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalMasterPartNumber = item.QuoteItems_QuoteItems_PartsMasterPartNumber;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalMinorCode = item.QuoteItems_QuoteItems_QuoteItemsMinorCode;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalPartNumber = itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalQuantityAvailable = iQuantity;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalQuantityRequired = itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalSequenceNumber = itemRequest.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalSubCategory = item.QuoteItems_QuoteItems_QuoteItemsSubcategory;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalLeadTime = quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalMasterPartNumber = quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalMinorCode = quoteItem.QuoteItems_QuoteItems_QuoteItemsMinorCode;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalPartNumber = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalQuantityAvailable = quantity;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalQuantityRequired = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalSequenceNumber = requestItem.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalSubCategory = quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory;
 						// Total is the unit selling price times the allocated quantity, e.g. 250 ×
 						// 3 = 750.
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalTotalPriceZAR = item.QuoteItems_QuoteItems_QuoteItemsSellingPrice * iQuantity;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalUniqueNumber = item.QuoteItems_QuoteItems_InventoryItemsUniqueNumber;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalUnitPriceZAR = item.QuoteItems_QuoteItems_QuoteItemsSellingPrice;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalWeightKG = item.QuoteItems_QuoteItems_QuoteItemsWeightKG;
-						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsLink = item.itemID;
-						finalItem.surfaceId = newItem.surfaceId;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalTotalPriceZAR = quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice * quantity;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalUniqueNumber = quoteItem.QuoteItems_QuoteItems_InventoryItemsUniqueNumber;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalUnitPriceZAR = quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalWeightKG = quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG;
+						finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsLink = quoteItem.itemID;
+						finalItem.surfaceId = surfaceItem.surfaceId;
 						finalItem.recId = xData.SaveTyped("recId", typeof(oQuoteItemsFinal), finalItem, "publ_", false);
 					}
 				}

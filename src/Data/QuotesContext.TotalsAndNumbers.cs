@@ -19,22 +19,22 @@ namespace WELSAVO.Custom.Data
 
 			try
 			{
-				var qItems1 = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItemsFinal), "isActive,ParentSurfaceItemId", "1," + quoteId, "", "publ_", false);
+				var finalItems = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuoteItemsFinal), "isActive,ParentSurfaceItemId", "1," + quoteId, "", "publ_", false);
 
 				decimal TotalWeight = 0;
 				decimal SubtotalexclVAT = 0;
 				decimal VAT = 0;
 				decimal TotalinclVAT = 0;
 
-				foreach (oQuoteItemsFinal qItem in qItems1)
+				foreach (oQuoteItemsFinal finalItem in finalItems)
 				{
-					int qty = qItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalQuantityRequired;
-					if (qty < 0) qty = 0;
+					int quantity = finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalQuantityRequired;
+					if (quantity < 0) quantity = 0;
 
-					TotalWeight += (qItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalWeightKG * qty);
+					TotalWeight += (finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalWeightKG * quantity);
 					// The line total price is added as stored, without multiplying by quantity,
 					// unlike weight.
-					SubtotalexclVAT += qItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalTotalPriceZAR;
+					SubtotalexclVAT += finalItem.QuoteItemsFinal_QuoteItemsFinal_QuoteItemsFinalTotalPriceZAR;
 				}
 
 				// vatRate is a percentage, and a missing rate gives no VAT; 1000 at 15 gives 150.
@@ -42,16 +42,16 @@ namespace WELSAVO.Custom.Data
 				TotalinclVAT = SubtotalexclVAT + VAT;
 
 
-				var ret = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuotes), "itemId", quoteId.ToString(), "", "publ_", false);
+				var quoteRows = xData.GetTypedByCriteriaSpecific("recId", typeof(oQuotes), "itemId", quoteId.ToString(), "", "publ_", false);
 
-				foreach (oQuotes row in ret)
+				foreach (oQuotes quoteRow in quoteRows)
 				{
-					row.QuoteFinal_QuoteFinalItems_QuoteFinalItemsTotalWeightKG = TotalWeight;
-					row.QuoteFinal_QuoteFinalItems_QuoteFinalItemsSubtotalexclVAT = SubtotalexclVAT;
-					row.QuoteFinal_QuoteFinalItems_QuoteFinalItemsVAT = VAT;
-					row.QuoteFinal_QuoteFinalItems_QuoteFinalItemsTotalinclVAT = TotalinclVAT;
+					quoteRow.QuoteFinal_QuoteFinalItems_QuoteFinalItemsTotalWeightKG = TotalWeight;
+					quoteRow.QuoteFinal_QuoteFinalItems_QuoteFinalItemsSubtotalexclVAT = SubtotalexclVAT;
+					quoteRow.QuoteFinal_QuoteFinalItems_QuoteFinalItemsVAT = VAT;
+					quoteRow.QuoteFinal_QuoteFinalItems_QuoteFinalItemsTotalinclVAT = TotalinclVAT;
 
-					xData.UpdateTyped("recId", row.recId.ToString(), typeof(oQuotes), row, "publ_", false);
+					xData.UpdateTyped("recId", quoteRow.recId.ToString(), typeof(oQuotes), quoteRow, "publ_", false);
 				}
 
 			}
@@ -81,19 +81,19 @@ namespace WELSAVO.Custom.Data
 
 				int count = 0;
 
-				foreach (QuoteItem p in quoteItems)
+				foreach (QuoteItem quoteItem in quoteItems)
 				{
-					int qty = p.QuoteItems_QuoteItems_QuoteItemsQuantitySelected.GetValueOrDefault();
+					int quantity = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected.GetValueOrDefault();
 					// Negative quantities are treated as 0 so they never reduce the totals.
-					if (qty < 0) qty = 0;
+					if (quantity < 0) quantity = 0;
 
 					count++;
 
-					TotalWeight = TotalWeight += (p.QuoteItems_QuoteItems_QuoteItemsWeightKG.GetValueOrDefault() * qty);
+					TotalWeight += (quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG.GetValueOrDefault() * quantity);
 
-					TotalCost = TotalCost += (p.QuoteItems_QuoteItems_QuoteItemsCostPrice.GetValueOrDefault() * qty);
-					GrossProfit = GrossProfit += ((p.QuoteItems_QuoteItems_QuoteItemsSellingPrice.GetValueOrDefault() - p.QuoteItems_QuoteItems_QuoteItemsCostPrice.GetValueOrDefault()) * qty);
-					SubtotalexclVAT = SubtotalexclVAT += (p.QuoteItems_QuoteItems_QuoteItemsSellingPrice.GetValueOrDefault() * qty);
+					TotalCost += (quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice.GetValueOrDefault() * quantity);
+					GrossProfit += ((quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice.GetValueOrDefault() - quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice.GetValueOrDefault()) * quantity);
+					SubtotalexclVAT += (quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice.GetValueOrDefault() * quantity);
 				}
 
 				// Margin is a percentage of the selling subtotal; a subtotal of 200 with cost 150
@@ -123,7 +123,7 @@ namespace WELSAVO.Custom.Data
 		{
 			var cepNumber = string.Empty;
 
-			var sf = (from s in Surfaces
+			var cepNumberField = (from s in Surfaces
 								join f in SurfaceFields on s.recId equals f.surfaceId
 								where s.isActive == true && f.isActive == true &&
 								s.name == "PartsMaster" &&
@@ -133,11 +133,11 @@ namespace WELSAVO.Custom.Data
 
 			// The counter is raised and written back before the number is returned, so the next
 			// call continues from this value.
-			var value = SurfaceFields_NextControlledValue(sf.recId);
+			var nextValue = SurfaceFields_NextControlledValue(cepNumberField.recId);
 
 			// The result is the field's controlPrefix followed directly by the number, with no
 			// padding.
-			return string.Format("{0}{1}", sf.controlPrefix, value);
+			return string.Format("{0}{1}", cepNumberField.controlPrefix, nextValue);
 
 		}
 

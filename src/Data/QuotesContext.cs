@@ -318,9 +318,9 @@ namespace WELSAVO.Custom.Data
             this.ChangeTracker.DetectChanges();
             // Views and query entities are reset here so base.SaveChanges never writes them,
             // whether they were added, edited or removed.
-            foreach (var i in this.ChangeTracker.Entries().Where(t => (t.Entity is IView || t.Entity is IQueryEntity) && t.State != EntityState.Unchanged ).ToList())
+            foreach (var entry in this.ChangeTracker.Entries().Where(t => (t.Entity is IView || t.Entity is IQueryEntity) && t.State != EntityState.Unchanged ).ToList())
             {
-                i.State = EntityState.Unchanged;
+                entry.State = EntityState.Unchanged;
             }
 
             //1. Handle all the newly added SurfaceItems first
@@ -330,14 +330,14 @@ namespace WELSAVO.Custom.Data
             // INSERT runs at once as its own command, before base.SaveChanges. If that save later
             // throws, the new pal_SurfaceItem rows remain unless the caller wraps the call in a
             // transaction.
-            foreach (var a in newlyAdded)
+            foreach (var addedEntity in newlyAdded)
             {
 
                 //Make sure it is one of our models
-                if (a is IPublishedEntity && a.HasProperty("itemID"))
+                if (addedEntity is IPublishedEntity && addedEntity.HasProperty("itemID"))
                 {
                     //Add a SurfaceItem record to the database - first, we need to pull out the surfaceId for the model
-                    int surfaceId = this.GetSurface(a.GetType().Name).recId;
+                    int surfaceId = this.GetSurface(addedEntity.GetType().Name).recId;
 
                     //Next, insert a new SurfaceItem for this model
                     var sqlSurface =
@@ -347,9 +347,9 @@ namespace WELSAVO.Custom.Data
                     // entity row to its SurfaceItem. createdBy and updatedBy both start as userId.
                     var surfaceItemId = this.Database.SqlQuery<int>(sqlSurface, surfaceId, userId, userId).SingleOrDefault();
 
-                    a.SetPropertyValue("itemID", surfaceItemId);
-                    a.SetPropertyValue("isActive", true);
-                    a.SetPropertyValue("surfaceId", surfaceId);
+                    addedEntity.SetPropertyValue("itemID", surfaceItemId);
+                    addedEntity.SetPropertyValue("isActive", true);
+                    addedEntity.SetPropertyValue("surfaceId", surfaceId);
                     added++;
                 }
             }
@@ -357,14 +357,14 @@ namespace WELSAVO.Custom.Data
             //2. Update any records in which anything has changed - also update the timestamp for these surfaces so that the projection of these records is updated
             var updates = this.ChangeTracker.Entries()
                 .Where(t => t.State == EntityState.Modified).Select(t => t.Entity).ToArray();
-            foreach (var u in updates)
+            foreach (var modifiedEntity in updates)
             {
                 //Make sure it is one of our models
-                if (u is IPublishedEntity && u.HasProperty("itemID"))
+                if (modifiedEntity is IPublishedEntity && modifiedEntity.HasProperty("itemID"))
                 {
-                    var itemId = u.GetPropertyValue<int>("itemID");
-                    var sqlItemId = "UPDATE pal_SurfaceItem SET updatedBy = {0}, dateUpdated = GETDATE() WHERE recId = {1}";
-                    this.Database.ExecuteSqlCommand(sqlItemId, userId, itemId);
+                    var itemId = modifiedEntity.GetPropertyValue<int>("itemID");
+                    var sqlSurface = "UPDATE pal_SurfaceItem SET updatedBy = {0}, dateUpdated = GETDATE() WHERE recId = {1}";
+                    this.Database.ExecuteSqlCommand(sqlSurface, userId, itemId);
                     updated++;
                 }
             }
@@ -374,13 +374,13 @@ namespace WELSAVO.Custom.Data
                 .Where(t => t.State == EntityState.Deleted).Select(t => t.Entity).ToArray();
             // This pass runs after the update pass, so an entity it turns to Modified is not
             // stamped a second time as an update.
-            foreach (var d in deletes)
+            foreach (var deletedEntity in deletes)
             {
 
                 //Make sure it is one of our models
-                if (d is IPublishedEntity && d.HasProperty("itemID"))
+                if (deletedEntity is IPublishedEntity && deletedEntity.HasProperty("itemID"))
                 {
-                    var itemId = d.GetPropertyValue<int>("itemID");
+                    var itemId = deletedEntity.GetPropertyValue<int>("itemID");
                     var sqlSurface =
                         @"UPDATE [dbo].[pal_SurfaceItem] 
 						SET [isActive] = 0
@@ -390,12 +390,12 @@ namespace WELSAVO.Custom.Data
 						WHERE recId = {1}";
 
                     this.Database.ExecuteSqlCommand(sqlSurface, userId, itemId);
-                    d.SetPropertyValue("isActive", false);
+                    deletedEntity.SetPropertyValue("isActive", false);
                     // The entity is switched from Deleted to Modified with isActive false, so
                     // base.SaveChanges updates the row instead of removing it. Published rows are
                     // only soft-deleted here. Entries that fail the check above stay Deleted and
                     // are removed.
-                    this.Entry(d).State = EntityState.Modified;
+                    this.Entry(deletedEntity).State = EntityState.Modified;
                     deleted++;
                 }
             }
