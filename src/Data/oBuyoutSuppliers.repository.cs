@@ -25,23 +25,23 @@ namespace WELSAVO.Custom.Data
         public oQuoteBuyoutSuppliers Create(int userId, oQuoteBuyoutSuppliers entity)
         {
             // Suppliers are filed under the "QuoteBuyoutSuppliers" surface, as Delete looks them up.
-            oSurface buyout = this.GetSurface<oQuoteBuyoutSuppliers>();
+            oSurface surface = this.GetSurface<oQuoteBuyoutSuppliers>();
 
-            oSurfaceItem surf = new oSurfaceItem
+            oSurfaceItem surfaceItem = new oSurfaceItem
             {
                 createdBy = userId,
                 dateCreated = DateTime.Now,
                 isActive = true,
                 isDeleted = false,
-                surfaceId = buyout.recId
+                surfaceId = surface.recId
             };
 
             // Must run before the supplier save, because this recId becomes the supplier's itemID.
-            surf.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surf, "pal_");
+            surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
 
             // By here new surface item is created
-            entity.itemID = surf.recId;
-            entity.surfaceId = surf.surfaceId;
+            entity.itemID = surfaceItem.recId;
+            entity.surfaceId = surfaceItem.surfaceId;
             entity.isActive = true;
             
 
@@ -56,15 +56,15 @@ namespace WELSAVO.Custom.Data
         {
             // The supplier's itemID is its surface item's recId. FirstOrDefault gives null when no
             // surface item has that recId, and the next line then throws NullReferenceException.
-            oSurfaceItem surf = ((IEnumerable)xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), "recId", entity.itemID.ToString(), "", "pal_")).Cast<oSurfaceItem>().FirstOrDefault();
+            oSurfaceItem surfaceItem = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), "recId", entity.itemID.ToString(), "", "pal_").Cast<oSurfaceItem>().FirstOrDefault();
 
-            surf.updatedBy = userId;
-            surf.dateUpdated = System.DateTime.Now;
+            surfaceItem.updatedBy = userId;
+            surfaceItem.dateUpdated = System.DateTime.Now;
             // Only the surface item's audit fields change here. The supplier row is updated
             // separately by its own recId.
-            xData.SaveTyped("recId", typeof(oSurfaceItem), surf, "pal_");
+            xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
 
-            xData.UpdateTyped("recId", entity.recId.ToString(), typeof(oQuoteBuyoutSuppliers), entity, Constants.PUBL_PREFIX);
+            xData.UpdateTyped(Constants.RECID, entity.recId.ToString(), typeof(oQuoteBuyoutSuppliers), entity, Constants.PUBL_PREFIX);
 
             return Get(entity.itemID);
         }

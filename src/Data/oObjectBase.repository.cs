@@ -53,12 +53,12 @@ namespace WELSAVO.Custom.Data
                     System.Threading.Monitor.TryEnter(surfaceCacheLock, 500, ref lockTaken);
                     if (lockTaken)
                     {
-                        SurfaceCache[surfaceName] = ((IEnumerable)xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", surfaceName, "", "pal_")).Cast<oSurface>().FirstOrDefault();
+                        SurfaceCache[surfaceName] = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", surfaceName, "", "pal_").Cast<oSurface>().FirstOrDefault();
                         return SurfaceCache[surfaceName];
                     }
                     else
                     {
-                        return SurfaceCache[surfaceName] = ((IEnumerable)xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", surfaceName, "", "pal_")).Cast<oSurface>().FirstOrDefault();
+                        return SurfaceCache[surfaceName] = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", surfaceName, "", "pal_").Cast<oSurface>().FirstOrDefault();
                     }
                 }
                 finally
@@ -73,7 +73,7 @@ namespace WELSAVO.Custom.Data
 
         public virtual TEntity Get<TEntity>(int itemId)
         {
-            return ((IEnumerable)xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(TEntity), "itemID", itemId.ToString(), "", this.TablePrefix)).Cast<TEntity>().FirstOrDefault();
+            return xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(TEntity), "itemID", itemId.ToString(), "", this.TablePrefix).Cast<TEntity>().FirstOrDefault();
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace WELSAVO.Custom.Data
             // GetSurface can return null when no surface has this name. surface.recId then throws.
             oSurface surface = this.GetSurface<TEntity>();
 
-            oSurfaceItem surf = new oSurfaceItem
+            oSurfaceItem surfaceItem = new oSurfaceItem
             {
                 createdBy = userId,
                 dateCreated = DateTime.Now,
@@ -94,7 +94,7 @@ namespace WELSAVO.Custom.Data
                 lastTabCompleted = 0,
                 surfaceId = surface.recId
             };
-            int itemId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surf, "pal_");
+            int itemId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
 
             // By here surface item is created
             entity.SetPropertyValue("surfaceId", surface.recId);

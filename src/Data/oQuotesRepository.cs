@@ -5,6 +5,7 @@ using System.Linq;
 using System;
 using framework_business;
 using framework_library;
+using WELSAVO.Custom.Entities;
 
 namespace WELSAVO.Custom.Data
 {
@@ -31,9 +32,9 @@ namespace WELSAVO.Custom.Data
 
             const bool quoteIsActive = true;
 
-            var dataTable = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSetup), "isActive", "1", "", "pal_");
+            var activeSetups = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSetup), "isActive", "1", "", "pal_");
 
-            var setungs = dataTable.Cast<oSetup>().FirstOrDefault();
+            var setup = activeSetups.Cast<oSetup>().FirstOrDefault();
 
             // The surface item is stored active, as the quote row itself is.
             var quoteSurfaceItem = new oSurfaceItem
@@ -73,67 +74,67 @@ namespace WELSAVO.Custom.Data
             // matching user is taken.
             if (quoteSurfaceItem.updatedBy == 0)
             {
-                foreach (ovUserShared u in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(ovUserShared), "recId", quoteSurfaceItem.createdBy.ToString(), "", "pal_"))
+                foreach (ovUserShared sharedUser in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(ovUserShared), "recId", quoteSurfaceItem.createdBy.ToString(), "", "pal_"))
                 {
-                    quote.None_QuoteInformation_QuoteUpdatedBy = u.userDisplay;
+                    quote.None_QuoteInformation_QuoteUpdatedBy = sharedUser.userDisplay;
                     break;
                 }
             }
             else
             {
-                foreach (ovUserShared u in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(ovUserShared), "recId", quoteSurfaceItem.updatedBy.ToString(), "", "pal_"))
+                foreach (ovUserShared sharedUser in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(ovUserShared), "recId", quoteSurfaceItem.updatedBy.ToString(), "", "pal_"))
                 {
                     // Any earlier "(last updated by ...)" suffix is cut at the first "(" and
                     // replaced. "A (last updated by B)" becomes "A (last updated by C)".
                     if (quote.None_QuoteInformation_QuoteUpdatedBy.IndexOf("(") >= 0)
                     {
-                        quote.None_QuoteInformation_QuoteUpdatedBy = quote.None_QuoteInformation_QuoteUpdatedBy.Substring(0, quote.None_QuoteInformation_QuoteUpdatedBy.IndexOf("(")) + " (last updated by " + u.userDisplay + ")";
+                        quote.None_QuoteInformation_QuoteUpdatedBy = quote.None_QuoteInformation_QuoteUpdatedBy.Substring(0, quote.None_QuoteInformation_QuoteUpdatedBy.IndexOf("(")) + " (last updated by " + sharedUser.userDisplay + ")";
                     }
                     else
                     {
-                        quote.None_QuoteInformation_QuoteUpdatedBy = quote.None_QuoteInformation_QuoteUpdatedBy + " (last updated by " + u.userDisplay + ")";
+                        quote.None_QuoteInformation_QuoteUpdatedBy = quote.None_QuoteInformation_QuoteUpdatedBy + " (last updated by " + sharedUser.userDisplay + ")";
                     }
 
                     break;
                 }
             }
 
-            oSales s = new oSales();
-            s.itemType = "QT";
-            s.dateOfService = quote.None_QuoteInformation_QuoteDate;
-            s.dateOfCapture = DateTime.Now;
-            s.dateOfService = quote.None_QuoteInformation_QuoteDate;
-            s.isVisible = true;
-            s.statusId = Convert.ToInt32(framework_business.pNums.SalesSatus.New);
-            s.surfaceItemId = quoteSurfaceItem.recId;
-            s.name = quote.QuoteInformation_CustomerTradingName;
-            s.surname = quote.None_QuoteInformation_ContactName;
-            s.postalAddress = quote.QuoteCustomerDetails_QuoteCustomerDetails_CustomerPostalAddress;
-            s.vatNum = quote.QuoteCustomerDetails_QuoteCustomerDetails_CustomerVATNumber;
-            s.accountNo = quote.QuoteCustomerDetails_QuoteCustomerDetails_CustomerCode;
+            oSales sale = new oSales();
+            sale.itemType = "QT";
+            sale.dateOfService = quote.None_QuoteInformation_QuoteDate;
+            sale.dateOfCapture = DateTime.Now;
+            sale.dateOfService = quote.None_QuoteInformation_QuoteDate;
+            sale.isVisible = true;
+            sale.statusId = (int)framework_business.pNums.SalesSatus.New;
+            sale.surfaceItemId = quoteSurfaceItem.recId;
+            sale.name = quote.QuoteInformation_CustomerTradingName;
+            sale.surname = quote.None_QuoteInformation_ContactName;
+            sale.postalAddress = quote.QuoteCustomerDetails_QuoteCustomerDetails_CustomerPostalAddress;
+            sale.vatNum = quote.QuoteCustomerDetails_QuoteCustomerDetails_CustomerVATNumber;
+            sale.accountNo = quote.QuoteCustomerDetails_QuoteCustomerDetails_CustomerCode;
             // One invoice number from the "QT" series goes on the note, on the sales record and
             // into the quote number.
-            s.invoiceNo = xData.GetInvoiceNoSales("QT", false, setungs);
-            oSalesExtraNote sEx = new oSalesExtraNote();
-            sEx.note = quote.QuoteFinal_QuoteFinalItems_QuoteFinalItemsNotes;
-            sEx.type = (int)framework_business.pNums.DocumentType.Quote;
-            sEx.number = s.invoiceNo;
-            sEx.dateSaved = DateTime.Now;
+            sale.invoiceNo = xData.GetInvoiceNoSales("QT", false, setup);
+            oSalesExtraNote saleNote = new oSalesExtraNote();
+            saleNote.note = quote.QuoteFinal_QuoteFinalItems_QuoteFinalItemsNotes;
+            saleNote.type = (int)framework_business.pNums.DocumentType.Quote;
+            saleNote.number = sale.invoiceNo;
+            saleNote.dateSaved = DateTime.Now;
             // The note is linked by number, not by record id, so it can be saved before the sales
             // record.
-            xData.SaveTyped(Constants.RECID, typeof(oSalesExtraNote), sEx, "pal_");
-            s.comments = quote.QuoteFinal_QuoteFinalItems_QuoteFinalItemsNotes;
+            xData.SaveTyped(Constants.RECID, typeof(oSalesExtraNote), saleNote, "pal_");
+            sale.comments = quote.QuoteFinal_QuoteFinalItems_QuoteFinalItemsNotes;
 
             //Save sales item
-            s.recId = xData.SaveTyped(Constants.RECID, typeof(oSales), s, "pal_");
+            sale.recId = xData.SaveTyped(Constants.RECID, typeof(oSales), sale, "pal_");
 
-            var quoteQTEPrefix = setungs.saleQTEPrefix;
+            var quoteQTEPrefix = setup.saleQTEPrefix;
             // PadRight fills the prefix with zeros so that prefix plus number reach
             // saleQTENumLength. A prefix "QT", a length of 8 and number 123 give PadRight(5),
             // which is "QT000", and then "QT000123". A width below the prefix length leaves the
             // prefix as it is, and a negative width throws.
-            quoteQTEPrefix = quoteQTEPrefix.PadRight(setungs.saleQTENumLength - s.invoiceNo.ToString().Length, '0');
-            quoteQTEPrefix = quoteQTEPrefix + s.invoiceNo.ToString();
+            quoteQTEPrefix = quoteQTEPrefix.PadRight(setup.saleQTENumLength - sale.invoiceNo.ToString().Length, '0');
+            quoteQTEPrefix = quoteQTEPrefix + sale.invoiceNo.ToString();
 
             quote.QuoteInformation_QuoteNumber = quoteQTEPrefix; 
             quote.recId = xData.SaveTyped(Constants.RECID, typeof(oQuotes), quote, Constants.PUBL_PREFIX);
@@ -150,17 +151,17 @@ namespace WELSAVO.Custom.Data
         /// </summary>
         public int ProcessEnquiryItems(oUser user, int quoteId, oQuoteEnquiryItems[] items)
         {
-            var enquiryItemsId = GetSurface<oQuoteEnquiryItems>().recId;
+            var enquiryItemsSurfaceId = GetSurface<oQuoteEnquiryItems>().recId;
             var quoteSurfaceId = GetSurface<oQuotes>().recId;
             var quote = Get<oQuotes>(quoteId);
 
-            var oEnquiryItems = GetSurface<oQuoteEnquiryItems>();
-            var itemsIds = items.Where(p => p.itemID > 0).Select(p => p.itemID).ToList();
+            var enquiryItemsSurface = GetSurface<oQuoteEnquiryItems>();
+            var itemIds = items.Where(p => p.itemID > 0).Select(p => p.itemID).ToList();
 
             // Ids are only queried when there are any, since an empty IN list would not be valid
             // SQL.
-            var updatableEnquiryItems = itemsIds.Any()
-              ? xData.GetCustomTypedTable("SELECT * FROM publ_QuoteEnquiryItems WHERE itemID IN (" + string.Join(",", itemsIds.ToArray()) + ")").CreateListFromTable<oQuoteEnquiryItems>()
+            var updatableEnquiryItems = itemIds.Any()
+              ? xData.GetCustomTypedTable("SELECT * FROM publ_QuoteEnquiryItems WHERE itemID IN (" + string.Join(",", itemIds.ToArray()) + ")").CreateListFromTable<oQuoteEnquiryItems>()
               : new List<oQuoteEnquiryItems>();
 
 
@@ -177,16 +178,16 @@ namespace WELSAVO.Custom.Data
                     surfaceItem.isDeleted = false;
                     surfaceItem.isWizardCompleted = false;
                     surfaceItem.lastTabCompleted = 0;
-                    surfaceItem.surfaceId = enquiryItemsId;
+                    surfaceItem.surfaceId = enquiryItemsSurfaceId;
                     var surfaceItemId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
 
-                    item.surfaceId = enquiryItemsId;
+                    item.surfaceId = enquiryItemsSurfaceId;
                     item.itemID = surfaceItemId;
                     item.isActive = true;
                     item.ParentSurfaceItemId = quoteId;
 
 
-                    item.recId = xData.SaveTyped("recId", typeof(oQuoteEnquiryItems), item, Constants.PUBL_PREFIX);
+                    item.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteEnquiryItems), item, Constants.PUBL_PREFIX);
 
                     continue;
                 }
@@ -213,17 +214,17 @@ namespace WELSAVO.Custom.Data
                 Update(updatableEnquiryItem);
             }
 
-            // Three SQL IN lists are built as quoted, comma-separated strings. prts holds entries
-            // that matched a master directly, and prtsAlts holds entries that matched through an
-            // alternate; both feed the stock search. partsAlts holds every resolved number,
-            // without repeats, for the supplier price lists.
-            var prts = "";
-            var prtsAlts = "";
-            var partsAlts = "";
+            // Three SQL IN lists are built as quoted, comma-separated strings. stockMasterNumbers
+            // holds entries that matched a master directly, and stockAlternateNumbers holds entries
+            // that matched through an alternate; both feed the stock search. priceListNumbers holds
+            // every resolved number, without repeats, for the supplier price lists.
+            var stockMasterNumbers = "";
+            var stockAlternateNumbers = "";
+            var priceListNumbers = "";
 
             // Lines are processed in ascending sequence order, and a sequence that won't parse
             // counts as 0.
-            foreach (DataRow enquiryItem in xData.GetChildPublishedSurfaceData(enquiryItemsId, quoteId, user.recId, 0, "QuoteEnquiryItems_QuoteEnquiryItems_Sequence ASC").Rows)
+            foreach (DataRow enquiryItem in xData.GetChildPublishedSurfaceData(enquiryItemsSurfaceId, quoteId, user.recId, 0, "QuoteEnquiryItems_QuoteEnquiryItems_Sequence ASC").Rows)
             {
               Int32 sequence = 0;
               Int32.TryParse(enquiryItem["QuoteEnquiryItems_QuoteEnquiryItems_Sequence"].ToString(), out sequence);
@@ -234,149 +235,149 @@ namespace WELSAVO.Custom.Data
 
               var partDescription = "";
               var partAdditionalDescription = "";
-              var partMaster = "";
-              var partMasterNumber = "";
+              var masterPartNumber = "";
+              var matchedPartNumber = "";
               decimal partWeight = 0;
 
-              // A blank part number skips every lookup and leaves partMaster empty.
+              // A blank part number skips every lookup and leaves masterPartNumber empty.
               if (partNumber != "")
               {
-                DataTable itemsArray = new DataTable();
+                DataTable lookupRows = new DataTable();
 
                 //search part master for exact match
                 var partsMasterCriteria = " PartsMaster_PartsMasterDetails_PartsMasterPartNumber = '" + partNumber.Replace("'", "''") + "' ";
 
-                framework_business.oSurface surface = new framework_business.oSurface();
+                framework_business.oSurface partsMasterSurface = new framework_business.oSurface();
 
                 // If more than one PartsMaster surface exists, the last one wins. The surface
                 // variable keeps it, and it is reused below for the alternate lookup and for the
                 // surface id of new parts master items.
-                foreach (var obj in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsMaster", "", "pal_"))
+                foreach (var surfaceRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsMaster", "", "pal_"))
                 {
-                  surface = (oSurface)obj;
+                  partsMasterSurface = (oSurface)surfaceRow;
 
-                  if (surface.isPublished)
+                  if (partsMasterSurface.isPublished)
                   {
                     // A page size of 1 means only the first matching master row is read.
-                    itemsArray = xData.GetPublishedSurfaceDataPaged(surface.recId, 0, 1, "", "", user.recId, 0, partsMasterCriteria, true);
+                    lookupRows = xData.GetPublishedSurfaceDataPaged(partsMasterSurface.recId, 0, 1, "", "", user.recId, 0, partsMasterCriteria, true);
                   }
                   else
                   {
-                    itemsArray = xData.GetSurfaceQueryDataPaged(surface.recId, 0, 1, "", "", user.recId, 0, partsMasterCriteria, true);
+                    lookupRows = xData.GetSurfaceQueryDataPaged(partsMasterSurface.recId, 0, 1, "", "", user.recId, 0, partsMasterCriteria, true);
                   }
                 }
 
-                if ((itemsArray != null) && (itemsArray.Rows.Count > 0))
+                if ((lookupRows != null) && (lookupRows.Rows.Count > 0))
                 {
-                  partMaster = itemsArray.Rows[0][("PartsMaster_PartsMasterDetails_PartsMasterPartNumber")].ToString();
-                  partMasterNumber = partMaster;
-                  partDescription = itemsArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterDescription"].ToString();
-                  partAdditionalDescription = itemsArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription"].ToString();
-                  decimal.TryParse(itemsArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterWeightKG"].ToString(), out partWeight);
+                  masterPartNumber = lookupRows.Rows[0][("PartsMaster_PartsMasterDetails_PartsMasterPartNumber")].ToString();
+                  matchedPartNumber = masterPartNumber;
+                  partDescription = lookupRows.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterDescription"].ToString();
+                  partAdditionalDescription = lookupRows.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription"].ToString();
+                  decimal.TryParse(lookupRows.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterWeightKG"].ToString(), out partWeight);
                 }
                 else
                 {
                   //search alternates for match
-                  itemsArray = new DataTable();
+                  lookupRows = new DataTable();
 
                   // The published table adds an isActive filter that the unpublished one lacks.
-                  foreach (var o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsAlternates", "", "pal_"))
+                  foreach (var surfaceRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsAlternates", "", "pal_"))
                   {
-                    if (((oSurface)o).isPublished)
+                    if (((oSurface)surfaceRow).isPublished)
                     {
-                      itemsArray = xData.GetCustomTypedTable("select PartsAlternates_PartsAlternates_AlternatePartNumber,PartsAlternates_PartsAlternates_PartsMasterPartNumber from publ_PartsAlternates where PartsAlternates_PartsAlternates_AlternatePartNumber = '" + partNumber.Replace("'", "''") + "' AND ParentSurfaceItemId <> 0 and isActive = 1 ");
+                      lookupRows = xData.GetCustomTypedTable("select PartsAlternates_PartsAlternates_AlternatePartNumber,PartsAlternates_PartsAlternates_PartsMasterPartNumber from publ_PartsAlternates where PartsAlternates_PartsAlternates_AlternatePartNumber = '" + partNumber.Replace("'", "''") + "' AND ParentSurfaceItemId <> 0 and isActive = 1 ");
                     }
                     else
                     {
-                      itemsArray = xData.GetCustomTypedTable("select PartsAlternates_PartsAlternates_AlternatePartNumber,PartsAlternates_PartsAlternates_PartsMasterPartNumber from qt_PartsAlternates where PartsAlternates_PartsAlternates_AlternatePartNumber = '" + partNumber.Replace("'", "''") + "' AND ParentSurfaceItemId <> 0 ");
+                      lookupRows = xData.GetCustomTypedTable("select PartsAlternates_PartsAlternates_AlternatePartNumber,PartsAlternates_PartsAlternates_PartsMasterPartNumber from qt_PartsAlternates where PartsAlternates_PartsAlternates_AlternatePartNumber = '" + partNumber.Replace("'", "''") + "' AND ParentSurfaceItemId <> 0 ");
                     }
                   }
 
-                  if ((itemsArray != null) && (itemsArray.Rows.Count > 0))
+                  if ((lookupRows != null) && (lookupRows.Rows.Count > 0))
                   {
-                    // After an alternate match, partMasterNumber holds the alternate number that
-                    // was entered, and partMaster holds the master it maps to.
-                    partMasterNumber = itemsArray.Rows[0]["PartsAlternates_PartsAlternates_AlternatePartNumber"].ToString();
-                    partMaster = itemsArray.Rows[0]["PartsAlternates_PartsAlternates_PartsMasterPartNumber"].ToString();
+                    // After an alternate match, matchedPartNumber holds the alternate number that
+                    // was entered, and masterPartNumber holds the master it maps to.
+                    matchedPartNumber = lookupRows.Rows[0]["PartsAlternates_PartsAlternates_AlternatePartNumber"].ToString();
+                    masterPartNumber = lookupRows.Rows[0]["PartsAlternates_PartsAlternates_PartsMasterPartNumber"].ToString();
 
-                    var partsStandardCriteria = " PartsMaster_PartsMasterDetails_PartsMasterPartNumber = '" + partMaster.Replace("'", "''") + "' ";
+                    var partsStandardCriteria = " PartsMaster_PartsMasterDetails_PartsMasterPartNumber = '" + masterPartNumber.Replace("'", "''") + "' ";
 
-                    DataTable itemsStandardArray = new DataTable();
+                    DataTable masterRows = new DataTable();
 
-                    // The master's details are read from the PartsMaster surface found at 214.
-                    if (surface.isPublished)
+                    // The master's details are read from the PartsMaster surface found above.
+                    if (partsMasterSurface.isPublished)
                     {
-                      itemsStandardArray = xData.GetPublishedSurfaceDataPaged(surface.recId, 0, 1, "", "", user.recId, 0, partsStandardCriteria, true);
+                      masterRows = xData.GetPublishedSurfaceDataPaged(partsMasterSurface.recId, 0, 1, "", "", user.recId, 0, partsStandardCriteria, true);
                     }
                     else
                     {
-                      itemsStandardArray = xData.GetSurfaceQueryDataPaged(surface.recId, 0, 1, "", "", user.recId, 0, partsStandardCriteria, true);
+                      masterRows = xData.GetSurfaceQueryDataPaged(partsMasterSurface.recId, 0, 1, "", "", user.recId, 0, partsStandardCriteria, true);
                     }
 
-                    if ((itemsStandardArray != null) && (itemsStandardArray.Rows.Count > 0))
+                    if ((masterRows != null) && (masterRows.Rows.Count > 0))
                     {
-                      partDescription = itemsStandardArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterDescription"].ToString();
-                      partAdditionalDescription = itemsStandardArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription"].ToString();
-                      decimal.TryParse(itemsStandardArray.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterWeightKG"].ToString(), out partWeight);
+                      partDescription = masterRows.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterDescription"].ToString();
+                      partAdditionalDescription = masterRows.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription"].ToString();
+                      decimal.TryParse(masterRows.Rows[0]["PartsMaster_PartsMasterDetails_PartsMasterWeightKG"].ToString(), out partWeight);
                     }
                   }
                   else
                   {
                     //search cat price list for possible match
-                    DataTable itemsCATArray = xData.GetCustomTypedTable("select p.itemID, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription, p.SupplierPricelistParts_SupplierPricelistParts_WeightKG, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers, p.SupplierPricelistParts_SupplierPricelistParts_WeightLBS from publ_SupplierPricelistParts p  where p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName = 'CAT' and p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current' and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in ('" + partNumber.Replace("'", "''") + "') ");
+                    DataTable catPriceListRows = xData.GetCustomTypedTable("select p.itemID, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription, p.SupplierPricelistParts_SupplierPricelistParts_WeightKG, p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers, p.SupplierPricelistParts_SupplierPricelistParts_WeightLBS from publ_SupplierPricelistParts p  where p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName = 'CAT' and p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current' and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in ('" + partNumber.Replace("'", "''") + "') ");
 
                   // When the number is only on the current price list, a new parts master record
                   // and a matching alternate are created.
-                  if ((itemsCATArray != null) && (itemsCATArray.Rows.Count > 0))
+                  if ((catPriceListRows != null) && (catPriceListRows.Rows.Count > 0))
                   {
-                      // A price-list match makes partMasterNumber and partMaster the same number,
-                      // so the line goes into prts as a direct master.
-                      partMasterNumber = partNumber;
-                      partMaster = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
-                      partDescription = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription"].ToString();
-                      partAdditionalDescription = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription"].ToString();
-                      decimal.TryParse(itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_WeightKG"].ToString(), out partWeight);
+                      // A price-list match makes matchedPartNumber and masterPartNumber the same
+                      // number, so the line goes into stockMasterNumbers as a direct master.
+                      matchedPartNumber = partNumber;
+                      masterPartNumber = catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                      partDescription = catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription"].ToString();
+                      partAdditionalDescription = catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription"].ToString();
+                      decimal.TryParse(catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_WeightKG"].ToString(), out partWeight);
 
                       oSurfaceItem partsItem = new oSurfaceItem();
                       partsItem.createdBy = user.recId;
                       partsItem.dateCreated = DateTime.Now;
                       partsItem.isActive = true;
                       partsItem.isDeleted = false;
-                      partsItem.surfaceId = surface.recId;
+                      partsItem.surfaceId = partsMasterSurface.recId;
                       partsItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), partsItem, "pal_");
 
                       oPartsMaster partsMaster = new oPartsMaster();
                       partsMaster.itemID = partsItem.recId;
                       partsMaster.surfaceId = partsItem.surfaceId;
                       partsMaster.isActive = partsItem.isActive;
-                      partsMaster.PartsMaster_PartsMasterAlternates_AlternatePartNumbers = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
-                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription"].ToString();
+                      partsMaster.PartsMaster_PartsMasterAlternates_AlternatePartNumbers = catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterAdditionalDescription = catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAdditionalDescription"].ToString();
 
                       // The number counter is incremented and saved before use, in one statement so
                       // that two users never get the same number, and the new number is the prefix
                       // followed by the counter. A prefix of "P" with a counter of 41 stores 42 and
                       // gives "P42". A counter that won't parse starts at 1.
-                      foreach (oSurfaceField f in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceField), "surfaceId,isActive,surfaceFieldName", partsItem.surfaceId + ",1,PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber", "", "pal_"))
+                      foreach (oSurfaceField surfaceField in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceField), "surfaceId,isActive,surfaceFieldName", partsItem.surfaceId + ",1,PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber", "", "pal_"))
                       {
-                        int recentNum;
-                        using (var context = new QuotesContext()) { recentNum = context.SurfaceFields_NextControlledValue(f.recId); }
+                        int nextNumber;
+                        using (var context = new QuotesContext()) { nextNumber = context.SurfaceFields_NextControlledValue(surfaceField.recId); }
                         
-                        partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber =  f.controlPrefix + recentNum;
+                        partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber =  surfaceField.controlPrefix + nextNumber;
                       }
 
-                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription"].ToString();
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription = catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsDescription"].ToString();
                       // This is the same fixed vetted lookup id that the not-found branch writes
-                      // at 424.
-                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = 1074;
-                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterPartNumber = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
-                      partsMaster.PartsMaster_PartsMasterDetails_MasterNumber = itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                      // below.
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = (int)WELSAVOComboEnquiryItemVetted.Yes;
+                      partsMaster.PartsMaster_PartsMasterDetails_PartsMasterPartNumber = catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                      partsMaster.PartsMaster_PartsMasterDetails_MasterNumber = catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
 
                       decimal weightKG = 0;
-                      decimal.TryParse(itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_WeightKG"].ToString(),out weightKG);
+                      decimal.TryParse(catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_WeightKG"].ToString(),out weightKG);
                       partsMaster.PartsMaster_PartsMasterDetails_PartsMasterWeightKG = weightKG;
 
                       decimal weightLBS = 0;
-                      decimal.TryParse(itemsCATArray.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_WeightLBS"].ToString(), out weightLBS);
+                      decimal.TryParse(catPriceListRows.Rows[0]["SupplierPricelistParts_SupplierPricelistParts_WeightLBS"].ToString(), out weightLBS);
                       partsMaster.PartsMaster_PartsMasterDetails_PartsMasterWeightLBS = weightLBS;
 
                       partsMaster.recId = xData.SaveTyped(Constants.RECID, typeof(oPartsMaster), partsMaster, Constants.PUBL_PREFIX);
@@ -384,17 +385,17 @@ namespace WELSAVO.Custom.Data
 
 
                       //ADD A CAT ALTERNATE
-                      foreach (oSurface o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsAlternates", "", "pal_"))
+                      foreach (oSurface alternatesSurface in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsAlternates", "", "pal_"))
                       { 
                         // One alternate row is created per PartsAlternates surface. Both its
                         // alternate and master numbers are the master number, so the new part is
-                        // found again through the alternates lookup at 241.
+                        // found again through the alternates lookup above.
                         oSurfaceItem partsAlternateItem = new oSurfaceItem();
                         partsAlternateItem.createdBy = user.recId;
                         partsAlternateItem.dateCreated = DateTime.Now;
                         partsAlternateItem.isActive = true;
                         partsAlternateItem.isDeleted = false;
-                        partsAlternateItem.surfaceId = o.recId;
+                        partsAlternateItem.surfaceId = alternatesSurface.recId;
                         partsAlternateItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), partsAlternateItem, "pal_");
 
                         oPartsAlternates partsAlternate = new oPartsAlternates();
@@ -413,8 +414,8 @@ namespace WELSAVO.Custom.Data
                     {
                       //not found
 
-                      partMasterNumber = partNumber;
-                      partMaster = partNumber; //save as part master so all part master records are reverse indexable
+                      matchedPartNumber = partNumber;
+                      masterPartNumber = partNumber; //save as part master so all part master records are reverse indexable
                       partDescription = "***Description Required***";
                       partAdditionalDescription = "";
 
@@ -423,12 +424,12 @@ namespace WELSAVO.Custom.Data
                       partsItem.dateCreated = DateTime.Now;
                       partsItem.isActive = true;
                       partsItem.isDeleted = false;
-                      partsItem.surfaceId = surface.recId;
+                      partsItem.surfaceId = partsMasterSurface.recId;
                       partsItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), partsItem, "pal_");
 
 
                       //ADD TO PARTS MASTER LIST
-                      var FDS = new ArrayList();
+                      var fieldDataRows = new ArrayList();
 
                       var partsMaster = new oPartsMaster();
                       partsMaster.itemID = partsItem.recId;
@@ -438,71 +439,71 @@ namespace WELSAVO.Custom.Data
                       // A field data row is made for every active field that is not system,
                       // calculated, or generated by a calculated column. Only the four fields
                       // named below get values; the rest keep empty defaults.
-                      foreach (oSurfaceField f in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceField), "surfaceId,isActive", partsItem.surfaceId + ",1", "", "pal_"))
+                      foreach (oSurfaceField surfaceField in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceField), "surfaceId,isActive", partsItem.surfaceId + ",1", "", "pal_"))
                       {
-                        if (f.surfaceFieldTypeId != (int)framework_business.pNums.FieldType.System)
+                        if (surfaceField.surfaceFieldTypeId != (int)framework_business.pNums.FieldType.System)
                         {
-                          if (f.surfaceFieldTypeId != (int)framework_business.pNums.FieldType.GeneratedByCalculatedColumn)
+                          if (surfaceField.surfaceFieldTypeId != (int)framework_business.pNums.FieldType.GeneratedByCalculatedColumn)
                           {
-                            if (f.surfaceFieldTypeId != (int)framework_business.pNums.FieldType.CalculatedColumn)
+                            if (surfaceField.surfaceFieldTypeId != (int)framework_business.pNums.FieldType.CalculatedColumn)
                             {
-                              var oFd = new oSurfaceFieldData();
-                              oFd.surfaceFieldID = f.recId;
-                              oFd.surfaceFieldLookupID = 0;
-                              oFd.surfaceFieldValueBool = false;
-                              oFd.surfaceFieldValueChar = "";
-                              oFd.surfaceFieldValueDate = DateTime.MinValue;
-                              oFd.surfaceFieldValueDecimal = 0;
-                              oFd.surfaceFieldValueNum = 0;
-                              oFd.surfaceFieldValueTime = DateTime.MinValue;
-                              oFd.surfaceId = partsItem.surfaceId;
-                              oFd.surfaceItemId = partsItem.recId;
+                              var fieldData = new oSurfaceFieldData();
+                              fieldData.surfaceFieldID = surfaceField.recId;
+                              fieldData.surfaceFieldLookupID = 0;
+                              fieldData.surfaceFieldValueBool = false;
+                              fieldData.surfaceFieldValueChar = "";
+                              fieldData.surfaceFieldValueDate = DateTime.MinValue;
+                              fieldData.surfaceFieldValueDecimal = 0;
+                              fieldData.surfaceFieldValueNum = 0;
+                              fieldData.surfaceFieldValueTime = DateTime.MinValue;
+                              fieldData.surfaceId = partsItem.surfaceId;
+                              fieldData.surfaceItemId = partsItem.recId;
 
-                              if (f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber")
+                              if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber")
                               {
-                                int recentNum;
-                                using (var context = new QuotesContext()) { recentNum = context.SurfaceFields_NextControlledValue(f.recId); }
+                                int nextNumber;
+                                using (var context = new QuotesContext()) { nextNumber = context.SurfaceFields_NextControlledValue(surfaceField.recId); }
 
-                                oFd.surfaceFieldValueChar = f.controlPrefix + recentNum;
-                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber = oFd.surfaceFieldValueChar;
+                                fieldData.surfaceFieldValueChar = surfaceField.controlPrefix + nextNumber;
+                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterSYDAVANNumber = fieldData.surfaceFieldValueChar;
                               }
-                              else if (f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterDescription")
+                              else if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterDescription")
                               {
-                                oFd.surfaceFieldValueChar = partDescription;
-                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription = oFd.surfaceFieldValueChar;
+                                fieldData.surfaceFieldValueChar = partDescription;
+                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterDescription = fieldData.surfaceFieldValueChar;
                               }
-                              else if (f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterItemVetted")
+                              else if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterItemVetted")
                               {
-                                oFd.surfaceFieldLookupID = 1074;
-                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = oFd.surfaceFieldLookupID;
+                                fieldData.surfaceFieldLookupID = (int)WELSAVOComboEnquiryItemVetted.Yes;
+                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterItemVetted = fieldData.surfaceFieldLookupID;
                               }
-                              else if (f.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterPartNumber")
+                              else if (surfaceField.surfaceFieldName == "PartsMaster_PartsMasterDetails_PartsMasterPartNumber")
                               {
-                                oFd.surfaceFieldValueChar = partMaster;
-                                partsMaster.PartsMaster_PartsMasterDetails_MasterNumber = oFd.surfaceFieldValueChar;
-                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterPartNumber = oFd.surfaceFieldValueChar;
+                                fieldData.surfaceFieldValueChar = masterPartNumber;
+                                partsMaster.PartsMaster_PartsMasterDetails_MasterNumber = fieldData.surfaceFieldValueChar;
+                                partsMaster.PartsMaster_PartsMasterDetails_PartsMasterPartNumber = fieldData.surfaceFieldValueChar;
                               }
 
-                              FDS.Add(oFd);
+                              fieldDataRows.Add(fieldData);
                             }
                           }
                         }
                       }
 
                       // The field data is saved as one batch before the typed parts master row.
-                      xData.SaveTypedCollection(Constants.RECID, typeof(oSurfaceFieldData), FDS, "pal_");
+                      xData.SaveTypedCollection(Constants.RECID, typeof(oSurfaceFieldData), fieldDataRows, "pal_");
 
                       partsMaster.recId = xData.SaveTyped(Constants.RECID, typeof(oPartsMaster), partsMaster, Constants.PUBL_PREFIX);
 
                       //ADD A GENERIC PARTS ALTERNATE RECORD
-                      foreach (oSurface o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsAlternates", "", "pal_"))
+                      foreach (oSurface alternatesSurface in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "PartsAlternates", "", "pal_"))
                       {
                         oSurfaceItem partsAlternateItem = new oSurfaceItem();
                         partsAlternateItem.createdBy = user.recId;
                         partsAlternateItem.dateCreated = DateTime.Now;
                         partsAlternateItem.isActive = true;
                         partsAlternateItem.isDeleted = false;
-                        partsAlternateItem.surfaceId = o.recId;
+                        partsAlternateItem.surfaceId = alternatesSurface.recId;
                         partsAlternateItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), partsAlternateItem, "pal_");
 
                         oPartsAlternates partsAlternate = new oPartsAlternates();
@@ -523,29 +524,29 @@ namespace WELSAVO.Custom.Data
 
               // Quoting each number before the Contains check stops one number from matching
               // inside another. 'AB1' is not found inside 'AB12' because of the closing quote.
-              if ((partMasterNumber != "") && !partsAlts.Contains("'" + partMasterNumber.Replace("'","''") + "'"))
+              if ((matchedPartNumber != "") && !priceListNumbers.Contains("'" + matchedPartNumber.Replace("'","''") + "'"))
               {
-                if (partsAlts == "")
+                if (priceListNumbers == "")
                 {
-                  partsAlts = "'" + partMasterNumber.Replace("'", "''") + "'";
+                  priceListNumbers = "'" + matchedPartNumber.Replace("'", "''") + "'";
                 }
                 else
                 {
-                  partsAlts = partsAlts + ",'" + partMasterNumber.Replace("'", "''") + "'";
+                  priceListNumbers = priceListNumbers + ",'" + matchedPartNumber.Replace("'", "''") + "'";
                 }
               }
 
               // When the entry resolved through an alternate, its master number is listed as well.
               // Supplier prices are then found under either number.
-              if ((partMasterNumber != "") && (partMaster != "") && (partMaster != partMasterNumber) && !partsAlts.Contains("'" + partMaster.Replace("'", "''") + "'"))
+              if ((matchedPartNumber != "") && (masterPartNumber != "") && (masterPartNumber != matchedPartNumber) && !priceListNumbers.Contains("'" + masterPartNumber.Replace("'", "''") + "'"))
               {
-                if (partsAlts == "")
+                if (priceListNumbers == "")
                 {
-                  partsAlts = "'" + partMaster.Replace("'", "''") + "'";
+                  priceListNumbers = "'" + masterPartNumber.Replace("'", "''") + "'";
                 }
                 else
                 {
-                  partsAlts = partsAlts + ",'" + partMaster.Replace("'", "''") + "'";
+                  priceListNumbers = priceListNumbers + ",'" + masterPartNumber.Replace("'", "''") + "'";
                 }
               }
 
@@ -554,16 +555,16 @@ namespace WELSAVO.Custom.Data
               // The request item stored for this quote at the same sequence is reused; if several
               // match, the last one returned wins. When none exists, the new object has recId 0
               // and a required quantity of 0.
-              foreach (oQuoteRequestItems obj in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteRequestItems), "ParentSurfaceItemId,isActive,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", quoteId + ",1," + sequence, "", Constants.PUBL_PREFIX))
+              foreach (oQuoteRequestItems storedRequestItem in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteRequestItems), "ParentSurfaceItemId,isActive,QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", quoteId + ",1," + sequence, "", Constants.PUBL_PREFIX))
               {
-                quoteRequestItems = (oQuoteRequestItems)obj;
+                quoteRequestItems = storedRequestItem;
               }
 
               // Nothing is saved when there was nothing stored and nothing entered, or when the
               // quantity and the resolved part number are unchanged. The number is compared in the
-              // same form it is written at 598.
+              // same form it is written below.
               if (((quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == 0) && ((partNumber == "") || (partQty == 0)))
-                || ((quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == partQty) && (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == ((partMaster == "") ? partNumber : partMasterNumber))))
+                || ((quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired == partQty) && (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber == ((masterPartNumber == "") ? partNumber : matchedPartNumber))))
               {
                 // A stored line with a required quantity of 0 that is now blank or zero is
                 // removed. The published row is deleted, and its surface item is flagged deleted
@@ -572,17 +573,17 @@ namespace WELSAVO.Custom.Data
                 {
                   xData.DeletePublishedSurfaceItem(quoteRequestItems.surfaceId, quoteRequestItems.itemID);
 
-                  foreach (oSurfaceItem si in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), Constants.RECID, quoteRequestItems.itemID.ToString(), "", "pal_"))
+                  foreach (oSurfaceItem requestSurfaceItem in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurfaceItem), Constants.RECID, quoteRequestItems.itemID.ToString(), "", "pal_"))
                   {
-                    si.isDeleted = true;
-                    si.isActive = false;
-                    xData.UpdateTyped(Constants.RECID, si.recId.ToString(), typeof(oSurfaceItem), si, "pal_");
+                    requestSurfaceItem.isDeleted = true;
+                    requestSurfaceItem.isActive = false;
+                    xData.UpdateTyped(Constants.RECID, requestSurfaceItem.recId.ToString(), typeof(oSurfaceItem), requestSurfaceItem, "pal_");
                   }
                 }
 
                 // An unchanged line skips the rest of the loop, so it never joins the stock lists
-                // built at 622. Its numbers were already added to the price-list list at 471 to
-                // 493, so supplier options are still looked up for it on every run.
+                // built at its end. Its numbers were already added to the price-list list above,
+                // so supplier options are still looked up for it on every run.
                 continue;
               }
               else
@@ -602,19 +603,19 @@ namespace WELSAVO.Custom.Data
                   // Selection is undone when items were selected under a different part number, or
                   // when the new quantity is below what is already selected.
                   if (
-                    ((quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected > 0) && (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != ((partMaster == "") ? partNumber : partMasterNumber)))
+                    ((quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected > 0) && (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != ((masterPartNumber == "") ? partNumber : matchedPartNumber)))
                     ||
                     (partQty < quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected)
                   ) //User has created items, and then changed the part number or quantity is less that manually set quantity.
                   {
                     //deselect everything
-                    var newQty = 0;
+                    var quantityToRelease = 0;
 
                     // A changed part number releases everything that was selected, and the line
                     // restarts with the whole new quantity outstanding.
-                    if (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != ((partMaster == "") ? partNumber : partMasterNumber))
+                    if (quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber != ((masterPartNumber == "") ? partNumber : matchedPartNumber))
                     {
-                      newQty = quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
+                      quantityToRelease = quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected;
                       quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = partQty;
                       quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = partQty;
                       quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = 0;
@@ -622,18 +623,18 @@ namespace WELSAVO.Custom.Data
                     else
                     {
                       // A lower quantity releases only the excess. With 5 selected and a new
-                      // quantity of 3, newQty is 2, and both required and selected become 3 with
-                      // nothing outstanding.
-                      newQty = quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected - partQty;
+                      // quantity of 3, quantityToRelease is 2, and both required and selected
+                      // become 3 with nothing outstanding.
+                      quantityToRelease = quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected - partQty;
                       quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityOutstanding = 0;
                       quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired = partQty;
                       quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantitySelected = partQty;
                     }
 
                     // This query must use the stored part number and master number, which are only
-                    // overwritten at 597 and 598. That way it finds the quote items picked under
-                    // the previous part number.
-                    var oQI = "select * from publ_QuoteItems \r\n" +
+                    // overwritten further down, when the line is saved. That way it finds the quote
+                    // items picked under the previous part number.
+                    var pickedItemsSql = "select * from publ_QuoteItems \r\n" +
                                              "where ParentSurfaceItemId = " + quoteId + " \r\n" +
                                              "and isActive = 1 \r\n" +
                                              "and (\r\n" +
@@ -644,25 +645,25 @@ namespace WELSAVO.Custom.Data
                     // Items are visited newest first, and selection is taken from each in turn
                     // until the excess is released. For example, releasing 4 from items holding 3
                     // and 2 leaves the first at 0 and the second at 1.
-                    foreach (oQuoteItems oQuoteItem in xData.GetCustomCollection(Constants.RECID, typeof(oQuoteItems), oQI, "itemID DESC", Constants.PUBL_PREFIX))
+                    foreach (oQuoteItems pickedItem in xData.GetCustomCollection(Constants.RECID, typeof(oQuoteItems), pickedItemsSql, "itemID DESC", Constants.PUBL_PREFIX))
                     {
-                      if (newQty <= 0)
+                      if (quantityToRelease <= 0)
                       {
                         break;
                       }
 
-                      if (oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected >= newQty)
+                      if (pickedItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected >= quantityToRelease)
                       {
-                        oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected - newQty;
-                        newQty = 0;
+                        pickedItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = pickedItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected - quantityToRelease;
+                        quantityToRelease = 0;
                       }
                       else
                       {
-                        newQty = newQty - oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
-                        oQuoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
+                        quantityToRelease = quantityToRelease - pickedItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+                        pickedItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0;
                       }
 
-                      xData.UpdateTyped(Constants.RECID, oQuoteItem.recId.ToString(), typeof(oQuoteItems), oQuoteItem, Constants.PUBL_PREFIX);
+                      xData.UpdateTyped(Constants.RECID, pickedItem.recId.ToString(), typeof(oQuoteItems), pickedItem, Constants.PUBL_PREFIX);
 
                     }
                   }
@@ -681,10 +682,11 @@ namespace WELSAVO.Custom.Data
               quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsAdditionalDescription = partAdditionalDescription;
               // "Not found" is stored when no master number was resolved, and that includes a
               // blank part number.
-              quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = ((partMaster == "") ? "Not found" : partMaster);
+              quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = ((masterPartNumber == "") ? "Not found" : masterPartNumber);
               // This holds the entered or alternate number when a master was found, and the raw
-              // entry otherwise. 502 and 532 compare against this same form.
-              quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = ((partMaster == "") ? partNumber : partMasterNumber);
+              // entry otherwise. The unchanged check and the deselection check above compare against
+              // this same form.
+              quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = ((masterPartNumber == "") ? partNumber : matchedPartNumber);
               quoteRequestItems.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG = partWeight;
 
               if (quoteRequestItems.recId == 0)
@@ -709,28 +711,28 @@ namespace WELSAVO.Custom.Data
               }
 
               // No repeats are removed here, which does not change an IN match.
-              if (partMaster != "")
+              if (masterPartNumber != "")
               {
-                if (partMaster == partMasterNumber)
+                if (masterPartNumber == matchedPartNumber)
                 {
-                  if (prts == "")
+                  if (stockMasterNumbers == "")
                   {
-                    prts = "'" + partMaster.Replace("'", "''") + "'";
+                    stockMasterNumbers = "'" + masterPartNumber.Replace("'", "''") + "'";
                   }
                   else
                   {
-                    prts = prts + ",'" + partMaster.Replace("'", "''") + "'";
+                    stockMasterNumbers = stockMasterNumbers + ",'" + masterPartNumber.Replace("'", "''") + "'";
                   }
                 }
-                else if (partMasterNumber != "")
+                else if (matchedPartNumber != "")
                 {
-                  if (prtsAlts == "")
+                  if (stockAlternateNumbers == "")
                   {
-                    prtsAlts = "'" + partMasterNumber.Replace("'", "''") + "'";
+                    stockAlternateNumbers = "'" + matchedPartNumber.Replace("'", "''") + "'";
                   }
                   else
                   {
-                    prtsAlts = prtsAlts + ",'" + partMasterNumber.Replace("'", "''") + "'";
+                    stockAlternateNumbers = stockAlternateNumbers + ",'" + matchedPartNumber.Replace("'", "''") + "'";
                   }
                 }
               }
@@ -739,47 +741,47 @@ namespace WELSAVO.Custom.Data
 
             // A default margin that is empty or won't parse counts as 0.
             decimal quoteDefaultMargin = quote.QuoteItems_QuoteItems_QuoteItemsDefaultMargin.TryParseDecimal() ?? 0;
-            var prtsCriteria = "";
-            var prtsExInclude = "";
+            var stockCriteria = "";
+            var priceListCriteria = "";
 
-            if (!prts.IsEmpty()) 
+            if (!stockMasterNumbers.IsEmpty()) 
             {
-              prtsCriteria = " InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber in (" + prts + ") ";
+              stockCriteria = " InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber in (" + stockMasterNumbers + ") ";
             }
 
-            if (!prtsAlts.IsEmpty()) 
+            if (!stockAlternateNumbers.IsEmpty()) 
             {
-              prtsCriteria = (prtsCriteria.IsEmpty() ? " InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + prtsAlts + ") " : prtsCriteria + " or InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + prtsAlts + ") ");
+              stockCriteria = (stockCriteria.IsEmpty() ? " InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + stockAlternateNumbers + ") " : stockCriteria + " or InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber in (" + stockAlternateNumbers + ") ");
             }
 
-            if (!partsAlts.IsEmpty())
+            if (!priceListNumbers.IsEmpty())
             {
-              prtsExInclude = " SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + partsAlts + ") ";
+              priceListCriteria = " SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber in (" + priceListNumbers + ") ";
             }
 
-            if (!prtsCriteria.IsEmpty())
+            if (!stockCriteria.IsEmpty())
             {
               // The OR of master and alternate matches is wrapped in brackets so that it binds
-              // inside the "isActive = 1 and" added at 684.
-              prtsCriteria = " ( " + prtsCriteria + " ) ";
+              // inside the "isActive = 1 and" added below.
+              stockCriteria = " ( " + stockCriteria + " ) ";
             }
 
             var itemsToInvestigate = new DataTable();
 
             //SELECT all items from the inventory list that match the part numbers requested for quote
             //the part numbers should be matched against the referenced part master record and all it's alternates.
-            if (!prtsCriteria.IsEmpty())
+            if (!stockCriteria.IsEmpty())
             {
               // If more than one InventoryItems surface exists, the last query run wins.
-              foreach (var o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "InventoryItems", "", "pal_"))
+              foreach (var surfaceRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "InventoryItems", "", "pal_"))
               {
-                if (((oSurface)o).isPublished)
+                if (((oSurface)surfaceRow).isPublished)
                 {
-                  itemsToInvestigate = xData.GetCustomTypedTable("select * from publ_InventoryItems where isActive = 1 and " + prtsCriteria + " ");
+                  itemsToInvestigate = xData.GetCustomTypedTable("select * from publ_InventoryItems where isActive = 1 and " + stockCriteria + " ");
                 }
                 else
                 {
-                  itemsToInvestigate = xData.GetCustomTypedTable("select * from qt_InventoryItems where " + prtsCriteria + " ");
+                  itemsToInvestigate = xData.GetCustomTypedTable("select * from qt_InventoryItems where " + stockCriteria + " ");
                 }
               }
             }
@@ -790,10 +792,10 @@ namespace WELSAVO.Custom.Data
             {
               var offeredStock = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), "isActive,ParentSurfaceItemId", "1," + quoteId, "", Constants.PUBL_PREFIX).Cast<oQuoteItems>()
                 .Where(q => q.QuoteItems_QuoteItems_QuoteItemsSupplier == "SYDAVAN Inventory").ToList();
-              foreach (DataRow dr in itemsToInvestigate.Rows)
+              foreach (DataRow stockRow in itemsToInvestigate.Rows)
               {
-                if (offeredStock.Any(q => q.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
-                    && q.QuoteItems_QuoteItems_PartsMasterPartNumber == dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString()))
+                if (offeredStock.Any(q => q.QuoteItems_QuoteItems_InventoryItemsUniqueNumber == stockRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString()
+                    && q.QuoteItems_QuoteItems_PartsMasterPartNumber == stockRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString()))
                 {
                   continue;
                 }
@@ -810,24 +812,24 @@ namespace WELSAVO.Custom.Data
                 quoteItem.isActive = true;
                 quoteItem.itemID = surfaceItem.recId;
                 quoteItem.ParentSurfaceItemId = quoteId;
-                quoteItem.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
-                quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
+                quoteItem.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = stockRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsUniqueNumber"].ToString();
+                quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber = stockRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_PartsMasterPartNumber"].ToString();
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
-                quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand = dr["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsBrand"].ToString();
-                quoteItem.QuoteItems_QuoteItems_QuoteItemsCategory = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsCategory"].ToString();
-                quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition = dr["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsCondition"].ToString();
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand = stockRow["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsBrand"].ToString();
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsCategory = stockRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsCategory"].ToString();
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition = stockRow["InventoryItemPartDetails_InventoryItemItemDetails_InventoryItemsCondition"].ToString();
 
                 decimal costPrice = 0;
-                decimal.TryParse(dr["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost"].ToString(), out costPrice);
+                decimal.TryParse(stockRow["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemAverageCost"].ToString(), out costPrice);
 
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = costPrice;
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = "STOCK"; 
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsMargin = quoteDefaultMargin;
-                quoteItem.QuoteItems_QuoteItems_QuoteItemsMinorCode = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsMinorCode"].ToString();
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsMinorCode = stockRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsMinorCode"].ToString();
 
                 // The alternate number is shown as the part number when it has a value; otherwise
                 // the master number is used.
-                var partNo = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber"].ToString();
+                var partNo = stockRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsAlternatePartNumber"].ToString();
                 if (partNo == "")
                 {
                   partNo = quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber;
@@ -835,7 +837,7 @@ namespace WELSAVO.Custom.Data
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber = partNo;
 
                 var quantityAvailable = 0;
-                Int32.TryParse(dr["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable"].ToString(), out quantityAvailable);
+                Int32.TryParse(stockRow["InventoryItemInventoryDetails_InventoryItemInventoryDetails_InventoryItemTotalAvailable"].ToString(), out quantityAvailable);
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = quantityAvailable;
 
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0; //no longer select by default
@@ -843,27 +845,27 @@ namespace WELSAVO.Custom.Data
                 // Margin is taken on the selling price: sell = cost / (1 - margin / 100). A cost
                 // of 100 at a 25 margin sells at 133.33. A margin of exactly 100 makes the divisor
                 // 0, and the price is set to 0 instead of dividing.
-                decimal marginValue = decimal.One - quoteDefaultMargin / 100M;
+                decimal marginDivisor = decimal.One - quoteDefaultMargin / 100M;
 
-                quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginValue == 0 ? 0 : (quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginValue);
-                quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory = dr["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory"].ToString();
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginDivisor == 0 ? 0 : (quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginDivisor);
+                quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory = stockRow["InventoryItemPartDetails_InventoryItemMasterPartDetails_InventoryItemsSubcategory"].ToString();
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = "SYDAVAN Inventory";
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = "ZAR";
                 quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = "";
 
                 // The request line is found by master or part number, and the lowest sequence is
                 // taken first.
-                string partNumberCriteria = "select * from publ_QuoteRequestItems where ParentSurfaceItemId = " + quoteId + " and isActive = 1\r\n" +
+                string requestLineSql = "select * from publ_QuoteRequestItems where ParentSurfaceItemId = " + quoteId + " and isActive = 1\r\n" +
                   "and (\r\n" +
                   "	QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = '" + quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber.Replace("'", "''") + "' \r\n" +
                   "	or QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = '" + quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber.Replace("'", "''") + "'\r\n" +
                   ")";
 
-                foreach (oQuoteRequestItems qri in xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), partNumberCriteria, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX))
+                foreach (oQuoteRequestItems requestLine in xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), requestLineSql, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX))
                 {
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = requestLine.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = requestLine.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = requestLine.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
                   break;
                 }
 
@@ -874,21 +876,21 @@ namespace WELSAVO.Custom.Data
               }
             }
 
-            var oSupplier = new DataTable();
+            var priceListRows = new DataTable();
 
             //fetch the supplier price list items for the requested part numbers
-            if (!prtsExInclude.IsEmpty())
+            if (!priceListCriteria.IsEmpty())
             {
-              foreach (var o in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "SupplierPricelistParts", "", "pal_"))
+              foreach (var surfaceRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oSurface), "name", "SupplierPricelistParts", "", "pal_"))
               {
-                oSurface surface = (oSurface)o;
+                oSurface priceListSurface = (oSurface)surfaceRow;
 
                 // The first half keeps one row per supplier, master and option for the two
                 // suppliers it names. The alternate join maps each price-list number back to its
                 // master number, and rank 1 is the highest sales price. The second half takes
                 // every matching row from all other suppliers. UNION drops rows that are exact
                 // duplicates.
-                oSupplier = xData.GetCustomTypedTable("select " +
+                priceListRows = xData.GetCustomTypedTable("select " +
   "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName, \r\n" +
   "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber, \r\n" +
   "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand,\r\n" +
@@ -929,7 +931,7 @@ namespace WELSAVO.Custom.Data
      "p.isActive = 1 " +
      "and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current' " +
      "and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName IN ('CAT', 'SURPLUS WAREHOUSE') " +
-     "and " + prtsExInclude + "\r\n" +
+     "and " + priceListCriteria + "\r\n" +
      ") t  where t.priceRank = 1 " +
 
 " union " +
@@ -945,28 +947,28 @@ namespace WELSAVO.Custom.Data
   "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote,\r\n" +
   "SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice\r\n" +
 " from publ_SupplierPricelistParts p\r\n" +
-" where " + prtsExInclude + " " +
+" where " + priceListCriteria + " " +
 " and p.isActive = 1 and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPricelistStatus = 'Current'" +
 " and p.SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName NOT IN ('CAT', 'SURPLUS WAREHOUSE')");
 
               }
             }
 
-            if (oSupplier != null)
+            if (priceListRows != null)
             {
               //build the quote item
-              foreach (DataRow dr in oSupplier.Rows)
+              foreach (DataRow priceRow in priceListRows.Rows)
               {
                 var saveItem = true;
                 // The request line below is matched on the price list's alternate numbers field when
                 // it has a value, and the part number otherwise.
-                var partnumberSave = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
-                if (partnumberSave.IsEmpty())
+                var requestPartNumber = priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAlternateNumbers"].ToString();
+                if (requestPartNumber.IsEmpty())
                 {
-                  partnumberSave = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                  requestPartNumber = priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
                 }
                 
-                var passiveCriteria = new string[]{ 
+                var duplicateCriteria = new string[]{ 
                   nameof(oQuoteItems.isActive),
                   nameof(oQuoteItems.ParentSurfaceItemId),
                   nameof(oQuoteItems.QuoteItems_QuoteItems_QuoteItemsPartNumber),
@@ -975,25 +977,25 @@ namespace WELSAVO.Custom.Data
                   nameof(oQuoteItems.QuoteItems_QuoteItems_QuoteItemsSupplier)
                 };
 
-                var passiveValues = new string[] { 
+                var duplicateValues = new string[] { 
                   "1",
                   quoteId.ToString(),
-                  dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString(),
-                  dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString(),
-                  dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString(),
-                  dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString()
+                  priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString(),
+                  priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString(),
+                  priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString(),
+                  priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString()
                 };
 
                 // An active item on this quote with the same part number, brand, condition and
                 // supplier stops a second copy from being created. Only the first two criteria go to
                 // the query; the text fields are compared here, since a comma in one would split
                 // the comma-joined values.
-                foreach (oQuoteItems q in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), passiveCriteria[0] + "," + passiveCriteria[1], passiveValues[0] + "," + passiveValues[1], "", Constants.PUBL_PREFIX))
+                foreach (oQuoteItems existingItem in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), duplicateCriteria[0] + "," + duplicateCriteria[1], duplicateValues[0] + "," + duplicateValues[1], "", Constants.PUBL_PREFIX))
                 {
-                  if (string.Equals(q.QuoteItems_QuoteItems_QuoteItemsPartNumber, passiveValues[2], StringComparison.OrdinalIgnoreCase)
-                    && string.Equals(q.QuoteItems_QuoteItems_QuoteItemsBrand, passiveValues[3], StringComparison.OrdinalIgnoreCase)
-                    && string.Equals(q.QuoteItems_QuoteItems_QuoteItemsCondition, passiveValues[4], StringComparison.OrdinalIgnoreCase)
-                    && string.Equals(q.QuoteItems_QuoteItems_QuoteItemsSupplier, passiveValues[5], StringComparison.OrdinalIgnoreCase))
+                  if (string.Equals(existingItem.QuoteItems_QuoteItems_QuoteItemsPartNumber, duplicateValues[2], StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(existingItem.QuoteItems_QuoteItems_QuoteItemsBrand, duplicateValues[3], StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(existingItem.QuoteItems_QuoteItems_QuoteItemsCondition, duplicateValues[4], StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(existingItem.QuoteItems_QuoteItems_QuoteItemsSupplier, duplicateValues[5], StringComparison.OrdinalIgnoreCase))
                   {
                     saveItem = false;
                   }
@@ -1014,72 +1016,73 @@ namespace WELSAVO.Custom.Data
                   quoteItem.ParentSurfaceItemId = quoteId;
                   quoteItem.QuoteItems_QuoteItems_InventoryItemsUniqueNumber = ""; //does not matter for supplier items.
                   quoteItem.QuoteItems_QuoteItems_QuoteItemsBinLocation = "";
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand = priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsBrand"].ToString();
                   quoteItem.QuoteItems_QuoteItems_QuoteItemsCategory = "";
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition = priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCondition"].ToString();
 
                   decimal costPrice = 0;
-                  decimal.TryParse(dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice"].ToString(), out costPrice);
+                  decimal.TryParse(priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSalesPrice"].ToString(), out costPrice);
 
-                  var cur = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency"].ToString();
+                  var currency = priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsCurrency"].ToString();
 
                   // Any currency that is set and is not ZAR is converted with the buy rate. A cost
                   // of 50 at a rate of 18.5 becomes 925. If no rate row is found or the rate won't
                   // parse, the cost stays in the source currency.
-                  if ((cur != "") && (cur != "ZAR"))
+                  if ((currency != "") && (currency != "ZAR"))
                   {
                     var exchangeSurfaceId = 3060; //exchange rate;
-                    var exchDt = xData.GetSurfaceQueryDataPaged(exchangeSurfaceId, 0, 1, "", "", user.recId, 0, "ExchangeRateManagement_ExchangeRateManagement_ForexCurrency = '" + cur.Replace("'", "''") + "'", true);
+                    var exchangeRates = xData.GetSurfaceQueryDataPaged(exchangeSurfaceId, 0, 1, "", "", user.recId, 0, "ExchangeRateManagement_ExchangeRateManagement_ForexCurrency = '" + currency.Replace("'", "''") + "'", true);
 
-                    if (!utils.IsNull(exchDt) && exchDt.Rows.Count > 0)
+                    if (!utils.IsNull(exchangeRates) && exchangeRates.Rows.Count > 0)
                     {
-                      decimal ex = 0;
-                      if (decimal.TryParse(exchDt.Rows[0]["ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate"].ToString(), out ex))
+                      decimal rate = 0;
+                      if (decimal.TryParse(exchangeRates.Rows[0]["ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate"].ToString(), out rate))
                       {
-                        costPrice = costPrice * ex;
+                        costPrice = costPrice * rate;
                       }
                     }
                   }
 
                   quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = costPrice;
 
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime"].ToString();
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsLeadTime = priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsLeadTime"].ToString();
                   quoteItem.QuoteItems_QuoteItems_QuoteItemsMargin = quoteDefaultMargin;
                   quoteItem.QuoteItems_QuoteItems_QuoteItemsMinorCode = ""; //does not matter for supplier items.
 
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber = priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsPartNumber"].ToString();
 
                   var quantityAvailable = 0;
-                  Int32.TryParse(dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability"].ToString(), out quantityAvailable);
+                  Int32.TryParse(priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsAvailability"].ToString(), out quantityAvailable);
 
                   quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable = quantityAvailable;
 
                   quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected = 0; //no longer select by default
 
-                  decimal marginValue = decimal.One - quoteDefaultMargin / 100M;
+                  decimal marginDivisor = decimal.One - quoteDefaultMargin / 100M;
 
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginValue == 0 ? 0 : (quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginValue);
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginDivisor == 0 ? 0 : (quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginDivisor);
                   quoteItem.QuoteItems_QuoteItems_QuoteItemsSubcategory = ""; //does not matter for supplier items.
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = dr["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote"].ToString();
-                  // The source currency code is kept even after the cost has been converted. 958
-                  // groups these codes per supplier to choose the buyout exchange rate.
-                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = cur;
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplier = priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsSupplierName"].ToString();
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsWarehouseLocation = priceRow["SupplierPricelistParts_SupplierPricelistParts_SupplierPricelistPartsNote"].ToString();
+                  // The source currency code is kept even after the cost has been converted. The
+                  // supplier query below groups these codes per supplier to choose the buyout
+                  // exchange rate.
+                  quoteItem.QuoteItems_QuoteItems_QuoteItemsSupplierCurrency = currency;
 
                   // Supplier items also take their master number from the request line. Stock
-                  // items got theirs from the inventory row at 710.
-                  string partNumberCriteria = "select * from publ_QuoteRequestItems where ParentSurfaceItemId = " + quoteId + " and isActive = 1 \r\n" +
+                  // items got theirs from the inventory row above.
+                  string requestLineSql = "select * from publ_QuoteRequestItems where ParentSurfaceItemId = " + quoteId + " and isActive = 1 \r\n" +
                                              "and (\r\n" +
                                              "  QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber = '" + quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber.Replace("'", "''") + "' \r\n" +
-                                             "  or QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = '" + partnumberSave.Replace("'", "''") + "'\r\n" +
+                                             "  or QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber = '" + requestPartNumber.Replace("'", "''") + "'\r\n" +
                                              ")";
 
-                  foreach (oQuoteRequestItems qri in xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), partNumberCriteria, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX))
+                  foreach (oQuoteRequestItems requestLine in xData.GetCustomCollection(Constants.RECID, typeof(oQuoteRequestItems), requestLineSql, "QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence", Constants.PUBL_PREFIX))
                   {
-                    quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
-                    quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
-                    quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
-                    quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber = qri.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber = requestLine.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG = requestLine.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG;
+                    quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription = requestLine.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription;
+                    quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber = requestLine.QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber;
                     break;
                   }
 
@@ -1091,7 +1094,7 @@ namespace WELSAVO.Custom.Data
             }
 
             //fetch all the suppliers that were involved in the quote
-            var oConvert = xData.GetCustomTypedTable("\r\n" +
+            var quoteSuppliers = xData.GetCustomTypedTable("\r\n" +
               "				select \r\n" +
               "					MAX(QuoteItems_QuoteItems_QuoteItemsSupplierCurrency) as QuoteItems_QuoteItems_QuoteItemsSupplierCurrency, \r\n" +
               "					QuoteItems_QuoteItems_QuoteItemsSupplier \r\n" +
@@ -1101,13 +1104,13 @@ namespace WELSAVO.Custom.Data
               "					and ParentSurfaceItemId = " + quoteId + " \r\n" +
               "				group by QuoteItems_QuoteItems_QuoteItemsSupplier ");
 
-            if ((oConvert != null) && (oConvert.Rows.Count > 0))
+            if ((quoteSuppliers != null) && (quoteSuppliers.Rows.Count > 0))
             {
-              foreach (DataRow row in oConvert.Rows)
+              foreach (DataRow supplierRow in quoteSuppliers.Rows)
               {
-                var supplierTN = row["QuoteItems_QuoteItems_QuoteItemsSupplier"].ToString();
-                var currency = row["QuoteItems_QuoteItems_QuoteItemsSupplierCurrency"].ToString();
-                var quoteSuppSql = "SELECT * FROM dbo.qt_Suppliers WHERE SupplierDetails_SupplierDetails_SupplierTradingName = '" + supplierTN.Replace("'", "''") + "'";
+                var supplierTradingName = supplierRow["QuoteItems_QuoteItems_QuoteItemsSupplier"].ToString();
+                var currency = supplierRow["QuoteItems_QuoteItems_QuoteItemsSupplierCurrency"].ToString();
+                var supplierSql = "SELECT * FROM dbo.qt_Suppliers WHERE SupplierDetails_SupplierDetails_SupplierTradingName = '" + supplierTradingName.Replace("'", "''") + "'";
 
                 var contactPerson = "";
                 var supplierEmail = "";
@@ -1120,53 +1123,53 @@ namespace WELSAVO.Custom.Data
 
                 // If several supplier rows share the trading name, contact names build up across
                 // all of them, and the other details come from the last one.
-                foreach (oSuppliers s in xData.GetCustomCollection(Constants.RECID, typeof(oSuppliers), quoteSuppSql, "", Constants.PUBL_PREFIX))
+                foreach (oSuppliers supplier in xData.GetCustomCollection(Constants.RECID, typeof(oSuppliers), supplierSql, "", Constants.PUBL_PREFIX))
                 {
-                  foreach (DataRow cp in xData.GetChildSurfaceQueryData(3038, s.itemID, user.recId).Rows)
+                  foreach (DataRow contactRow in xData.GetChildSurfaceQueryData(3038, supplier.itemID, user.recId).Rows)
                   {
 
                     if (contactPerson == "")
                     {
-                      contactPerson = cp["ContactDetails_ContactDetails_ContactName"].ToString() + " " + cp["ContactDetails_ContactDetails_ContactSurname"].ToString();
+                      contactPerson = contactRow["ContactDetails_ContactDetails_ContactName"].ToString() + " " + contactRow["ContactDetails_ContactDetails_ContactSurname"].ToString();
                     }
                     else
                     {
-                      contactPerson = contactPerson + ", " + cp["ContactDetails_ContactDetails_ContactName"].ToString() + " " + cp["ContactDetails_ContactDetails_ContactSurname"].ToString();
+                      contactPerson = contactPerson + ", " + contactRow["ContactDetails_ContactDetails_ContactName"].ToString() + " " + contactRow["ContactDetails_ContactDetails_ContactSurname"].ToString();
                     }
                   }
 
-                  supplierEmail = s.SupplierDetails_SupplierDetails_SupplierPrimaryEmail;
-                  supplierTelephone = s.SupplierDetails_SupplierDetails_SupplierTelephone;
-                  supplierVAT = s.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierVATRate;
-                  supplierCurrency = s.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency;
-                  supplierDiscount = s.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount;
-                  supplierLeadtime = s.SupplierDetails_SupplierDetails_SupplierDefaultLeadtime;
+                  supplierEmail = supplier.SupplierDetails_SupplierDetails_SupplierPrimaryEmail;
+                  supplierTelephone = supplier.SupplierDetails_SupplierDetails_SupplierTelephone;
+                  supplierVAT = supplier.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierVATRate;
+                  supplierCurrency = supplier.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierCurrency;
+                  supplierDiscount = supplier.SupplierFinancialandCreditDetails_SupplierFinancialDetails_SupplierDefaultDiscount;
+                  supplierLeadtime = supplier.SupplierDetails_SupplierDetails_SupplierDefaultLeadtime;
                 }
 
                 // The rate stays 0 for ZAR, for a blank currency, or when no rate row is found.
-                decimal exch = 0;
+                decimal exchangeRate = 0;
 
                 if (!currency.IsEmpty() && (currency != "ZAR"))
                 {
-                  var exchSurface = 3060; //exchange rate;
-                  var oE = xData.GetSurfaceQueryDataPaged(exchSurface, 0, 1, "", "", user.recId, 0, "ExchangeRateManagement_ExchangeRateManagement_ForexCurrency = '" + currency.Replace("'", "''") + "'", true);
+                  var exchangeSurfaceId = 3060; //exchange rate;
+                  var exchangeRates = xData.GetSurfaceQueryDataPaged(exchangeSurfaceId, 0, 1, "", "", user.recId, 0, "ExchangeRateManagement_ExchangeRateManagement_ForexCurrency = '" + currency.Replace("'", "''") + "'", true);
 
-                  if (!utils.IsNull(oE) && oE.Rows.Count > 0)
+                  if (!utils.IsNull(exchangeRates) && exchangeRates.Rows.Count > 0)
                   {
-                    decimal.TryParse(oE.Rows[0]["ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate"].ToString(), out exch);
+                    decimal.TryParse(exchangeRates.Rows[0]["ExchangeRateManagement_ExchangeRateManagement_BuyExchangeRate"].ToString(), out exchangeRate);
                   }
                 }
 
-                var buyoutSuppliers = new oQuoteBuyoutSuppliers();
+                var buyoutSupplier = new oQuoteBuyoutSuppliers();
                 // A buyout supplier that already exists for this quote is reused as it is. Its
                 // freight, rate and discount are not refreshed.
-                foreach (oQuoteBuyoutSuppliers bs in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "ParentSurfaceItemId", quoteId.ToString(), "", Constants.PUBL_PREFIX).Cast<oQuoteBuyoutSuppliers>()
-                  .Where(p => string.Equals(p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName, supplierTN, StringComparison.OrdinalIgnoreCase)))
+                foreach (oQuoteBuyoutSuppliers storedSupplier in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutSuppliers), "ParentSurfaceItemId", quoteId.ToString(), "", Constants.PUBL_PREFIX).Cast<oQuoteBuyoutSuppliers>()
+                  .Where(p => string.Equals(p.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName, supplierTradingName, StringComparison.OrdinalIgnoreCase)))
                 {
-                  buyoutSuppliers = (oQuoteBuyoutSuppliers)bs;
+                  buyoutSupplier = storedSupplier;
                 }
 
-                if (buyoutSuppliers.recId == 0)
+                if (buyoutSupplier.recId == 0)
                 {
                   //new
                   var surfaceItem = new oSurfaceItem();
@@ -1177,65 +1180,65 @@ namespace WELSAVO.Custom.Data
                   surfaceItem.surfaceId = 3061;
                   surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
 
-                  buyoutSuppliers.isActive = true;
-                  buyoutSuppliers.itemID = surfaceItem.recId;
-                  buyoutSuppliers.ParentSurfaceItemId = quoteId;
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName = supplierTN;
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierTelephone = supplierTelephone;
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierEmail = supplierEmail;
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierContactPerson = contactPerson;
+                  buyoutSupplier.isActive = true;
+                  buyoutSupplier.itemID = surfaceItem.recId;
+                  buyoutSupplier.ParentSurfaceItemId = quoteId;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_SupplierTradingName = supplierTradingName;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierTelephone = supplierTelephone;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierEmail = supplierEmail;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierContactPerson = contactPerson;
 
                   decimal supplierBuyoutVAT = 0;
                   decimal.TryParse(supplierVAT, out supplierBuyoutVAT);
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierVATRate = supplierBuyoutVAT;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierVATRate = supplierBuyoutVAT;
 
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency = supplierCurrency;
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate = exch;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierCurrency = supplierCurrency;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierExchangeRate = exchangeRate;
 
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount = supplierDiscount;
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime = supplierLeadtime;
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = 1137;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultDiscount = supplierDiscount;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDefaultLeadtime = supplierLeadtime;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutQuoteType = (int)QuoteBuyoutSuppliersQuoteBuyoutQuoteType.Normal;
 
                   decimal freightCost = 0;
                   // When several freight rows match, the last one sets the freight.
-                  foreach (oFreightManagement f in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "", "", "", "qt_").Cast<oFreightManagement>()
-                    .Where(p => string.Equals(p.FreightManagement_FreightManagement_SupplierTradingName, supplierTN, StringComparison.OrdinalIgnoreCase)))
+                  foreach (oFreightManagement freightRow in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oFreightManagement), "", "", "", "qt_").Cast<oFreightManagement>()
+                    .Where(p => string.Equals(p.FreightManagement_FreightManagement_SupplierTradingName, supplierTradingName, StringComparison.OrdinalIgnoreCase)))
                   {
-                    freightCost = Convert.ToDecimal(f.FreightManagement_FreightManagement_Freight);
+                    freightCost = Convert.ToDecimal(freightRow.FreightManagement_FreightManagement_Freight);
                   }
 
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight = freightCost;
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty = 0;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight = freightCost;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierDuty = 0;
 
-                  buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus = 1131;
+                  buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierStatus = (int)QuoteBuyoutSuppliersQuoteBuyoutSupplierStatus.New;
 
-                  buyoutSuppliers.surfaceId = surfaceItem.surfaceId;
-                  buyoutSuppliers.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutSuppliers), buyoutSuppliers, Constants.PUBL_PREFIX);
+                  buyoutSupplier.surfaceId = surfaceItem.surfaceId;
+                  buyoutSupplier.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutSuppliers), buyoutSupplier, Constants.PUBL_PREFIX);
                 }
 
                 //apply quote items to buyout items for related supplier id (fetch each item)
                 // Names are compared here, not in the criteria, since a comma in one would split the
                 // comma-joined values.
                 var itemsToWriteBuyout = xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteItems), nameof(oQuoteItems.isActive) + ",ParentSurfaceItemId", "1," + quoteId, "", Constants.PUBL_PREFIX).Cast<oQuoteItems>()
-                  .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, supplierTN, StringComparison.OrdinalIgnoreCase)).ToList();
+                  .Where(p => string.Equals(p.QuoteItems_QuoteItems_QuoteItemsSupplier, supplierTradingName, StringComparison.OrdinalIgnoreCase)).ToList();
 
                 // When a supplier has no active quote items, placeholder buyout rows are built
                 // from the request lines instead.
                 if ((itemsToWriteBuyout != null)  && (itemsToWriteBuyout.Count > 0))
                 {
-                  foreach (oQuoteItems oi in itemsToWriteBuyout)
+                  foreach (oQuoteItems quoteItem in itemsToWriteBuyout)
                   {
-                    var os = new oQuoteBuyoutItems();
+                    var buyoutItem = new oQuoteBuyoutItems();
 
                     // A buyout item that already exists under this supplier for the same master
                     // number is left unchanged, and so is its quote item.
-                    foreach (oQuoteBuyoutItems bos in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSuppliers.itemID.ToString(), "", Constants.PUBL_PREFIX).Cast<oQuoteBuyoutItems>()
-                      .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, oi.QuoteItems_QuoteItems_PartsMasterPartNumber, StringComparison.OrdinalIgnoreCase)))
+                    foreach (oQuoteBuyoutItems storedBuyoutItem in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX).Cast<oQuoteBuyoutItems>()
+                      .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber, StringComparison.OrdinalIgnoreCase)))
                     {
-                      os = (oQuoteBuyoutItems)bos;
+                      buyoutItem = storedBuyoutItem;
                     }
 
-                    if (os.recId == 0)
+                    if (buyoutItem.recId == 0)
                     {
                       //new
                       var surfaceItem = new oSurfaceItem();
@@ -1246,65 +1249,65 @@ namespace WELSAVO.Custom.Data
                       surfaceItem.surfaceId = 3059;
                       surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
 
-                      os.isActive = true;
-                      os.itemID = surfaceItem.recId;
-                      os.ParentSurfaceItemId = buyoutSuppliers.itemID;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = oi.QuoteItems_QuoteItems_PartsMasterPartNumber;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = oi.QuoteItems_QuoteItems_QuoteItemsBrand;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = oi.QuoteItems_QuoteItems_QuoteItemsCondition;
+                      buyoutItem.isActive = true;
+                      buyoutItem.itemID = surfaceItem.recId;
+                      buyoutItem.ParentSurfaceItemId = buyoutSupplier.itemID;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = quoteItem.QuoteItems_QuoteItems_PartsMasterPartNumber;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = quoteItem.QuoteItems_QuoteItems_QuoteItemsBrand;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = quoteItem.QuoteItems_QuoteItems_QuoteItemsCondition;
                       
-                      decimal cp = oi.QuoteItems_QuoteItems_QuoteItemsCostPrice;
-                      decimal ex = 0;
+                      decimal costPrice = quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice;
+                      decimal forexPrice = 0;
 
                       // The forex price is the converted cost divided back by the buy rate, so 925
                       // at a rate of 18.5 gives 50. A rate of 0, meaning ZAR or no rate found,
                       // leaves the forex price at 0.
-                      if (exch != 0)
+                      if (exchangeRate != 0)
                       {
-                        ex = cp / exch;
+                        forexPrice = costPrice / exchangeRate;
                       } 
 
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = cp;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = ex; 
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = oi.QuoteItems_QuoteItems_QuoteItemsDescription;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = costPrice;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = forexPrice; 
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = quoteItem.QuoteItems_QuoteItems_QuoteItemsDescription;
 
-                      decimal ediscount = 0;
-                      decimal.TryParse(supplierDiscount, out ediscount);
+                      decimal discount = 0;
+                      decimal.TryParse(supplierDiscount, out discount);
 
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = ediscount;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discount;
 
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
 
                       // Supplier freight is read as a percentage of the cost. Freight 10 on a cost
                       // of 925 gives 92.5.
-                      decimal costFreight = (buyoutSuppliers.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight / 100M) * cp;
+                      decimal costFreight = (buyoutSupplier.QuoteBuyoutSuppliers_QuoteBuyoutSuppliers_QuoteBuyoutSupplierFreight / 100M) * costPrice;
 
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = costFreight; 
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = oi.QuoteItems_QuoteItems_QuoteItemsPartNumber;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = oi.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = costFreight; 
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = quoteItem.QuoteItems_QuoteItems_QuoteItemsPartNumber;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantityAvailable;
                       // Required quantity is copied from the selected quantity, which is 0 for
                       // items created by this method.
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = oi.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = quoteItem.QuoteItems_QuoteItems_QuoteItemsQuantitySelected;
                       // The discount is taken off as a flat amount. For example, 925 + 92.5 - 5 =
                       // 1012.5.
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = cp + costFreight - ediscount;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = oi.QuoteItems_QuoteItems_QuoteItemsWeightKG;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = oi.QuoteItems_QuoteItems_QuoteItemsSequenceNumber;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
-                      os.surfaceId = surfaceItem.surfaceId;
-                      os.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutItems), os, Constants.PUBL_PREFIX);
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = costPrice + costFreight - discount;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = quoteItem.QuoteItems_QuoteItems_QuoteItemsWeightKG;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = quoteItem.QuoteItems_QuoteItems_QuoteItemsSequenceNumber;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
+                      buyoutItem.surfaceId = surfaceItem.surfaceId;
+                      buyoutItem.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutItems), buyoutItem, Constants.PUBL_PREFIX);
 
                       // The quote item's cost becomes the landed total, and its selling price is
                       // worked out again at the default margin. This only runs when the buyout
                       // item is first created, so freight is not added twice on later runs for the
                       // same master number.
-                      oi.QuoteItems_QuoteItems_QuoteItemsCostPrice = cp + costFreight - ediscount;
-                      decimal tmargin = decimal.One - quoteDefaultMargin / 100M;
-                      oi.QuoteItems_QuoteItems_QuoteItemsSellingPrice = tmargin == 0 ? 0 : (oi.QuoteItems_QuoteItems_QuoteItemsCostPrice / tmargin);
+                      quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice = costPrice + costFreight - discount;
+                      decimal marginDivisor = decimal.One - quoteDefaultMargin / 100M;
+                      quoteItem.QuoteItems_QuoteItems_QuoteItemsSellingPrice = marginDivisor == 0 ? 0 : (quoteItem.QuoteItems_QuoteItems_QuoteItemsCostPrice / marginDivisor);
 
 
-                      xData.UpdateTyped(Constants.RECID, oi.recId.ToString(), typeof(oQuoteItems), oi, Constants.PUBL_PREFIX);
+                      xData.UpdateTyped(Constants.RECID, quoteItem.recId.ToString(), typeof(oQuoteItems), quoteItem, Constants.PUBL_PREFIX);
 
                     }
                   }
@@ -1339,19 +1342,19 @@ namespace WELSAVO.Custom.Data
 
                   var oldBuyoutDetails = xData.GetCustomTypedTable(sqlOldBuyoutDetails);
 
-                  foreach (DataRow oRows in oldBuyoutDetails.Rows)
+                  foreach (DataRow requestRow in oldBuyoutDetails.Rows)
                   {
-                    var os = new oQuoteBuyoutItems();
+                    var buyoutItem = new oQuoteBuyoutItems();
 
-                    foreach (oQuoteBuyoutItems bos in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSuppliers.itemID.ToString(), "", Constants.PUBL_PREFIX).Cast<oQuoteBuyoutItems>()
-                      .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString(), StringComparison.OrdinalIgnoreCase)))
+                    foreach (oQuoteBuyoutItems storedBuyoutItem in xData.GetTypedByCriteriaSpecific(Constants.RECID, typeof(oQuoteBuyoutItems), "ParentSurfaceItemId", buyoutSupplier.itemID.ToString(), "", Constants.PUBL_PREFIX).Cast<oQuoteBuyoutItems>()
+                      .Where(p => string.Equals(p.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber, requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString(), StringComparison.OrdinalIgnoreCase)))
                     {
-                      os = (oQuoteBuyoutItems)bos;
+                      buyoutItem = storedBuyoutItem;
                     }
 
                     // Placeholder rows carry zero prices and freight, with the required quantity
                     // taken from the request line.
-                    if (os.recId == 0)
+                    if (buyoutItem.recId == 0)
                     {
                       //new
                       var surfaceItem = new oSurfaceItem();
@@ -1362,42 +1365,42 @@ namespace WELSAVO.Custom.Data
                       surfaceItem.surfaceId = 3059;
                       surfaceItem.recId = xData.SaveTyped(Constants.RECID, typeof(oSurfaceItem), surfaceItem, "pal_");
 
-                      os.isActive = true;
-                      os.itemID = surfaceItem.recId;
-                      os.ParentSurfaceItemId = buyoutSuppliers.itemID;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString();
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = "";
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = "";
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 0;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 0;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription"].ToString();
+                      buyoutItem.isActive = true;
+                      buyoutItem.itemID = surfaceItem.recId;
+                      buyoutItem.ParentSurfaceItemId = buyoutSupplier.itemID;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_PartsMasterPartNumber = requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsMasterNumber"].ToString();
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsBrand = "";
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCondition = "";
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceForex = 0;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsCostPriceZAR = 0;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDescription = requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsDescription"].ToString();
 
-                      decimal ediscount = 0;
-                      decimal.TryParse(supplierDiscount, out ediscount);
+                      decimal discount = 0;
+                      decimal.TryParse(supplierDiscount, out discount);
 
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = ediscount;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = 0;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString();
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = 0;
-                      int reqd = 0;
-                      Int32.TryParse(oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired"].ToString(), out reqd);
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = reqd;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = 0;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDiscount = discount;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsDutyCost = 0;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsFreightCost = 0;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsLeadtime = supplierLeadtime;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsPartNumber = requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsPartNumber"].ToString();
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityAvailable = 0;
+                      int quantityRequired = 0;
+                      Int32.TryParse(requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsQuantityRequired"].ToString(), out quantityRequired);
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsQuantityRequired = quantityRequired;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsTotalCost = 0;
 
                       decimal weightKG = 0;
-                      decimal.TryParse(oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG"].ToString(), out weightKG);
+                      decimal.TryParse(requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsWeightKG"].ToString(), out weightKG);
 
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = weightKG;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsWeightKG = weightKG;
 
-                      int seq = 0;
-                      Int32.TryParse(oRows["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence"].ToString(), out seq);
+                      int itemSequence = 0;
+                      Int32.TryParse(requestRow["QuoteRequestItems_QuoteRequestItems_QuoteRequestItemsItemSequence"].ToString(), out itemSequence);
 
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = seq;
-                      os.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
-                      os.surfaceId = surfaceItem.surfaceId;
-                      os.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutItems), os, Constants.PUBL_PREFIX);
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSequence = itemSequence;
+                      buyoutItem.QuoteBuyoutItems_QuoteBuyoutItems_QuoteBuyoutItemsSelected = true;
+                      buyoutItem.surfaceId = surfaceItem.surfaceId;
+                      buyoutItem.recId = xData.SaveTyped(Constants.RECID, typeof(oQuoteBuyoutItems), buyoutItem, Constants.PUBL_PREFIX);
                     }
                   }
                 }
